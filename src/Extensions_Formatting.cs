@@ -1,0 +1,50 @@
+namespace Scaffold
+{
+    /// <summary>
+    /// Shortens whole numbers for display with a K, M or B suffix and about three significant
+    /// digits.
+    /// </summary>
+    public static class Extensions_Formatting
+    {
+        public static string KiloFormat(this int value)
+        {
+            // The suffix is picked from the magnitude: below 1000 in either sign it stays 1 and
+            // gets no suffix.
+            var divideBy = value <= -1000 ?
+                              value <= -1000000000 ? 1000000000
+                            : value <= -1000000    ? 1000000
+                            :                        1000
+                         : value >= 1000000 ?
+                              value >= 1000000000  ? 1000000000
+                            :                        1000000
+                        : value >= 1000 ?
+                                                     1000
+                        :                            1;
+
+            var suffix = divideBy == 1000000000 ?
+                                                                            "B"
+                             : divideBy == 1000000 ?
+                                                                            "M"
+                             : divideBy == 1000 ?
+                                                                            "K"
+                             :                                              "";
+
+            var toStr = (float) value;
+            // Scales down independently of divideBy until the magnitude is under 1000, e.g.
+            // 1234567 becomes 1.234567.
+            while ((toStr >= 1000f) || (toStr <= -1000f)){
+                toStr /= 1000f;
+            }
+            
+            // Digits after the point shrink as the integer part grows: 1234567 gives "1.23M",
+            // 12345 gives "12.3K", 999 gives "999", and 0 gives "0.00".
+            return
+                    toStr <= -10 || toStr >= 10 ?
+                        toStr <= -100 || toStr >= 100 ?
+                                string.Format("{0:000}", toStr) + suffix :
+                                        string.Format("{0:00.0}", toStr) + suffix :
+                                    string.Format("{0:0.00}", toStr) + suffix;
+            
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Diagnostics;
+
+namespace Scaffold.Inspector
+{
+	/// <summary>
+	/// This greys the member out while the editor is not in play mode.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Method),
+		ConditionalAttribute("UNITY_EDITOR")]
+	public class DisableInEditModeAttribute : Attribute, IEnablementAttribute
+	{ }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Scaffold
+{
+    [AddComponentMenu("Scaffold/Misc/Root Object")]
+    [DisallowMultipleComponent]
+    public sealed class RootObject : MonoBehaviour
+    {
+    }
+}
