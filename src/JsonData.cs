@@ -222,7 +222,7 @@ namespace Scaffold
 
             if (!IsValidKey(key))
             {
-                Debug.LogWarning($"Invalid key: '{key}'");
+                UnityEngine.Debug.LogWarning($"Invalid key: '{key}'");
                 value = null;
                 return false;
             }
@@ -258,7 +258,7 @@ namespace Scaffold
         {
             if (!IsValidKey(key))
             {
-                Debug.LogWarning($"Invalid key: '{key}'");
+                UnityEngine.Debug.LogWarning($"Invalid key: '{key}'");
                 data = null;
                 return false;
             }
@@ -472,7 +472,7 @@ namespace Scaffold
         {
             if (!IsValidKey(key))
             {
-                Debug.LogWarning($"Invalid key: '{key}'");
+                UnityEngine.Debug.LogWarning($"Invalid key: '{key}'");
                 return;
             }
 

@@ -59,7 +59,7 @@ namespace Scaffold
 		public static T Get<T>(bool assert = false) where T : class
 		{
 #if DEBUG
-			Debug.Assert(!assert || ms_Services.ContainsKey(typeof(T)));
+			UnityEngine.Debug.Assert(!assert || ms_Services.ContainsKey(typeof(T)));
 #endif
 			ms_Services.TryGetValue(typeof(T), out var service);
 			return (T)service;
@@ -77,7 +77,7 @@ namespace Scaffold
 		public static object Get(Type type, bool assert = false)
 		{
 #if DEBUG
-			Debug.Assert(!assert || ms_Services.ContainsKey(type));
+			UnityEngine.Debug.Assert(!assert || ms_Services.ContainsKey(type));
 #endif
 			ms_Services.TryGetValue(type, out var service);
 			return service;

@@ -26,7 +26,7 @@ namespace Scaffold.Build
         /// </summary>
         public static int Major => ms_Version.Ref()?.Major ?? -1;
 
-        public static int Minor => ms_Version.Ref()?.Minor ?? 1;
+        public static int Minor => ms_Version.Ref()?.Minor ?? -1;
 
         public static int Changeset => ms_Version.Ref()?.Changeset ?? -1;
 

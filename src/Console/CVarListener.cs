@@ -37,9 +37,10 @@ namespace Scaffold.Console
             {
                 m_CVar.Changed += CVar_Changed;
             }
+            m_Value = m_CVar?.StringValue;
             // Sync also runs when no cvar is found, with a null cvar and null value, so subclasses
             // must accept null.
-            Sync(m_CVar, null, m_CVar?.StringValue);
+            Sync(m_CVar, null, m_Value);
         }
 
         private void OnDestroy()

@@ -63,4 +63,11 @@ namespace Scaffold.Console {
         /// </summary>
         event Action<ICVar> Changed;
     }
+
+    /// <summary>
+    /// Typed access to the same variable that StringValue exposes as text.
+    /// </summary>
+    public interface ICVar<T> : ICVar {
+        T Value { get; set; }
+    }
 }

@@ -43,14 +43,8 @@ namespace Scaffold.Csv
         /// <returns>Returns index position of the column id.</returns>
         public int AddColumnId(string columnId)
         {
-            // Duplicate ids are not added again. The existing index is returned, so an index
-            // always refers to a single id.
-            var index = GetIndex(columnId);
-            if (index >= 0)
-            {
-                return index;
-            }
-
+            // A duplicate id still takes its own column, so every later index matches its cell;
+            // GetIndex finds the first of them.
             m_ColumnIds.Add(columnId);
             // A new id always goes at the end, so earlier indices never shift.
             return m_ColumnIds.Count - 1;

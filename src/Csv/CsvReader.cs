@@ -36,7 +36,7 @@ namespace Scaffold.Csv
             {
                 IEnumerable<string>? headerRow = ReadRow(reader);
                 m_Header = new CsvHeader();
-                foreach (string cell in headerRow)
+                foreach (string cell in headerRow ?? Enumerable.Empty<string>())
                 {
                     m_Header.AddColumnId(cell);
                 }

@@ -1,0 +1,48 @@
+// Stand-in for the Unity engine, not the engine: Camera as a component (nothing is rendered).
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum DepthTextureMode
+    {
+        None = 0,
+        Depth = 1,
+        DepthNormals = 2,
+        MotionVectors = 4,
+    }
+
+    public sealed class Camera : Behaviour
+    {
+        public DepthTextureMode depthTextureMode { get; set; }
+
+        public float depth { get; set; }
+
+        /// <summary>
+        /// The first enabled camera tagged MainCamera; here the first enabled camera named so.
+        /// </summary>
+        public static Camera main => allCameras.FirstOrDefault(c => c.tag == "MainCamera") ?? allCameras.FirstOrDefault();
+
+        public static Camera[] allCameras => Player.AllObjects().OfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray();
+
+        public static int allCamerasCount => allCameras.Length;
+
+        public string tag { get; set; } = "Untagged";
+    }
+
+    /// <summary>
+    /// Physics is not simulated: the host sends these with GameObject.SendMessage.
+    /// </summary>
+    public class Collider : Component
+    {
+    }
+
+    public class Collision
+    {
+        public GameObject gameObject { get; set; }
+    }
+
+    public class ControllerColliderHit
+    {
+        public GameObject gameObject { get; set; }
+    }
+}

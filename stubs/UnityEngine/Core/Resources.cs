@@ -1,0 +1,88 @@
+// Stand-in for the Unity engine, not the engine: Resources reading plain files from the Resources
+// folder beside the program (src/Resources/ is copied there by the build).
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        /// <summary>
+        /// A ScriptableObject loads from "path.json", whose object holds its serialised fields by
+        /// name; a TextAsset from the file with any other extension. Null when there is none.
+        /// </summary>
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+
+        public static Object Load(string path, Type type)
+        {
+            var folder = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
+            if (!Directory.Exists(folder))
+            {
+                return null;
+            }
+            var file = Directory.GetFiles(folder, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault();
+            if (file == null)
+            {
+                return null;
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && file.EndsWith(".json"))
+            {
+                var asset = ScriptableObject.CreateInstance(type);
+                JsonConvert.PopulateObject(File.ReadAllText(file), asset, Settings);
+                asset.name = Path.GetFileName(path);
+                return asset;
+            }
+            if (type.IsAssignableFrom(typeof(TextAsset)))
+            {
+                return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+            }
+            return null;
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            if (assetToUnload is ScriptableObject)
+            {
+                Object.DestroyImmediate(assetToUnload);
+            }
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Player.AllObjects().OfType<T>().ToArray();
+
+        /// <summary>
+        /// Reads and writes the fields the engine serialises: public or [SerializeField], not [NonSerialized].
+        /// </summary>
+        public static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { ContractResolver = new SerialisedFieldsResolver() };
+
+        private sealed class SerialisedFieldsResolver : DefaultContractResolver
+        {
+            protected override System.Collections.Generic.List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                if (!typeof(Object).IsAssignableFrom(objectType))
+                {
+                    return base.GetSerializableMembers(objectType);
+                }
+                var members = new System.Collections.Generic.List<MemberInfo>();
+                for (var type = objectType; type != null && type != typeof(Object); type = type.BaseType)
+                {
+                    members.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(f => !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)))));
+                }
+                return members;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var property = base.CreateProperty(member, memberSerialization);
+                property.Readable = property.Writable = true;
+                return property;
+            }
+        }
+    }
+}

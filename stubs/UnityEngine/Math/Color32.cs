@@ -1,0 +1,30 @@
+// Stand-in for the Unity engine, not the engine: UnityEngine.Color32, an RGBA colour of bytes.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>RGBA colour with components 0..255; converts to and from Color implicitly.</summary>
+    [Serializable]
+    public struct Color32
+    {
+        public byte r;
+        public byte g;
+        public byte b;
+        public byte a;
+
+        public Color32(byte r, byte g, byte b, byte a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        /// <summary>Clamps each component to 0..1 and rounds it to the nearest of 0..255.</summary>
+        public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+
+        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+
+        private static byte ToByte(float f) => (byte)MathF.Round(Mathf.Clamp01(f) * 255f);
+    }
+}

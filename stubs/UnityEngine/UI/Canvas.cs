@@ -1,0 +1,26 @@
+// Stand-in for the Unity engine, not the engine: UnityEngine.Canvas and UnityEngine.CanvasGroup
+// (UI module).
+namespace UnityEngine
+{
+    public sealed class Canvas : Behaviour
+    {
+        public delegate void WillRenderCanvases();
+
+        /// <summary>
+        /// Raised before canvases render and on ForceUpdateCanvases; layout rebuilds hang here.
+        /// </summary>
+        public static event WillRenderCanvases willRenderCanvases;
+
+        public static void ForceUpdateCanvases()
+        {
+            willRenderCanvases?.Invoke();
+        }
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+}
