@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Scaffold;
 using Scaffold.Console;
 using TMPro;
@@ -17,8 +18,7 @@ namespace Scaffold.Example
     public static class Program
     {
         private const float ms_FrameTime = 1f / 60f;
-        private static TMP_Text ms_Output;
-        private static string ms_Printed = string.Empty;
+        private static readonly List<(string Prefix, TMP_Text Text, string Printed)> ms_Printed = new List<(string, TMP_Text, string)>();
 
         public static int Main(string[] args)
         {
@@ -56,18 +56,63 @@ namespace Scaffold.Example
             var panel = Child(canvas, "Panel");
             var scroll = Child(panel, "Scroll", typeof(ScrollRect));
             scroll.GetComponent<ScrollRect>().verticalScrollbar = Child(scroll, "Scrollbar", typeof(Scrollbar)).GetComponent<Scrollbar>();
-            ms_Output = Child(scroll, "Output", typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
+            var output = Child(scroll, "Output", typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
+            ms_Printed.Add((string.Empty, output, string.Empty));
             var input = Child(panel, "Input", typeof(TMP_InputField)).GetComponent<TMP_InputField>();
 
             var view = new GameObject("ConsoleVM");
             view.SetActive(false);
             view.transform.SetParent(canvas.transform);
-            var console = view.AddComponent(Type.GetType("Scaffold.Console.ConsoleVM, Scaffold"));
+            var console = AddInternal(view, "Scaffold.Console.ConsoleVM");
             Player.SetField(console, "m_Panel", panel);
             Player.SetField(console, "m_OutputScroll", scroll.GetComponent<ScrollRect>());
-            Player.SetField(console, "m_Output", ms_Output);
+            Player.SetField(console, "m_Output", output);
             Player.SetField(console, "m_Input", input);
             view.SetActive(true);
+
+            CreateDebugMonitors(globals);
+        }
+
+        /// <summary>
+        /// The overlay: a canvas with a label per corner, and the built-in monitors laid out on
+        /// pages (F1 is page 0); page 0 is the one `monitor show` shows.
+        /// </summary>
+        private static void CreateDebugMonitors(GameObject globals)
+        {
+            var canvas = Child(globals, "DebugMonitorsCanvas", typeof(Canvas));
+            var labels = new TMP_Text[4];
+            for (int i = 0; i < labels.Length; i++)
+            {
+                labels[i] = Child(canvas, ((Scaffold.DebugMonitors.Locations)i).ToString(), typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
+                ms_Printed.Add(($"[{labels[i].name}] ", labels[i], string.Empty));
+            }
+
+            var manager = new GameObject("DebugMonitorsManager");
+            manager.SetActive(false);
+            manager.transform.SetParent(globals.transform);
+            var component = AddInternal(manager, "Scaffold.DebugMonitors.DebugMonitorsManager");
+            Player.SetField(component, "m_PageId", 0);
+            Player.SetField(component, "m_Canvas", canvas.GetComponent<Canvas>());
+            Player.SetField(component, "m_Labels", labels);
+            manager.SetActive(true);
+
+            var monitors = Child(globals, "DebugMonitors");
+            monitors.SetActive(false);
+            foreach (var (name, page, location) in new[] { ("Time", 0, 0), ("Watches", 0, 1), ("Log", 1, 0), ("LastError", 1, 1), ("Memory", 2, 0), ("Cameras", 2, 1) })
+            {
+                var monitor = AddInternal(monitors, $"Scaffold.DebugMonitors.{name}DebugMonitor");
+                Player.SetField(monitor, "m_PageId", page);
+                Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
+            }
+            monitors.SetActive(true);
+        }
+
+        /// <summary>
+        /// Adds a framework component that is internal to it, by name, as a scene refers to a script.
+        /// </summary>
+        private static Component AddInternal(GameObject gameObject, string typeName)
+        {
+            return gameObject.AddComponent(typeof(Services).Assembly.GetType(typeName, true));
         }
 
         private static GameObject Child(GameObject parent, string name, params Type[] components)
@@ -93,16 +138,25 @@ namespace Scaffold.Example
             for (int i = 0; i < count && Player.IsRunning; i++)
             {
                 Player.Frame(ms_FrameTime);
-                PrintChanged(ms_Output.text ?? string.Empty, ref ms_Printed);
+                PrintChanged();
             }
         }
 
-        private static void PrintChanged(string text, ref string printed)
+        /// <summary>
+        /// Prints what each watched text gained, or all of it when it was replaced.
+        /// </summary>
+        private static void PrintChanged()
         {
-            if (text != printed)
+            for (int i = 0; i < ms_Printed.Count; i++)
             {
-                System.Console.WriteLine(text.StartsWith(printed) ? text.Substring(printed.Length).TrimStart('\n') : text);
-                printed = text;
+                var (prefix, label, printed) = ms_Printed[i];
+                var text = label.text ?? string.Empty;
+                if (text != printed)
+                {
+                    var added = printed.Length > 0 && text.StartsWith(printed) ? text.Substring(printed.Length).TrimStart('\n') : text;
+                    System.Console.WriteLine(prefix + added);
+                    ms_Printed[i] = (prefix, label, text);
+                }
             }
         }
     }

@@ -159,13 +159,17 @@ namespace Scaffold.DebugMonitors
         }
 
         /// <summary>
-        /// The setter does not mark the state dirty. After a change made through the console, the
-        /// canvas and the visible set only update on the next key press or registration change.
+        /// The setter marks the state dirty, so the canvas and the visible set follow on the next
+        /// LateUpdate.
         /// </summary>
         public bool IsVisible
         {
             get => m_IsVisible;
-            set => m_IsVisible = value;
+            set
+            {
+                m_IsVisible = value;
+                m_IsDirty = true;
+            }
         }
         public IEnumerable<string> AllMonitorIds => m_Monitors.Keys;
 
@@ -232,8 +236,9 @@ namespace Scaffold.DebugMonitors
                 return;
             }
 
-            // A failed removal is logged but the state is still marked dirty.
-            if (!m_Monitors.Remove(monitorId))
+            // Only the owner's own monitor is removed; a failed removal is logged but the state is
+            // still marked dirty.
+            if (!m_Monitors.TryGetValue(monitorId, out var monitor) || monitor.Owner != owner || !m_Monitors.Remove(monitorId))
             {
                 Log.Error("Monitor not registered: '" + monitorId + "'", this);
             }

@@ -38,7 +38,7 @@ namespace Scaffold.DebugMonitors
         #region Helpers
         private static string GetFps(IDisplayManager displayManager, Config config)
         {
-            return config.Largest($"{displayManager.Fps}");
+            return config.Largest($"{displayManager.Fps:0}");
         }
 
         private static string GetVsync(Config config)

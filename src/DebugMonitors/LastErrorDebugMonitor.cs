@@ -25,6 +25,14 @@ namespace Scaffold.DebugMonitors
             LogEntries.Cleared += LogEntries_Cleared;
         }
 
+        protected override void OnDestroyed()
+        {
+            base.OnDestroyed();
+
+            LogEntries.Added -= LogEntries_Added;
+            LogEntries.Cleared -= LogEntries_Cleared;
+        }
+
         protected override string GetLabel(Config config)
         {
             if (m_Error.HasValue == false)

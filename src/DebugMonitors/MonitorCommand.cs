@@ -157,6 +157,11 @@ namespace Scaffold.DebugMonitors
                 return ShowUsage(console, true);
             }
 
+            if (monitorId == "all")
+            {
+                return ExecuteAll(console, command.GetParameter(0), monitorsManager);
+            }
+
             // Checking the id before acting matters because the manager's setters silently ignore
             // unknown ids.
             if (!monitorsManager.AllMonitorIds.Contains(monitorId))
@@ -189,6 +194,11 @@ namespace Scaffold.DebugMonitors
             {
                 console.Error("Invalid monitorId");
                 return ShowUsage(console, true);
+            }
+
+            if (monitorId == "all")
+            {
+                return ExecuteAll(console, command.GetParameter(0), monitorsManager);
             }
 
             if (!monitorsManager.AllMonitorIds.Contains(monitorId))
@@ -226,6 +236,11 @@ namespace Scaffold.DebugMonitors
                 return ShowUsage(console, true);
             }
 
+            if (monitorId == "all")
+            {
+                return ExecuteAll(console, command.GetParameter(0), monitorsManager);
+            }
+
             if (!monitorsManager.AllMonitorIds.Contains(monitorId))
             {
                 console.Error($"Unknown monitorId: '{monitorId}'");
@@ -250,6 +265,21 @@ namespace Scaffold.DebugMonitors
         /// The page argument is any integer. The function keys only reach pages 0 to 7, so a
         /// monitor moved outside that range is never shown.
         /// </summary>
+        /// <summary>
+        /// Applies on, off or toggle to every registered monitor.
+        /// </summary>
+        static bool ExecuteAll(IConsoleManager console, string subcommand, IDebugMonitorsManager monitorsManager)
+        {
+            foreach (var monitorId in monitorsManager.AllMonitorIds.ToList())
+            {
+                var isEnabled = subcommand == "on" || (subcommand == "toggle" && !monitorsManager.IsMonitorEnabled(monitorId));
+                monitorsManager.SetMonitorEnabled(monitorId, isEnabled);
+                console.Print($"{(isEnabled ? "Enabling" : "Disabling")} debug monitor: '{monitorId}'");
+            }
+
+            return true;
+        }
+
         static bool ExecutePage(IConsoleManager console, Command command, IDebugMonitorsManager monitorsManager)
         {
             if (command.NumParameters != 3)

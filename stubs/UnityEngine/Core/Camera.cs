@@ -17,6 +17,8 @@ namespace UnityEngine
 
         public float depth { get; set; }
 
+        public float fieldOfView { get; set; } = 60f;
+
         /// <summary>
         /// The first enabled camera tagged MainCamera; here the first enabled camera named so.
         /// </summary>

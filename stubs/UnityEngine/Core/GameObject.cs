@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -9,7 +10,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_Components = new List<Component>();
         private bool m_ActiveSelf = true;
-        internal bool m_DontDestroyOnLoad;
+        internal SceneData m_Scene = Player.ActiveScene;
         private bool m_IsDestroying;
 
         public GameObject() : this("New Game Object")
@@ -32,6 +33,8 @@ namespace UnityEngine
         public GameObject gameObject => this;
 
         public Transform transform => (Transform)m_Components[0];
+
+        public Scene scene => new Scene(transform.root.gameObject.m_Scene);
 
         public bool activeSelf => m_ActiveSelf;
 

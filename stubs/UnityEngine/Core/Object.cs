@@ -58,7 +58,7 @@ namespace UnityEngine
             GameObject go = target is Component c ? c.gameObject : target as GameObject;
             if (go != null)
             {
-                go.transform.root.gameObject.m_DontDestroyOnLoad = true;
+                go.transform.root.gameObject.m_Scene = Player.DontDestroyOnLoadScene;
             }
         }
 

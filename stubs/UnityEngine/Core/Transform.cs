@@ -73,10 +73,10 @@ namespace UnityEngine
             var rotation = this.rotation;
             var scale = lossyScale;
             bool wasActive = gameObject.activeInHierarchy;
+            gameObject.m_Scene = root.gameObject.m_Scene;
             m_Parent?.m_Children.Remove(this);
             m_Parent = parent;
             parent?.m_Children.Add(this);
-            Player.OnParentChanged(gameObject);
             if (worldPositionStays)
             {
                 this.position = position;
