@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Scaffold;
+using Scaffold.Achievements;
 using Scaffold.Console;
+using Scaffold.Localisation;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -71,6 +73,41 @@ namespace Scaffold.Example
             view.SetActive(true);
 
             CreateDebugMonitors(globals);
+            CreateAchievementsAndLocalisation(globals);
+        }
+
+        /// <summary>
+        /// Achievements kept by the generic platform manager, localisation from the database in
+        /// Resources, their monitors on page 3 (F4), and a localised title printed as it changes.
+        /// </summary>
+        private static void CreateAchievementsAndLocalisation(GameObject globals)
+        {
+            var managers = new GameObject("AchievementsAndLocalisation");
+            managers.SetActive(false);
+            managers.transform.SetParent(globals.transform);
+            AddInternal(managers, "Scaffold.Achievements.GenericPlatformManager");
+            var list = ScriptableObject.CreateInstance<AchievementList>();
+            var achievements = new List<Achievement>();
+            foreach (var id in new[] { "first_steps", "explorer" })
+            {
+                achievements.Add(ScriptableObject.CreateInstance<Achievement>());
+                achievements[achievements.Count - 1].name = id;
+            }
+            Player.SetField(list, "m_Achievements", achievements);
+            Player.SetField(managers.AddComponent<AchievementsManager>(), "m_Achievements", list);
+            Player.SetField(AddInternal(managers, "Scaffold.Localisation.LocalisationManager"), "m_Database", Resources.Load<LocalisationDatabase>("Localisation/Database"));
+            foreach (var (type, location) in new[] { ("DebugMonitors.AchievementsDebugMonitor", 0), ("Localisation.LocalisationDebugMonitor", 1) })
+            {
+                var monitor = AddInternal(managers, "Scaffold." + type);
+                Player.SetField(monitor, "m_PageId", 3);
+                Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
+            }
+            managers.SetActive(true);
+
+            var title = Child(globals, "Title", typeof(TextMeshProUGUI), typeof(LocalisedText));
+            Player.SetField(title.GetComponent<LocalisedText>(), "m_ID", "menu.title");
+            title.GetComponent<LocalisedText>().SetTag("{name}", Application.productName);
+            ms_Printed.Add(("[Title] ", title.GetComponent<TMP_Text>(), string.Empty));
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace Scaffold.Achievements
 
 		// public methods ------------------------------------
 		
-		public Achievement GetById(string achievementId)		{ return m_Achievements.FirstOrDefault(a => a.Id == achievementId); }
+		public Achievement GetById(string achievementId)		{ return m_Achievements.FirstOrDefault(a => a.Ref()?.Id == achievementId); }
 		
 		// serialized fields -----------------------------------
 

@@ -73,7 +73,7 @@ namespace Scaffold.Achievements
 			
 			// Set the platform achievement state
 			IPlatformManager platformManager = m_PlatformManager.Ref;
-			if (platformManager?.SetAchievementCompleted(achievement.Id, isCompleted) == false)
+			if (platformManager?.SetAchievementCompleted(achievement.Id, isCompleted) != true)
 			{
 				#if SCAFFOLD_LOG_ERROR
 					Log.Error($"Error setting achievement state: id={achievement.Id} | isCompleted={isCompleted}");

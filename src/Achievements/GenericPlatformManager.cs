@@ -55,8 +55,7 @@ namespace Scaffold.Achievements
 			string json = Serialisation.ToJson(new AchievementsState { Completed = m_CompletedAchievementIDs.ToList() });
 			json = CompressionHelper.CompressString(json);
 			
-			FileSystem.WriteTextFile(GetFilename(), json);
-			return true;
+			return FileSystem.WriteTextFile(GetFilename(), json);
 		}
 		
 		// private methods ---------------------------------
@@ -65,12 +64,15 @@ namespace Scaffold.Achievements
 		{
 			string filename = GetFilename();
 
-			// Load the file
-			if (FileSystem.FileExists(filename) == false							||
-				FileSystem.ReadTextFile(filename, out string json) == false)
+			// Load the file; a first run has none yet, so nothing is completed
+			if (FileSystem.FileExists(filename) == false)
 			{
-				// A missing or unreadable file leaves AreAchievementsLoaded false and the set
-				// empty.
+				m_AreAchievementsLoaded = true;
+				return;
+			}
+			if (FileSystem.ReadTextFile(filename, out string json) == false)
+			{
+				// An unreadable file leaves AreAchievementsLoaded false and the set empty.
 				return;
 			}
 			

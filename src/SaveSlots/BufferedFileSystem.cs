@@ -106,10 +106,9 @@ namespace Scaffold.SaveSlots
 		{
 			if (HasChanges)
 			{
-				// Cleared before writing, so a failed write still leaves HasChanges false and a
-				// later Commit will not retry.
-				HasChanges = false;
-				return WriteToPhysical();
+				// Cleared only once the write succeeded, so a later Commit retries a failed one.
+				HasChanges = !WriteToPhysical();
+				return !HasChanges;
 			}
 
 			return true;
@@ -263,8 +262,7 @@ namespace Scaffold.SaveSlots
 				if (json != null)
 				{
 					json = CompressionHelper.CompressString(json);
-					FileSystem.WriteTextFile(Path, json);
-					return true;
+					return FileSystem.WriteTextFile(Path, json);
 				}
 			}
 			catch (Exception e)

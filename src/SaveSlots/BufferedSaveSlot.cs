@@ -43,9 +43,13 @@ namespace Scaffold.SaveSlots
         protected override void Erase_Internal()
         {
             // Both the metadata file and the container file are deleted, so the slot reads as
-            // empty until data is set or it is loaded again.
+            // empty until data is set or it is loaded again; an open slot gets an empty container.
             DeleteMetadata();
             DeleteFileSystem();
+            if (IsLoaded)
+            {
+                LoadFileSystem();
+            }
 
             HasChanges = false;
 
@@ -162,7 +166,11 @@ namespace Scaffold.SaveSlots
                 return false;
             }
 
-            SaveMetadata();
+            if (!SaveMetadata())
+            {
+                Log.Error("Commit: failed to save the metadata.");
+                return false;
+            }
 
             HasChanges = false;
 
@@ -211,13 +219,13 @@ namespace Scaffold.SaveSlots
             }
             if (!IsLoaded)
             {
-                Log.Error("WriteFile: Slot is not loaded.");
+                Log.Error("ReadFile: Slot is not loaded.");
                 data = null;
                 return false;
             }
             if (m_Files == null)
             {
-                Log.Error("WriteFile: File system does not exist.");
+                Log.Error("ReadFile: File system does not exist.");
                 data = null;
                 return false;
             }
@@ -299,16 +307,16 @@ namespace Scaffold.SaveSlots
             }
         }
 
-        private void SaveMetadata()
+        private bool SaveMetadata()
         {
             if (m_Metadata == null)
             {
-                return;
+                return true;
             }
 
             string fullFilename = GetMetadataFilename();
             string json = m_Metadata.ToJson();
-            Platform.FileSystem.WriteTextFile(fullFilename, json);
+            return Platform.FileSystem.WriteTextFile(fullFilename, json);
         }
 
         private string GetFileSystemFilename()

@@ -54,7 +54,7 @@ namespace Scaffold.SaveSlots
 				// Count walks the whole file list on every label refresh.
 				var fileCount = saveSlots.Filenames.Count();
 				m_Output.AppendLine(fileCount == 0 ? config.Error("No files") : $"{fileCount} file(s)");
-				m_Output.AppendLine(config.Bold($"Metadata: {saveSlots.GetTimestamp(slotId)}"));
+				m_Output.AppendLine(config.Bold("Metadata:"));
 				m_Output.Append(saveSlots.GetMetadata(slotId));
 			}
 			else

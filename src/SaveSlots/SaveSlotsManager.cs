@@ -145,13 +145,11 @@ namespace Scaffold.SaveSlots
                 return false;
             }
 
-            // Erase also raises the slot's Erased event, so listeners get SlotDeleted and Changed
-            // before the SlotCreated and Changed raised below.
+            // SetData raises Changed and SlotChanged through the slot; SlotCreated follows.
             slot.Erase();
             slot.SetData( null );
 
             SlotCreated?.Invoke( slotId );
-            Changed?.Invoke();
             return true;
         }
 
@@ -448,7 +446,6 @@ namespace Scaffold.SaveSlots
         {
             var slot = new BufferedSaveSlot( GetBaseFilename( slotId ) );
             slot.Changed      += () => Slot_Changed( slotId );
-            slot.Erased       += () => Slot_Erased( slotId );
             slot.FileCreated  += ( f ) => Slot_FileCreated( slotId , f );
             slot.FileModified += ( f ) => Slot_FileModified( slotId , f );
             slot.FilesDeleted += ( f ) => Slot_FilesDeleted( slotId , f );
@@ -459,15 +456,6 @@ namespace Scaffold.SaveSlots
         {
             Changed?.Invoke();
             SlotChanged?.Invoke( slotId );
-        }
-
-        /// <summary>
-        /// An erased slot is reported as SlotDeleted even when the erase came from NewSlot.
-        /// </summary>
-        void Slot_Erased( int slotId )
-        {
-            Changed?.Invoke();
-            SlotDeleted?.Invoke( slotId );
         }
 
         void Slot_FileCreated( int slotId , string filename )

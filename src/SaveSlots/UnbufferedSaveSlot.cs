@@ -172,7 +172,7 @@ namespace Scaffold.SaveSlots
             }
             if (!IsLoaded)
             {
-                Log.Error("WriteFile: Slot is not loaded.");
+                Log.Error("ReadFile: Slot is not loaded.");
                 data = null;
                 return false;
             }

@@ -13,7 +13,9 @@ namespace UnityEngine
     {
         /// <summary>
         /// A ScriptableObject loads from "path.json", whose object holds its serialised fields by
-        /// name; a TextAsset from the file with any other extension. Null when there is none.
+        /// name (a field referring to another asset holds that asset's path; "m_Script" names the
+        /// asset's class when the requested type is a base class); a TextAsset from the file with
+        /// any other extension. Null when there is none.
         /// </summary>
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
@@ -31,10 +33,14 @@ namespace UnityEngine
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type) && file.EndsWith(".json"))
             {
-                var asset = ScriptableObject.CreateInstance(type);
-                JsonConvert.PopulateObject(File.ReadAllText(file), asset, Settings);
-                asset.name = Path.GetFileName(path);
-                return asset;
+                var json = File.ReadAllText(file);
+                var script = (string)Newtonsoft.Json.Linq.JObject.Parse(json)["m_Script"];
+                var assetType = script == null ? type : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(script)).First(t => t != null);
+                return ScriptableObject.CreateInstance(assetType, asset =>
+                {
+                    JsonConvert.PopulateObject(json, asset, Settings);
+                    asset.name = Path.GetFileName(path);
+                });
             }
             if (type.IsAssignableFrom(typeof(TextAsset)))
             {
@@ -58,7 +64,21 @@ namespace UnityEngine
         /// <summary>
         /// Reads and writes the fields the engine serialises: public or [SerializeField], not [NonSerialized].
         /// </summary>
-        public static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { ContractResolver = new SerialisedFieldsResolver() };
+        public static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { ContractResolver = new SerialisedFieldsResolver(), Converters = { new AssetReferenceConverter() } };
+
+        /// <summary>
+        /// Reads a field referring to an asset from that asset's path, loading it.
+        /// </summary>
+        private sealed class AssetReferenceConverter : JsonConverter
+        {
+            public override bool CanWrite => false;
+
+            public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType);
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) => reader.Value is string path ? Load(path, objectType) : null;
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+        }
 
         private sealed class SerialisedFieldsResolver : DefaultContractResolver
         {

@@ -7,10 +7,17 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 
-        public static ScriptableObject CreateInstance(Type type)
+        public static ScriptableObject CreateInstance(Type type) => CreateInstance(type, null);
+
+        /// <summary>
+        /// A loaded asset gets its serialised fields before Awake and OnEnable, as the engine's
+        /// loader does.
+        /// </summary>
+        internal static ScriptableObject CreateInstance(Type type, Action<ScriptableObject> load)
         {
             var asset = (ScriptableObject)Player.Create(type);
             asset.name = string.Empty;
+            load?.Invoke(asset);
             Player.Register(asset);
             Player.Call(asset, "Awake");
             Player.Call(asset, "OnEnable");

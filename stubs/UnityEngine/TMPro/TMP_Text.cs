@@ -7,6 +7,10 @@ namespace TMPro
     {
         [UnityEngine.SerializeField] private string m_Text = string.Empty;
 
+        public TMP_FontAsset font { get; set; }
+
+        public UnityEngine.Material fontSharedMaterial { get; set; }
+
         /// <summary>
         /// The text shown; null reads back as empty.
         /// </summary>

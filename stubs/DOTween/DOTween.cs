@@ -1,0 +1,58 @@
+// Stand-in for DOTween (Demigiant), not DOTween: the tween factory and the driver that steps the
+// live tweens once a frame, on scaled or unscaled time.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public static class DOTween
+    {
+        private static readonly List<Tween> ms_Tweens = new List<Tween>();
+        private static DOTweenComponent ms_Driver;
+
+        /// <summary>
+        /// Tweens a float from the getter's value when the tween starts (after its delay) to endValue.
+        /// </summary>
+        public static TweenerCore<float> To(Core.DOGetter<float> getter, Core.DOSetter<float> setter, float endValue, float duration)
+        {
+            return Add(new TweenerCore<float>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
+        }
+
+        /// <summary>
+        /// Hands a new tween to the driver, which the first tween of a player run creates.
+        /// </summary>
+        internal static T Add<T>(T tween) where T : Tween
+        {
+            if (ms_Driver == null)
+            {
+                var go = new GameObject("[DOTween]");
+                Object.DontDestroyOnLoad(go);
+                ms_Driver = go.AddComponent<DOTweenComponent>();
+                ms_Tweens.Clear();
+            }
+            ms_Tweens.Add(tween);
+            return tween;
+        }
+
+        /// <summary>
+        /// Steps the tweens live at the start of the frame in creation order, then drops the
+        /// finished and killed ones.
+        /// </summary>
+        internal static void Update()
+        {
+            foreach (var tween in ms_Tweens.ToArray())
+            {
+                tween.Step(tween.m_IsIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
+            }
+            ms_Tweens.RemoveAll(t => !t.m_IsActive);
+        }
+    }
+
+    /// <summary>
+    /// The driver's hidden behaviour, as DOTween's own.
+    /// </summary>
+    internal sealed class DOTweenComponent : MonoBehaviour
+    {
+        private void Update() => DOTween.Update();
+    }
+}
