@@ -53,6 +53,7 @@ namespace Scaffold.Example
             Child(globals, "CVarManager", typeof(CVarManager));
             Child(globals, "ConsoleManager", typeof(ConsoleManager));
             Child(globals, "SettingsManager", typeof(SettingsManager));
+            AddInternal(Child(globals, "SaveSlotsManager"), "Scaffold.SaveSlots.SaveSlotsManager");
 
             var canvas = Child(globals, "ConsoleCanvas", typeof(Canvas));
             var panel = Child(canvas, "Panel");

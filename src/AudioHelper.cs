@@ -2,9 +2,6 @@ using Scaffold;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityExtensions;
-using UnityExtensions.HUD;
-using UnityExtensions.Singletons;
 
 namespace Scaffold
 {

@@ -122,9 +122,8 @@ namespace Scaffold.Audio
 					if (i < m_Current.Count)
 					{
 						local.gameObject.SetActive(true);
-						// Sets the local values from the world pose of the virtual listener, so
-						// these only match when the parent sits at the origin.
-						local.transform.SetLocalPositionAndRotation(actual.Ref()?.transform.position ?? Vector3.zero, actual.Ref()?.transform.rotation ?? Quaternion.identity);
+						// Takes the world pose of the virtual listener.
+						local.transform.SetPositionAndRotation(actual.Ref()?.transform.position ?? Vector3.zero, actual.Ref()?.transform.rotation ?? Quaternion.identity);
 					}
 					else
 					{

@@ -49,14 +49,19 @@ namespace Scaffold.Audio
             AudioSource introSource = sources[0];
             AudioSource bodySource = sources[1];
 
-            introSource.clip = m_IntroClip;
-            introSource.volume = Volume;
-            introSource.loop = false;
-            bodySource.clip = m_BodyClip;
-            bodySource.volume = Volume;
-            bodySource.loop = m_Loop;
+            if (introSource != null)
+            {
+                introSource.clip = m_IntroClip;
+                introSource.volume = Volume;
+                introSource.loop = false;
+            }
+            if (bodySource != null)
+            {
+                bodySource.clip = m_BodyClip;
+                bodySource.volume = Volume;
+                bodySource.loop = m_Loop;
+            }
 
-            // Sources are dereferenced above, so a null one already fails before this check.
             if (introSource != null && bodySource != null)
             {
                 // Use dspTime since we control it!

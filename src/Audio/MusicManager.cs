@@ -145,6 +145,7 @@ namespace Scaffold.Audio
             track = m_CurrentTrack;
             info = new VoiceInfo()
             {
+                Id = voiceId,
                 Source = m_Voices[voiceId],
                 StartedAt = m_StartedAt,
             };

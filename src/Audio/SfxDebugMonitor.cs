@@ -28,9 +28,8 @@ namespace Scaffold.Audio
 
                 foreach (var voiceId in sfxMgr.AllVoiceIds)
                 {
-                    // The result is ignored, so every listed id is assumed to have details with a
-                    // clip and source.
-                    sfxMgr.TryGetVoiceDetails(voiceId, out var sfx, out var info);
+                    // A voice whose source is gone has no details and is skipped.
+                    if (!sfxMgr.TryGetVoiceDetails(voiceId, out var sfx, out var info)) continue;
 
                     m_Output.Append($"{voiceId}: ");
                     m_Output.Append(config.Bold(sfx?.name ?? ""));

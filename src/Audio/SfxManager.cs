@@ -64,6 +64,17 @@ namespace Scaffold.Audio
         private void OnDestroy() { Services.Unregister<ISfxManager>(this); }
 
         /// <summary>
+        /// Keeps each voice that has a target at the target's position.
+        /// </summary>
+        private void LateUpdate()
+        {
+            foreach (Voice voice in m_Voices.Values)
+            {
+                if (voice.Target != null && voice.Source != null) voice.Source.transform.position = voice.Target.transform.position;
+            }
+        }
+
+        /// <summary>
         /// Returns a voice ID, or 0 when the effect is null, its voice limit is reached, no source
         /// is free or no clip could be picked.
         /// </summary>
@@ -90,7 +101,7 @@ namespace Scaffold.Audio
                     SoundEffect.EffectTypes.Dialogue => m_AudioManager.Ref?.DialogueMixer,
                     SoundEffect.EffectTypes.UI => m_AudioManager.Ref?.UIMixer,
                     _ => m_AudioManager.Ref?.SfxMixer,
-                };
+                } as Mixer;
                 // A null mixer, or a missing audio manager, leaves the source with no mixer group,
                 // so it plays to the default output.
                 src.outputAudioMixerGroup = mixer.Ref()?.MixerGroup;
@@ -99,13 +110,14 @@ namespace Scaffold.Audio
                 src.volume = fadeInDuration > 0f ? 0f : volume;
                 src.pitch = pitch;
                 src.loop = effect.Loop;
-                // With no target the source plays at the world origin.
+                // With no target the source plays at the world origin; with one, LateUpdate keeps
+                // it there.
                 src.transform.position = target.Ref()?.transform.position ?? Vector3.zero;
                 src.spatialize = effect.Spatial;
                 src.spatialBlend = effect.Spatial ? 1f : 0f;
 
                 // Track the voice
-                Voice voice = new Voice() { ID = voiceID, Source = src, Effect = effect, Clip = clip, Volume = volume, Pitch = pitch, StartedAt = Time.time };
+                Voice voice = new Voice() { ID = voiceID, Source = src, Effect = effect, Target = target, Clip = clip, Volume = volume, Pitch = pitch, StartedAt = Time.time };
                 // Tracked before Play so the fade-in tween can already read and write this voice's
                 // volume.
                 m_Voices[voiceID] = voice;
@@ -118,9 +130,8 @@ namespace Scaffold.Audio
                 if (fadeInDuration > 0f)
                 {
                     // The tween works in the 0..1 range that GetVolume and SetVolume use, scaled
-                    // by the voice's volume; with a picked volume of 0.8 the target of 0.8 ends at
-                    // a source volume of 0.64.
-                    DOTween.To(() => GetVolume(voiceID), v => SetVolume(voiceID, v), volume, fadeInDuration)
+                    // by the voice's volume, so it ends at the picked volume.
+                    DOTween.To(() => GetVolume(voiceID), v => SetVolume(voiceID, v), 1f, fadeInDuration)
                         .SetDelay(delay);
                 }
 
@@ -134,17 +145,18 @@ namespace Scaffold.Audio
         /// Returns true if the ID is tracked even if its source is gone; the voice stays tracked
         /// until the watchdog sees the source stopped.
         /// </summary>
-        public bool Stop(int voiceId, float fadeOutDuration, float delay)
+        public bool Stop(int voiceId, float delay, float fadeOutDuration)
         {
             if (m_Voices.TryGetValue(voiceId, out Voice voice))
             {
                 // Stop immediately or...
                 AudioSource source = voice.Source;
-                if (fadeOutDuration <= 0f) source.Ref()?.Stop();
+                if (fadeOutDuration <= 0f && delay <= 0f) source.Ref()?.Stop();
                 else
                 {
-                    // Fade it out / Stop when ready
+                    // Fade it out after the delay / Stop when ready
                     DOTween.To(() => GetVolume(voiceId), v => SetVolume(voiceId, v), 0f, fadeOutDuration)
+                        .SetDelay(delay)
                         .OnComplete(() => source.Ref()?.Stop());
                 }
                 return true;
@@ -200,7 +212,7 @@ namespace Scaffold.Audio
             if (m_Voices.TryGetValue(voiceId, out Voice voice) && voice.Source != null)
             {
                 effect = voice.Effect;
-                info = new VoiceInfo() { Source = voice.Source, StartedAt = voice.StartedAt };
+                info = new VoiceInfo() { Id = voiceId, Source = voice.Source, StartedAt = voice.StartedAt };
                 return true;
             }
 
@@ -300,6 +312,7 @@ namespace Scaffold.Audio
             public int ID { get; set; }
             public AudioSource Source { get; set; }
             public SoundEffect Effect { get; set; }
+            public GameObject Target { get; set; }
             public AudioClip Clip { get; set; }
             public float Volume { get; set; }
             public float Pitch { get; set; }

@@ -90,8 +90,9 @@ namespace Scaffold.Findables
                 {
                     var go = findableManager.GetGameObject(itemId);
                     output.Append("  - ");
-                    // Green marks an active object and red an inactive one, judged by activeSelf.
-                    output.Append(go.activeSelf ? formatter.Green(itemId) : formatter.Red(itemId));
+                    // Green marks an active object and red an inactive or destroyed one, judged by
+                    // activeSelf.
+                    output.Append(go != null && go.activeSelf ? formatter.Green(itemId) : formatter.Red(itemId));
                     output.AppendLine();
                 }
 
@@ -383,9 +384,9 @@ namespace Scaffold.Findables
                 return;
             }
 
-            // Removal goes by Id, so an Id changed since registration leaves the old key behind
-            // and logs this error.
-            if (!m_Objects.Remove(findable.Id))
+            // Removal goes by Id and only for the instance registered under it, so an Id changed
+            // since registration leaves the old key behind and logs this error.
+            if (!m_Objects.TryGetValue(findable.Id, out var registered) || !ReferenceEquals(registered, findable) || !m_Objects.Remove(findable.Id))
             {
                 Log.Error($"Unregistered findable that wasn't registered: '<b>{findable.Id}</b>'.", findable);
             }

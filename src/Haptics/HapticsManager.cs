@@ -1,5 +1,4 @@
 using Scaffold.Console;
-using Scaffold.Events;
 using Scaffold.Input;
 using Scaffold.Scenes;
 using UnityEngine;
@@ -214,8 +213,7 @@ namespace Scaffold.Haptics
                     () => IsEnabled,
                     isEnabled => IsEnabled = isEnabled));
 
-                // Uses the same description text as the enable CVar.
-                cvarManager.Register(new FloatCVar("input_haptics_intensity", this, "Haptics enabled",
+                cvarManager.Register(new FloatCVar("input_haptics_intensity", this, "Haptics intensity",
                     () => Intensity,
                     intensity => Intensity = intensity));
             }

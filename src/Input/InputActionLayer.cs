@@ -19,10 +19,10 @@ namespace Scaffold.Input
         public bool IsGlobal => m_IsGlobal;
 
         /// <summary>
-        /// Resolves each stored reference to its map on every enumeration, so entries whose
-        /// reference cannot be resolved may yield null.
+        /// Resolves each stored reference to its map on every enumeration, skipping entries whose
+        /// reference cannot be resolved.
         /// </summary>
-        public IEnumerable<InputActionMap> ActionMaps => m_ActionMaps.Select(a => a.ActionMap);
+        public IEnumerable<InputActionMap> ActionMaps => m_ActionMaps.Select(a => a.ActionMap).Where(m => m != null);
 
         [SerializeField] private List<InputActionMapRef> m_ActionMaps = new List<InputActionMapRef>();
     }

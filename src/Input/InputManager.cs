@@ -5,7 +5,6 @@ using Scaffold.Console;
 using Scaffold.Scenes;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.InputSystem.Users;
 using UnityEngine.InputSystem.Utilities;
 using static Scaffold.Console.IConsoleManager;
 using HotSpot = UnityEngine.Vector2;
@@ -152,11 +151,7 @@ namespace Scaffold.Input
                     var info = m_Settings.GetSchemeInfo(scheme);
 
                     if (info.m_InputAction.Action != null)
-                    {
-                        info.m_InputAction.Action.started   -= SchemeAction_Started;
                         info.m_InputAction.Action.performed -= SchemeAction_Performed;
-                        info.m_InputAction.Action.canceled  -= SchemeAction_Canceled;
-                    }
                 }
             }
             Application .focusChanged       -= Application_FocusChanged;
@@ -778,35 +773,11 @@ namespace Scaffold.Input
                 SetDirty();
         }
 
-        void InputUser_OnChange(InputUser user, InputUserChange change, InputDevice device)
-        {
-        }
-
-        void InputUser_OnUnpairedDeviceUsed(InputControl control, UnityEngine.InputSystem.LowLevel.InputEventPtr eventPtr)
-        {
-        }
-
         void InputSystem_OnActionChange(object obj, InputActionChange change)
         {
             // This fires on any action change, including enable and disable changes caused by this
             // manager, so it does not strictly mean the player gave input.
             m_LastInputTime = Time.unscaledTime;
-        }
-
-        void InputSystem_OnDeviceChange(InputDevice device, InputDeviceChange change)
-        {
-        }
-
-        void InputSystem_OnLayoutChange(string name, InputControlLayoutChange change)
-        {
-        }
-
-        void InputSystem_OnSettingsChange()
-        {
-        }
-
-        void SchemeAction_Started(InputAction.CallbackContext context)
-        {
         }
 
         void SchemeAction_Performed(InputAction.CallbackContext context)
@@ -820,11 +791,6 @@ namespace Scaffold.Input
             {
                 SetScheme(scheme);
             }
-        }
-
-        void SchemeAction_Canceled(InputAction.CallbackContext context)
-        {
-
         }
 
         /// <summary>
@@ -934,7 +900,7 @@ namespace Scaffold.Input
             {
                 var schemeInfo = m_Settings.GetSchemeInfo(m_CurrentScheme);
                 var inputScheme = schemeInfo.m_InputScheme;
-                return InputBinding.MaskByGroup(inputScheme.Scheme.name);
+                return InputBinding.MaskByGroup(inputScheme.Scheme.bindingGroup);
             }
         }
 
@@ -1086,7 +1052,7 @@ namespace Scaffold.Input
 
             m_RebindOperation?.Dispose();
             m_RebindOperation   = null;
-            m_RebindOperation   = null;
+            m_RebindAction      = default;
 
             
             RebindComplete?.Invoke(rebindAction);

@@ -52,7 +52,7 @@ namespace Scaffold.Input
         public IEnumerable<InputActionMap> GetSchemeActionMaps() => Schemes.Select(s =>
         {
             var schemeInfo = GetSchemeInfo(s);
-            return schemeInfo.m_InputAction.Action.actionMap;
+            return schemeInfo.m_InputAction.Action?.actionMap;
         }).Where(a => a != null).Distinct();
 
         /// <summary>

@@ -190,7 +190,7 @@ namespace Scaffold.InputUI
             if (m_Action.Action != null && m_InputManager.Ref != null)
             {
                 m_BindingInfo = m_InputManager.Ref.GetBindingInfo(m_Action, m_PartId);
-                m_UIBindingInfo = m_InputUIManager.Ref.GetUIBindingInfo(m_Action, m_BindingInfo, m_ThemeId);
+                m_UIBindingInfo = m_InputUIManager.Ref?.GetUIBindingInfo(m_Action, m_BindingInfo, m_ThemeId);
                 // An empty or null label shows the action's own name.
                 string label = (string.IsNullOrEmpty(m_Label) ? m_Action.Name : m_Label);
                 m_LabelText.Ref()?.SetText(label);

@@ -45,6 +45,7 @@ namespace Scaffold.InputUI
         protected override void OnDestroyed()
         {
             base.OnDestroyed();
+            m_Part.Parent?.Action.UnregisterListeners(Action_Started, Action_Performed, Action_Cancelled);
             var bindingIcon = m_BindingIcon?.Ref();
             if (bindingIcon == null)
                 return;

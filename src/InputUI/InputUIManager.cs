@@ -130,7 +130,7 @@ namespace Scaffold.InputUI
                 // Parts with no device or path are skipped, so they add no UI part at all.
                 if (gamepadIcons != null && !string.IsNullOrEmpty(bindingPart.Device) && !string.IsNullOrEmpty(bindingPart.Path) && InputSystem.IsFirstLayoutBasedOnSecond(bindingPart.Device, "Gamepad"))
                 {
-                    Sprite icon = gamepadIcons.Ref()?.GetBindingIcon(bindingPart.Path);
+                    Sprite icon = gamepadIcons.Ref()?.GetBindingIcon(bindingPart.Path, false);
                     Sprite performingIcon = gamepadIcons.Ref()?.GetBindingIcon(bindingPart.Path, true);
                     Sprite overlayIcon = gamepadIcons.GetBindingOverlayIcon(bindingPart.Path);
 
@@ -139,7 +139,7 @@ namespace Scaffold.InputUI
 
                 if (keyboardIcons != null && !string.IsNullOrEmpty(bindingPart.Device) && !string.IsNullOrEmpty(bindingPart.Path) && InputSystem.IsFirstLayoutBasedOnSecond(bindingPart.Device, "Keyboard"))
                 {
-                    Sprite icon = keyboardIcons.GetBindingIcon(bindingPart.Path);
+                    Sprite icon = keyboardIcons.GetBindingIcon(bindingPart.Path, false);
                     Sprite performingIcon = keyboardIcons.GetBindingIcon(bindingPart.Path, true);
                     Sprite overlayIcon = keyboardIcons.GetBindingOverlayIcon(bindingPart.Path);
 
@@ -148,7 +148,7 @@ namespace Scaffold.InputUI
 
                 if (mouseIcons != null && !string.IsNullOrEmpty(bindingPart.Device) && !string.IsNullOrEmpty(bindingPart.Path) && InputSystem.IsFirstLayoutBasedOnSecond(bindingPart.Device, "Mouse"))
                 {
-                    Sprite icon = mouseIcons.GetBindingIcon(bindingPart.Path);
+                    Sprite icon = mouseIcons.GetBindingIcon(bindingPart.Path, false);
                     Sprite performingIcon = mouseIcons.GetBindingIcon(bindingPart.Path, true);
                     Sprite overlayIcon = mouseIcons.GetBindingOverlayIcon(bindingPart.Path);
 

@@ -439,37 +439,19 @@ namespace Scaffold.SaveSlots
         }
 
         /// <summary>
-        /// Each handler captures the slot ID, so slot events reach manager events with the right ID
-        /// without the slot knowing its own index.
+        /// The handler captures the slot ID, so slot events reach manager events with the right ID
+        /// without the slot knowing its own index. A slot raises Changed after each file event too.
         /// </summary>
         BaseSaveSlot CreateSlot( int slotId )
         {
             var slot = new BufferedSaveSlot( GetBaseFilename( slotId ) );
             slot.Changed      += () => Slot_Changed( slotId );
-            slot.FileCreated  += ( f ) => Slot_FileCreated( slotId , f );
-            slot.FileModified += ( f ) => Slot_FileModified( slotId , f );
-            slot.FilesDeleted += ( f ) => Slot_FilesDeleted( slotId , f );
             return slot;
         }
 
         void Slot_Changed( int slotId )
         {
             Changed?.Invoke();
-            SlotChanged?.Invoke( slotId );
-        }
-
-        void Slot_FileCreated( int slotId , string filename )
-        {
-            SlotChanged?.Invoke( slotId );
-        }
-
-        void Slot_FileModified( int slotId , string filename )
-        {
-            SlotChanged?.Invoke( slotId );
-        }
-
-        void Slot_FilesDeleted( int slotId , IEnumerable<string> filenames )
-        {
             SlotChanged?.Invoke( slotId );
         }
 

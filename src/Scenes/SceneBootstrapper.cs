@@ -71,7 +71,7 @@ namespace Scaffold.Scenes
 			// bootstrapped.
 			if (m_IsRunning && m_UnloadScene)
 			{
-				SceneManager.UnloadSceneAsync(gameObject.scene);
+				UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(gameObject.scene);
 			}
 		}
 	}

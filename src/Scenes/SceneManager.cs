@@ -176,6 +176,7 @@ namespace Scaffold.Scenes
                 m_LoadedScenes.Add(scene);
             }
 
+            m_Context = context;
             return true;
         }
 
@@ -232,9 +233,9 @@ namespace Scaffold.Scenes
 
             // Collect loaded scenes
             m_GlobalScenes.Clear();
-            m_GlobalScenes.UnionWith(globalScenes);
+            m_GlobalScenes.UnionWith(globalScenes.Where(s => s.IsAllowed));
             m_LoadedScenes.Clear();
-            m_LoadedScenes.UnionWith(nonGlobalScenes);
+            m_LoadedScenes.UnionWith(nonGlobalScenes.Where(s => s.IsAllowed));
 
             // Wait until scenes are actually loaded, so we can manipulate them
             yield return null;
@@ -540,7 +541,7 @@ namespace Scaffold.Scenes
 
                 // Normalise to operation count, so we can map to 0-1
                 float normalisedProgress = Mathf.InverseLerp(0f, operations.Count * 0.9f, totalProgress);
-                Progress?.Invoke(new SceneTransitionProgress(normalisedProgress, 0f));
+                Progress?.Invoke(new SceneTransitionProgress(normalisedProgress, 0f, StatusInfo));
 
                 // Break if complete, otherwise check next frame
                 if (isComplete)
@@ -565,8 +566,7 @@ namespace Scaffold.Scenes
             void OnCompleted(Operation operation)
             {
                 Scene scene = USceneManager.GetSceneByPath(operation.Scene.Path);
-                // The active scene is matched by scene name against SceneID, not by path.
-                if (activeScene != null && activeScene.SceneID == scene.name)
+                if (activeScene != null && activeScene.Path == scene.path)
                 {
                     USceneManager.SetActiveScene(scene);
                 }
@@ -616,7 +616,7 @@ namespace Scaffold.Scenes
 
                 // Normalise to operation count, so we can map to 0-1
                 float normalisedProgress = Mathf.InverseLerp(0f, operations.Count, completedOps);
-                Progress?.Invoke(new SceneTransitionProgress(1f, normalisedProgress));
+                Progress?.Invoke(new SceneTransitionProgress(1f, normalisedProgress, StatusInfo));
 
                 // Break if complete, otherwise check next frame
                 if (isComplete)

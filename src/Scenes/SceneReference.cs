@@ -46,7 +46,7 @@ namespace Scaffold.Scenes
         /// Looked up on every access. A scene that is not currently loaded yields an invalid Scene,
         /// so IsLoaded is false.
         /// </summary>
-        public Scene Scene => SceneManager.GetSceneByPath(Path);
+        public Scene Scene => UnityEngine.SceneManagement.SceneManager.GetSceneByPath(Path);
 
         public bool IsLoaded => Scene.isLoaded;
         
@@ -69,14 +69,19 @@ namespace Scaffold.Scenes
                 if (m_AllowedPlatforms.HasFlag(PlatformFlags.All))
                     return true;
 
-                // Only the Windows editor is matched here, so any other platform is allowed only
-                // through All.
-                switch (Application.platform)
+                return VersionManager.PlatformType switch
                 {
-                    case RuntimePlatform.WindowsEditor when m_AllowedPlatforms.HasFlag(PlatformFlags.Windows): return true;
-                    default:
-                        return false;
-                }
+                    PlatformTypes.Unknown => m_AllowedPlatforms.HasFlag(PlatformFlags.Unknown),
+                    PlatformTypes.Windows => m_AllowedPlatforms.HasFlag(PlatformFlags.Windows),
+                    PlatformTypes.MacOS => m_AllowedPlatforms.HasFlag(PlatformFlags.MacOS),
+                    PlatformTypes.Linux => m_AllowedPlatforms.HasFlag(PlatformFlags.Linux),
+                    PlatformTypes.iOS => m_AllowedPlatforms.HasFlag(PlatformFlags.iOS),
+                    PlatformTypes.Android => m_AllowedPlatforms.HasFlag(PlatformFlags.Android),
+                    PlatformTypes.Switch => m_AllowedPlatforms.HasFlag(PlatformFlags.Switch),
+                    PlatformTypes.Xbox => m_AllowedPlatforms.HasFlag(PlatformFlags.Xbox),
+                    PlatformTypes.Playstation => m_AllowedPlatforms.HasFlag(PlatformFlags.Playstation),
+                    _ => false
+                };
             }
         }
 
@@ -143,6 +148,7 @@ namespace Scaffold.Scenes
                     VendorTypes.NintendoEShop => m_AllowedVendors.HasFlag(VendorFlags.NintendoEShop),
                     VendorTypes.MicrosoftStore => m_AllowedVendors.HasFlag(VendorFlags.MicrosoftStore),
                     VendorTypes.PlaystationStore => m_AllowedVendors.HasFlag(VendorFlags.PlaystationStore),
+                    VendorTypes.AppleGameCenter => m_AllowedVendors.HasFlag(VendorFlags.AppleGameCenter),
                     VendorTypes.AppleArcade => m_AllowedVendors.HasFlag(VendorFlags.AppleArcade),
                     VendorTypes.GooglePlayStore => m_AllowedVendors.HasFlag(VendorFlags.GooglePlayStore),
                     _ => false

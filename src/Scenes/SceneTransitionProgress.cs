@@ -1,5 +1,3 @@
-using Scaffold.Concurrency;
-using Scaffold.EventSystems;
 using UnityEngine;
 
 namespace Scaffold.Scenes

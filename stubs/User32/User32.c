@@ -36,7 +36,8 @@ static void print_utf16(const uint16_t *text)
 /* The id of the first button of each MB_ button set (MB_OK .. MB_CANCELTRYCONTINUE). */
 static const int first_button[] = { 1 /* IDOK */, 1 /* IDOK */, 3 /* IDABORT */, 6 /* IDYES */, 6 /* IDYES */, 4 /* IDRETRY */, 2 /* IDCANCEL */ };
 
-int MessageBoxW(void *owner, const uint16_t *text, const uint16_t *caption, uint32_t type)
+/* The runtime looks the DllImport's name up as it is (no W suffix off Windows). */
+int MessageBox(void *owner, const uint16_t *text, const uint16_t *caption, uint32_t type)
 {
     (void)owner;
     uint32_t buttons = type & 0xF;
@@ -47,11 +48,6 @@ int MessageBoxW(void *owner, const uint16_t *text, const uint16_t *caption, uint
     fputc('\n', stderr);
     fflush(stderr);
     return buttons < sizeof(first_button) / sizeof(first_button[0]) ? first_button[buttons] : 1;
-}
-
-int MessageBox(void *owner, const uint16_t *text, const uint16_t *caption, uint32_t type)
-{
-    return MessageBoxW(owner, text, caption, type);
 }
 
 void *GetActiveWindow(void)

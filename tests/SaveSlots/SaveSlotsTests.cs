@@ -4,6 +4,7 @@ using System.Linq;
 using Scaffold.Console;
 using Scaffold.Platform;
 using Scaffold.SaveSlots;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -67,6 +68,19 @@ namespace Scaffold.Tests.SaveSlots
         }
 
         [Fact]
+        public void OpenSaveSlotKeepsItsSlotOpenWhileEnabled()
+        {
+            var saveSlots = CreateManager();
+            var scene = Create("Scene");
+            scene.SetActive(false);
+            Player.SetField(Add(scene, "Scaffold.SaveSlots.OpenSaveSlot"), "m_SlotID", 2);
+            scene.SetActive(true);
+            Assert.Equal(2, saveSlots.SlotId);
+            scene.SetActive(false);
+            Assert.Equal(-1, saveSlots.SlotId);
+        }
+
+        [Fact]
         public void NewSlotOnTheOpenSlotLeavesItUsable()
         {
             var saveSlots = CreateManager();
@@ -90,17 +104,21 @@ namespace Scaffold.Tests.SaveSlots
         }
 
         [Fact]
-        public void DeleteSlotRaisesEachEventOnce()
+        public void WriteAndDeleteSlotRaiseEachEventOnce()
         {
             var saveSlots = CreateManager();
             saveSlots.SetMetadata(2, "data");
             saveSlots.Commit();
-            int changed = 0, deleted = 0;
+            saveSlots.SetSlotID(1);
+            int changed = 0, slotChanged = 0, deleted = 0;
             saveSlots.Changed += () => changed++;
+            saveSlots.SlotChanged += id => slotChanged++;
             saveSlots.SlotDeleted += id => deleted++;
 
+            saveSlots.WriteTextFile("notes.txt", "hello");
+            Assert.Equal((1, 1, 0), (changed, slotChanged, deleted));
             Assert.True(saveSlots.DeleteSlot(2));
-            Assert.Equal((1, 1), (changed, deleted));
+            Assert.Equal((2, 1, 1), (changed, slotChanged, deleted));
             Assert.True(saveSlots.IsEmpty(2));
             Assert.Null(saveSlots.GetTimestamp(2));
             Assert.False(saveSlots.DeleteSlot(3));
@@ -180,6 +198,27 @@ namespace Scaffold.Tests.SaveSlots
             Assert.Contains("No save slot open", output);
             Assert.Contains("Invalid slotId: '9'", output);
             Assert.True(File.Exists(SlotPath(".dat")));
+        }
+
+        [Fact]
+        public void SaveSlotsMonitorShowsTheOpenSlot()
+        {
+            var canvas = Create("Canvas", typeof(Canvas));
+            var labels = Enumerable.Range(0, 4).Select(i => Create("Label", typeof(TextMeshProUGUI)).GetComponent<TMP_Text>()).ToArray();
+            var monitors = Create("Monitors");
+            monitors.SetActive(false);
+            var manager = Add(monitors, "Scaffold.DebugMonitors.DebugMonitorsManager");
+            Player.SetField(manager, "m_Canvas", canvas.GetComponent<Canvas>());
+            Player.SetField(manager, "m_Labels", labels);
+            Add(monitors, "Scaffold.SaveSlots.SaveSlotsDebugMonitor");
+            monitors.SetActive(true);
+            var saveSlots = CreateManager();
+            saveSlots.SetSlotID(1);
+            saveSlots.SetMetadata(1, "level 3");
+
+            Tap(UnityEngine.InputSystem.Key.F1);
+            Assert.Contains("Slot #1 open", labels[0].text);
+            Assert.Contains("Metadata:</b>\nlevel 3", labels[0].text.Replace("\r", ""));
         }
     }
 }

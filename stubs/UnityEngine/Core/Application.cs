@@ -50,6 +50,11 @@ namespace UnityEngine
 
         public static bool isFocused { get; internal set; } = true;
 
+        /// <summary>
+        /// Raised when the application gains or loses focus.
+        /// </summary>
+        public static event Action<bool> focusChanged;
+
         public static bool runInBackground { get; set; }
 
         public static int targetFrameRate { get; set; } = -1;

@@ -9,6 +9,11 @@ namespace UnityEngine
 
         public float progress { get; internal set; } = 1f;
 
+        /// <summary>
+        /// False holds a scene load at progress 0.9 until it is set back to true.
+        /// </summary>
+        public bool allowSceneActivation { get; set; } = true;
+
         public event Action<AsyncOperation> completed;
 
         internal override bool IsReady => isDone;

@@ -85,6 +85,10 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            if (type == typeof(RectTransform))
+            {
+                return transform as RectTransform ?? (RectTransform)(m_Components[0] = transform.ToRectTransform());
+            }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (var required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
@@ -130,6 +134,12 @@ namespace UnityEngine
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
+            return component != null;
+        }
+
+        public bool TryGetComponent(Type type, out Component component)
+        {
+            component = GetComponent(type);
             return component != null;
         }
 

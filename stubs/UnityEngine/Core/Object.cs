@@ -53,6 +53,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Copies the object (a component copies its game object with its children) under the
+        /// parent, and returns the copy of the original.
+        /// </summary>
+        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
+        {
+            return (T)Cloner.Clone(original, parent, instantiateInWorldSpace);
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target is Component c ? c.gameObject : target as GameObject;

@@ -20,6 +20,21 @@ namespace UnityEngine
 
         internal List<Transform> Children => m_Children;
 
+        /// <summary>
+        /// Puts a RectTransform in this transform's place, with its parent, children and pose.
+        /// </summary>
+        internal RectTransform ToRectTransform()
+        {
+            var rect = new RectTransform { m_GameObject = m_GameObject, m_Parent = m_Parent, m_LocalPosition = m_LocalPosition, m_LocalRotation = m_LocalRotation, m_LocalScale = m_LocalScale };
+            rect.m_Children.AddRange(m_Children);
+            m_Children.ForEach(c => c.m_Parent = rect);
+            if (m_Parent != null)
+            {
+                m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = rect;
+            }
+            return rect;
+        }
+
         public Transform parent
         {
             get => m_Parent;

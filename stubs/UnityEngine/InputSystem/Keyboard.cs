@@ -1,22 +1,51 @@
-// Stand-in for the Unity Input System package, not the package: InputDevice, Keyboard and the
-// button controls.
+// Stand-in for the Unity Input System package, not the package: InputDevice, Keyboard, Mouse,
+// Gamepad (with its motors) and their button controls.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine.InputSystem.Controls;
+using UnityEngine.InputSystem.LowLevel;
 
 namespace UnityEngine.InputSystem
 {
-    public abstract class InputDevice
+    public abstract class InputDevice : InputControl
     {
+        private readonly List<ButtonControl> m_Controls = new List<ButtonControl>();
+
+        protected InputDevice()
+        {
+            m_Device = this;
+            name = layout;
+        }
+
+        /// <summary>
+        /// The layout name: the registered name of the device's type, else the type's name.
+        /// </summary>
+        public string layout => InputSystem.LayoutOf(GetType());
+
+        public IReadOnlyList<ButtonControl> allControls => m_Controls;
+
+        public override string path => "/" + name;
+
         /// <summary>
         /// Makes this the current device of its kind.
         /// </summary>
         public virtual void MakeCurrent()
         {
         }
+
+        protected T Add<T>(T control) where T : ButtonControl
+        {
+            control.m_Device = this;
+            m_Controls.Add(control);
+            return control;
+        }
     }
 
     /// <summary>
-    /// A keyboard with one control per Key; the host presses and releases them.
+    /// A keyboard with one control per Key, named as the package names them ("space", "leftShift",
+    /// "1"); the host presses and releases them.
     /// </summary>
     public class Keyboard : InputDevice
     {
@@ -24,9 +53,12 @@ namespace UnityEngine.InputSystem
 
         public Keyboard()
         {
+            var names = typeof(Key).GetFields(BindingFlags.Public | BindingFlags.Static).GroupBy(f => (int)f.GetValue(null)).ToDictionary(g => g.Key, g => g.First().Name);
             for (int i = 0; i < m_Keys.Length; ++i)
             {
-                m_Keys[i] = new KeyControl((Key)(i + 1));
+                string name = names[i + 1];
+                name = name.StartsWith("Digit") ? name.Substring(5) : name.StartsWith("OEM") ? name : char.ToLowerInvariant(name[0]) + name.Substring(1);
+                m_Keys[i] = Add(new KeyControl((Key)(i + 1), name));
             }
         }
 
@@ -55,18 +87,151 @@ namespace UnityEngine.InputSystem
             current = this;
         }
     }
+
+    public class Mouse : InputDevice
+    {
+        public Mouse()
+        {
+            leftButton = Add(new ButtonControl("leftButton"));
+            rightButton = Add(new ButtonControl("rightButton"));
+            middleButton = Add(new ButtonControl("middleButton"));
+            forwardButton = Add(new ButtonControl("forwardButton"));
+            backButton = Add(new ButtonControl("backButton"));
+        }
+
+        public static Mouse current { get; internal set; }
+
+        public ButtonControl leftButton { get; }
+        public ButtonControl rightButton { get; }
+        public ButtonControl middleButton { get; }
+        public ButtonControl forwardButton { get; }
+        public ButtonControl backButton { get; }
+
+        public override void MakeCurrent()
+        {
+            base.MakeCurrent();
+            current = this;
+        }
+    }
+
+    /// <summary>
+    /// A gamepad with its buttons (named as the package names them) and two rumble motors.
+    /// </summary>
+    public class Gamepad : InputDevice
+    {
+        private static readonly string[] ms_Names =
+        {
+            "dpad/up", "dpad/down", "dpad/left", "dpad/right", "buttonNorth", "buttonEast", "buttonSouth", "buttonWest",
+            "leftStickPress", "rightStickPress", "leftShoulder", "rightShoulder", "start", "select", "leftTrigger", "rightTrigger",
+        };
+        private readonly ButtonControl[] m_Buttons;
+
+        public Gamepad()
+        {
+            m_Buttons = ms_Names.Select(n => Add(new ButtonControl(n))).ToArray();
+        }
+
+        public static Gamepad current { get; internal set; }
+
+        public static IReadOnlyList<Gamepad> all => InputSystem.devices.OfType<Gamepad>().ToArray();
+
+        public ButtonControl this[GamepadButton button] => m_Buttons[button >= GamepadButton.LeftTrigger ? (int)button - 18 : (int)button];
+
+        internal float lowFrequencyMotorSpeed { get; private set; }
+        internal float highFrequencyMotorSpeed { get; private set; }
+
+        public void SetMotorSpeeds(float lowFrequency, float highFrequency)
+        {
+            lowFrequencyMotorSpeed = lowFrequency;
+            highFrequencyMotorSpeed = highFrequency;
+        }
+
+        public void ResetHaptics() => SetMotorSpeeds(0f, 0f);
+
+        public override void MakeCurrent()
+        {
+            base.MakeCurrent();
+            current = this;
+        }
+    }
+}
+
+namespace UnityEngine.InputSystem.LowLevel
+{
+    public enum GamepadButton
+    {
+        DpadUp, DpadDown, DpadLeft, DpadRight, North, East, South, West,
+        LeftStick, RightStick, LeftShoulder, RightShoulder, Start, Select,
+        LeftTrigger = 32, RightTrigger = 33,
+        X = West, Y = North, A = South, B = East, Cross = South, Square = West, Triangle = North, Circle = East,
+    }
+}
+
+namespace UnityEngine.InputSystem.XInput
+{
+    public class XInputController : Gamepad
+    {
+    }
+}
+
+namespace UnityEngine.InputSystem.DualShock
+{
+    public class DualShockGamepad : Gamepad
+    {
+    }
+
+    public class DualSenseGamepadHID : DualShockGamepad
+    {
+    }
+}
+
+namespace UnityEngine.InputSystem.Switch
+{
+    public class SwitchProControllerHID : Gamepad
+    {
+    }
+}
+
+namespace UnityEngine.InputSystem.HID
+{
+    public class HID : InputDevice
+    {
+    }
+}
+
+namespace UnityEngine.InputSystem
+{
+    /// <summary>
+    /// A control of a device; its path within the device is its name ("dpad/up").
+    /// </summary>
+    public abstract class InputControl
+    {
+        internal InputDevice m_Device;
+
+        public string name { get; protected set; }
+
+        public InputDevice device => m_Device;
+
+        public virtual string path => m_Device.path + "/" + name;
+    }
 }
 
 namespace UnityEngine.InputSystem.Controls
 {
     /// <summary>
-    /// A press or release is seen during the frame that runs next after it happens.
+    /// A press or release is seen during the frame that runs next after it happens; actions bound
+    /// to the control see it at that frame's start.
     /// </summary>
-    public class ButtonControl
+    public class ButtonControl : InputControl
     {
         private bool m_IsPressed;
         private int m_PressedFrame = -1;
         private int m_ReleasedFrame = -1;
+
+        public ButtonControl(string name)
+        {
+            this.name = name;
+        }
 
         public bool isPressed => m_IsPressed;
         public bool wasPressedThisFrame => m_PressedFrame == Time.frameCount;
@@ -90,12 +255,13 @@ namespace UnityEngine.InputSystem.Controls
             {
                 m_ReleasedFrame = Time.nextFrameCount;
             }
+            InputSystem.Queue(this);
         }
     }
 
     public class KeyControl : ButtonControl
     {
-        public KeyControl(Key keyCode)
+        public KeyControl(Key keyCode, string name) : base(name)
         {
             this.keyCode = keyCode;
         }

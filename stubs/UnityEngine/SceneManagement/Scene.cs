@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine, not the engine: a scene is a named set of root objects (no scene
-// files exist; the host creates the objects).
+// files exist; the code the host registered for its path creates the objects).
 using System.Linq;
 
 namespace UnityEngine.SceneManagement
@@ -38,9 +38,12 @@ namespace UnityEngine.SceneManagement
 
         public int handle => m_Data?.Handle ?? 0;
 
-        public bool isLoaded => m_Data?.IsLoaded ?? false;
+        public bool isLoaded => IsValid() && m_Data.IsLoaded;
 
-        public bool IsValid() => m_Data != null;
+        /// <summary>
+        /// True while the scene is loading or loaded in this run (or is the DontDestroyOnLoad scene).
+        /// </summary>
+        public bool IsValid() => m_Data != null && (Player.Scenes.Contains(m_Data) || m_Data == Player.DontDestroyOnLoadScene);
 
         public GameObject[] GetRootGameObjects()
         {

@@ -11,6 +11,8 @@ namespace TMPro
 
         public UnityEngine.Material fontSharedMaterial { get; set; }
 
+        public int maxVisibleCharacters { get; set; } = 99999;
+
         /// <summary>
         /// The text shown; null reads back as empty.
         /// </summary>

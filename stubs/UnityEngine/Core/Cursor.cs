@@ -1,0 +1,31 @@
+// Stand-in for the Unity engine, not the engine: Cursor, the pointer's visibility, lock and image
+// (nothing is drawn).
+namespace UnityEngine
+{
+    public enum CursorLockMode
+    {
+        None, Locked, Confined
+    }
+
+    public enum CursorMode
+    {
+        Auto, ForceSoftware
+    }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+
+        public static CursorLockMode lockState { get; set; }
+
+        /// <summary>
+        /// The image set last; null for the system's default.
+        /// </summary>
+        internal static Texture2D texture { get; private set; }
+
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
+        {
+            Cursor.texture = texture;
+        }
+    }
+}
