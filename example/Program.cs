@@ -1,9 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Scaffold;
 using Scaffold.Achievements;
 using Scaffold.Console;
+using Scaffold.Findables;
+using Scaffold.Haptics;
+using Scaffold.Input;
+using Scaffold.InputUI;
 using Scaffold.Localisation;
+using Scaffold.Scenes;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -36,6 +42,11 @@ namespace Scaffold.Example
                 Player.TypeText(line);
                 PressKey(Key.Enter);
                 RunFrames(3);
+                // A context switch runs on, as frames would, until its loading screen has gone.
+                while (Services.Get<ISceneManager>().IsContextChanging || Services.Get<ILoadingScreenManager>().IsVisible)
+                {
+                    RunFrames(1);
+                }
             }
 
             Application.Quit();
@@ -75,6 +86,8 @@ namespace Scaffold.Example
 
             CreateDebugMonitors(globals);
             CreateAchievementsAndLocalisation(globals);
+            CreateScenes(globals);
+            CreateInput(globals);
         }
 
         /// <summary>
@@ -143,6 +156,114 @@ namespace Scaffold.Example
                 Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
             }
             monitors.SetActive(true);
+        }
+
+        /// <summary>
+        /// Input: an action asset with a keyboard-and-mouse and a gamepad scheme, each switched to
+        /// by its own action, and a gameplay layer, registered from the start; the input UI,
+        /// prompt and haptics managers; the input monitor on page 4 (F5).
+        /// </summary>
+        private static void CreateInput(GameObject globals)
+        {
+            var asset = ScriptableObject.CreateInstance<InputActionAsset>();
+            asset.name = "Controls";
+            var schemes = asset.AddActionMap("Schemes");
+            var keyboard = schemes.AddAction("KeyboardAndMouse", "<Keyboard>/space");
+            keyboard.AddBinding("<Mouse>/leftButton");
+            var gamepad = schemes.AddAction("Gamepad", "<Gamepad>/buttonSouth");
+            gamepad.AddBinding("<Gamepad>/start");
+            var gameplay = asset.AddActionMap("Gameplay");
+            var jump = gameplay.AddAction("Jump");
+            jump.AddBinding("<Keyboard>/space", groups: "Keyboard&Mouse");
+            jump.AddBinding("<Gamepad>/buttonSouth", groups: "Gamepad");
+            var layer = ScriptableObject.CreateInstance<InputActionLayer>();
+            layer.name = "Gameplay";
+            Player.SetField(layer, "m_ActionMaps", new List<InputActionMapRef> { new InputActionMapRef(gameplay) });
+
+            var settings = ScriptableObject.CreateInstance(typeof(Services).Assembly.GetType("Scaffold.Input.InputManagerSettings", true));
+            Player.SetField(settings, "m_ActionAssets", new List<InputActionAsset> { asset });
+            Player.SetField(settings, "m_Layers", new List<InputActionLayer> { layer });
+            Player.SetField(settings, "m_MouseAndKeyboardScheme", SchemeInfo(settings, "Keyboard&Mouse", keyboard, "<Keyboard>", "<Mouse>"));
+            Player.SetField(settings, "m_GamepadScheme", SchemeInfo(settings, "Gamepad", gamepad, "<Gamepad>"));
+
+            var input = new GameObject("Input");
+            input.SetActive(false);
+            input.transform.SetParent(globals.transform);
+            Player.SetField(AddInternal(input, "Scaffold.Input.InputManager"), "m_Settings", settings);
+            AddInternal(input, "Scaffold.InputUI.InputUIManager");
+            input.AddComponent<InputPromptManager>();
+            input.AddComponent<HapticsManager>();
+            Player.SetField(input.AddComponent<RegisterInputActionLayer>(), "m_Layer", layer);
+            Player.SetField(AddInternal(input, "Scaffold.Input.InputDebugMonitor"), "m_PageId", 4);
+            input.SetActive(true);
+        }
+
+        /// <summary>
+        /// A supported scheme of the input settings: its devices and the action that switches to it.
+        /// </summary>
+        private static object SchemeInfo(ScriptableObject settings, string name, InputAction action, params string[] devices)
+        {
+            var info = Activator.CreateInstance(settings.GetType().GetNestedType("SchemeInfo"));
+            Player.SetField(info, "m_IsSupported", true);
+            Player.SetField(info, "m_InputScheme", new InputSchemeRef(new InputControlScheme(name, devices.Select(d => new InputControlScheme.DeviceRequirement { controlPath = d }))));
+            Player.SetField(info, "m_InputAction", new InputActionRef(action));
+            return info;
+        }
+
+        /// <summary>
+        /// Two registered scenes, each holding a findable, and a context loading both, which the
+        /// findable "play" switches to when its target is enabled (`findable enable play`); the
+        /// loading screen, findable and display managers and the screenshot tool (F12); the scenes,
+        /// fps and display monitors on page 5 (F6). Loading screen states are printed.
+        /// </summary>
+        private static void CreateScenes(GameObject globals)
+        {
+            var scenes = new List<SceneReference>();
+            foreach (var name in new[] { "Forest", "Cave" })
+            {
+                var path = $"Scenes/{name}.unity";
+                Player.RegisterScene(path, () => Player.SetField(new GameObject(name, typeof(Findable)).GetComponent<Findable>(), "m_FindableId", name.ToLowerInvariant()));
+                var scene = new SceneReference();
+                Player.SetField(scene, "m_Path", path);
+                Player.SetField(scene, "m_SceneID", name.ToLowerInvariant());
+                scenes.Add(scene);
+            }
+            var list = ScriptableObject.CreateInstance<SceneList>();
+            Player.SetField(list, "m_Scenes", scenes);
+            var context = ScriptableObject.CreateInstance<SceneContext>();
+            context.name = "Adventure";
+            Player.SetField(context, "m_NonGlobalScenes", new List<SceneList> { list });
+            Player.SetField(context, "m_ActiveScene", scenes[0]);
+
+            var managers = new GameObject("Scenes");
+            managers.SetActive(false);
+            managers.transform.SetParent(globals.transform);
+            var loading = (ILoadingScreenManager)AddInternal(managers, "Scaffold.Scenes.LoadingScreenManager");
+            foreach (var (field, value) in new[] { ("m_ShowDuration", 0.25f), ("m_MinimumDuration", 0.5f), ("m_HideDuration", 0.25f) })
+            {
+                Player.SetField(loading, field, value);
+            }
+            AddInternal(managers, "Scaffold.Findables.FindableManager");
+            AddInternal(managers, "Scaffold.Display.DisplayManager");
+            AddInternal(managers, "Scaffold.Tools.RuntimeScreenshotTool");
+            foreach (var (name, location) in new[] { ("Scenes", 0), ("Fps", 1), ("DisplayFps", 2) })
+            {
+                var monitor = AddInternal(managers, $"Scaffold.DebugMonitors.{name}DebugMonitor");
+                Player.SetField(monitor, "m_PageId", 5);
+                Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
+            }
+            managers.SetActive(true);
+            loading.Showing += () => System.Console.WriteLine("[Loading] showing");
+            loading.Shown += () => System.Console.WriteLine("[Loading] shown");
+            loading.Hiding += () => System.Console.WriteLine("[Loading] hiding");
+            loading.Hidden += () => System.Console.WriteLine("[Loading] hidden");
+
+            var play = Child(globals, "Play", typeof(Findable));
+            var target = Child(play, "SwitchToAdventure");
+            target.SetActive(false);
+            Player.SetField(target.AddComponent<SwitchSceneContext>(), "m_Context", context);
+            Player.SetField(play.GetComponent<Findable>(), "m_FindableId", "play");
+            Player.SetField(play.GetComponent<Findable>(), "m_Target", target);
         }
 
         /// <summary>

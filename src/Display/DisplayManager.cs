@@ -182,7 +182,7 @@ namespace Scaffold.Display
             m_WindowedSize = m_MinSize;
             QualitySettings.vSyncCount = 1;
             Application.targetFrameRate = (int)FrameRateTargets.Unlocked;
-            FullScreenSize = NativeSize;
+            m_FullScreenSize = NativeSize;
             Apply(DisplayModes.FullScreenWindow);
         }
 

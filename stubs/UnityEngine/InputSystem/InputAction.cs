@@ -110,7 +110,7 @@ namespace UnityEngine.InputSystem
         }
 
         /// <summary>
-        /// The bindings in effect: those the asset's binding mask lets through, with their
+        /// The bindings in effect: those in no group or in the asset's binding mask, with their
         /// overrides.
         /// </summary>
         internal IEnumerable<InputBinding> ActiveBindings
@@ -118,7 +118,7 @@ namespace UnityEngine.InputSystem
             get
             {
                 var mask = m_ActionMap?.asset?.bindingMask;
-                return m_Bindings.Where(b => !b.isComposite && (mask == null || mask.Value.Matches(b)));
+                return m_Bindings.Where(b => !b.isComposite && (mask == null || string.IsNullOrEmpty(b.groups) || mask.Value.Matches(b)));
             }
         }
 

@@ -101,7 +101,7 @@ namespace UnityEngine.InputSystem
         /// </summary>
         public static int GetBindingIndex(this InputAction action, InputBinding bindingMask)
         {
-            return action.m_Bindings.FindIndex(b => !b.isComposite && bindingMask.Matches(b));
+            return action.m_Bindings.FindIndex(b => bindingMask.Matches(b));
         }
 
         /// <summary>
@@ -139,6 +139,7 @@ namespace UnityEngine.InputSystem
             private Action<RebindingOperation> m_OnCancel;
             private Action<RebindingOperation> m_OnComplete;
             private float m_StartTime;
+            private InputControl m_Candidate;
             private float m_CandidateTime;
 
             internal RebindingOperation(InputAction action, int bindingIndex)
@@ -148,9 +149,6 @@ namespace UnityEngine.InputSystem
             }
 
             public bool started { get; private set; }
-            public bool completed { get; private set; }
-            public bool canceled { get; private set; }
-            public InputControl selectedControl { get; private set; }
 
             public RebindingOperation WithControlsExcluding(string path)
             {
@@ -206,8 +204,7 @@ namespace UnityEngine.InputSystem
                     throw new InvalidOperationException($"Cannot rebind action '{m_Action.name}' while it is enabled");
                 }
                 started = true;
-                completed = canceled = false;
-                selectedControl = null;
+                m_Candidate = null;
                 m_StartTime = Time.realtimeSinceStartup;
                 InputSystem.ms_Rebinds.Add(this);
                 return this;
@@ -218,7 +215,6 @@ namespace UnityEngine.InputSystem
                 if (started)
                 {
                     Finish();
-                    canceled = true;
                     m_OnCancel?.Invoke(this);
                 }
             }
@@ -239,7 +235,7 @@ namespace UnityEngine.InputSystem
                 }
                 else if (!m_Excluded.Any(p => InputSystem.Matches(p, control)))
                 {
-                    selectedControl = control;
+                    m_Candidate = control;
                     m_CandidateTime = Time.realtimeSinceStartup;
                 }
             }
@@ -247,20 +243,19 @@ namespace UnityEngine.InputSystem
             internal void Update()
             {
                 float now = Time.realtimeSinceStartup;
-                if (selectedControl != null && now - m_CandidateTime >= m_WaitForAnother)
+                if (m_Candidate != null && now - m_CandidateTime >= m_WaitForAnother)
                 {
                     int index = m_BindingIndex >= 0 ? m_BindingIndex : m_Action.m_Bindings.FindIndex(b => !b.isComposite && (m_BindingMask == null || m_BindingMask.Value.Matches(b)));
                     if (index >= 0)
                     {
                         var binding = m_Action.m_Bindings[index];
-                        binding.overridePath = $"<{InputSystem.BaseLayoutOf(selectedControl.device)}>/{selectedControl.name}";
+                        binding.overridePath = $"<{InputSystem.BaseLayoutOf(m_Candidate.device)}>/{m_Candidate.name}";
                         m_Action.m_Bindings[index] = binding;
                     }
                     Finish();
-                    completed = true;
                     m_OnComplete?.Invoke(this);
                 }
-                else if (selectedControl == null && m_Timeout > 0 && now - m_StartTime >= m_Timeout)
+                else if (m_Candidate == null && m_Timeout > 0 && now - m_StartTime >= m_Timeout)
                 {
                     Cancel();
                 }

@@ -81,6 +81,11 @@ namespace UnityEngine.InputSystem
         public KeyControl upArrowKey => this[Key.UpArrow];
         public KeyControl downArrowKey => this[Key.DownArrow];
 
+        /// <summary>
+        /// Either shift key: the right one while only it is held, else the left one.
+        /// </summary>
+        public ButtonControl shiftKey => this[Key.RightShift].isPressed && !this[Key.LeftShift].isPressed ? this[Key.RightShift] : this[Key.LeftShift];
+
         public override void MakeCurrent()
         {
             base.MakeCurrent();
