@@ -88,6 +88,7 @@ namespace Scaffold.Example
             CreateAchievementsAndLocalisation(globals);
             CreateScenes(globals);
             CreateInput(globals);
+            CreateAudio(globals);
         }
 
         /// <summary>
@@ -264,6 +265,44 @@ namespace Scaffold.Example
             Player.SetField(target.AddComponent<SwitchSceneContext>(), "m_Context", context);
             Player.SetField(play.GetComponent<Findable>(), "m_FindableId", "play");
             Player.SetField(play.GetComponent<Findable>(), "m_Target", target);
+        }
+
+        /// <summary>
+        /// Audio: the manager with a mixer per bus over the mixer asset in Resources (each bus
+        /// exposes its volume and fader), the music, sfx, ambience and listener managers with one
+        /// listener; the music and sfx monitors on page 6 (F7).
+        /// </summary>
+        private static void CreateAudio(GameObject globals)
+        {
+            var audio = new GameObject("Audio");
+            audio.SetActive(false);
+            audio.transform.SetParent(globals.transform);
+            var asset = Resources.Load<UnityEngine.Audio.AudioMixer>("Audio/Mixer");
+            var manager = AddInternal(audio, "Scaffold.Audio.AudioManager");
+            foreach (var bus in new[] { "Master", "Music", "Sfx", "Ambient", "Dialogue", "UI" })
+            {
+                var mixer = AddInternal(Child(audio, bus + "Mixer"), "Scaffold.Audio.Mixer");
+                var group = ScriptableObject.CreateInstance<UnityEngine.Audio.AudioMixerGroup>();
+                group.name = bus;
+                Player.SetField(mixer, "m_Mixer", asset);
+                Player.SetField(mixer, "m_MixerGroup", group);
+                Player.SetField(mixer, "m_VolumeName", bus + "Volume");
+                Player.SetField(mixer, "m_FaderName", bus + "Fade");
+                Player.SetField(manager, $"m_{bus}Mixer", mixer);
+            }
+            foreach (var name in new[] { "MusicManager", "SfxManager", "AmbientSfxManager" })
+            {
+                AddInternal(audio, "Scaffold.Audio." + name);
+            }
+            var listener = Child(audio, "AudioListener", typeof(AudioListener));
+            Player.SetField(AddInternal(audio, "Scaffold.Audio.AudioListenerManager"), "m_Listeners", new[] { listener.transform });
+            foreach (var (name, location) in new[] { ("Music", 0), ("Sfx", 1) })
+            {
+                var monitor = AddInternal(audio, $"Scaffold.Audio.{name}DebugMonitor");
+                Player.SetField(monitor, "m_PageId", 6);
+                Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
+            }
+            audio.SetActive(true);
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace Scaffold.Audio
                 foreach (var voiceId in sfxMgr.AllVoiceIds)
                 {
                     // A voice whose source is gone has no details and is skipped.
-                    sfxMgr.TryGetVoiceDetails(voiceId, out var sfx, out var info);
+                    if (!sfxMgr.TryGetVoiceDetails(voiceId, out var sfx, out var info)) continue;
 
                     m_Output.Append($"{voiceId}: ");
                     m_Output.Append(config.Bold(sfx?.name ?? ""));

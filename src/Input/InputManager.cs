@@ -5,6 +5,7 @@ using Scaffold.Console;
 using Scaffold.Scenes;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.Users;
 using UnityEngine.InputSystem.Utilities;
 using static Scaffold.Console.IConsoleManager;
 using HotSpot = UnityEngine.Vector2;
@@ -101,7 +102,11 @@ namespace Scaffold.Input
                 var info = m_Settings.GetSchemeInfo(scheme);
 
                 if (info.m_InputAction.Action != null)
+                {
+                    info.m_InputAction.Action.started   += SchemeAction_Started;
                     info.m_InputAction.Action.performed += SchemeAction_Performed;
+                    info.m_InputAction.Action.canceled  += SchemeAction_Canceled;
+                }
             }
             
             // Get action maps from the 'global' layer(s) and add them to the global list
@@ -122,6 +127,11 @@ namespace Scaffold.Input
 
             // Register Input callbacks
             InputSystem .onActionChange     += InputSystem_OnActionChange;
+            InputSystem .onDeviceChange     += InputSystem_OnDeviceChange;
+            InputSystem .onLayoutChange     += InputSystem_OnLayoutChange;
+            InputSystem .onSettingsChange   += InputSystem_OnSettingsChange;
+            InputUser   .onChange           += InputUser_OnChange;
+            InputUser   .onUnpairedDeviceUsed += InputUser_OnUnpairedDeviceUsed;
             Application .focusChanged       += Application_FocusChanged;
         }
 
@@ -143,6 +153,11 @@ namespace Scaffold.Input
             Services.Unregister<IInputManager>(this);
 
             InputSystem .onActionChange     -= InputSystem_OnActionChange;
+            InputSystem .onDeviceChange     -= InputSystem_OnDeviceChange;
+            InputSystem .onLayoutChange     -= InputSystem_OnLayoutChange;
+            InputSystem .onSettingsChange   -= InputSystem_OnSettingsChange;
+            InputUser   .onChange           -= InputUser_OnChange;
+            InputUser   .onUnpairedDeviceUsed -= InputUser_OnUnpairedDeviceUsed;
 
             if (m_Settings != null)
             {
@@ -151,7 +166,11 @@ namespace Scaffold.Input
                     var info = m_Settings.GetSchemeInfo(scheme);
 
                     if (info.m_InputAction.Action != null)
+                    {
+                        info.m_InputAction.Action.started   -= SchemeAction_Started;
                         info.m_InputAction.Action.performed -= SchemeAction_Performed;
+                        info.m_InputAction.Action.canceled  -= SchemeAction_Canceled;
+                    }
                 }
             }
             Application .focusChanged       -= Application_FocusChanged;
@@ -773,11 +792,35 @@ namespace Scaffold.Input
                 SetDirty();
         }
 
+        void InputUser_OnChange(InputUser user, InputUserChange change, InputDevice device)
+        {
+        }
+
+        void InputUser_OnUnpairedDeviceUsed(InputControl control, UnityEngine.InputSystem.LowLevel.InputEventPtr eventPtr)
+        {
+        }
+
         void InputSystem_OnActionChange(object obj, InputActionChange change)
         {
             // This fires on any action change, including enable and disable changes caused by this
             // manager, so it does not strictly mean the player gave input.
             m_LastInputTime = Time.unscaledTime;
+        }
+
+        void InputSystem_OnDeviceChange(InputDevice device, InputDeviceChange change)
+        {
+        }
+
+        void InputSystem_OnLayoutChange(string name, InputControlLayoutChange change)
+        {
+        }
+
+        void InputSystem_OnSettingsChange()
+        {
+        }
+
+        void SchemeAction_Started(InputAction.CallbackContext context)
+        {
         }
 
         void SchemeAction_Performed(InputAction.CallbackContext context)
@@ -791,6 +834,11 @@ namespace Scaffold.Input
             {
                 SetScheme(scheme);
             }
+        }
+
+        void SchemeAction_Canceled(InputAction.CallbackContext context)
+        {
+
         }
 
         /// <summary>

@@ -35,9 +35,19 @@ namespace UnityEngine.InputSystem
         /// </summary>
         public static event Action<object, InputActionChange> onActionChange;
 
+        public static event Action<InputDevice, InputDeviceChange> onDeviceChange;
+
+        public static event Action<string, InputControlLayoutChange> onLayoutChange;
+
+        /// <summary>
+        /// The stand-in has no settings object, so nothing changes them.
+        /// </summary>
+        public static event Action onSettingsChange;
+
         public static void RegisterLayout<T>(string name = null, InputDeviceMatcher? matches = null) where T : InputDevice
         {
             ms_Layouts[name ?? typeof(T).Name] = typeof(T);
+            onLayoutChange?.Invoke(name ?? typeof(T).Name, InputControlLayoutChange.Added);
         }
 
         public static void RegisterProcessor<T>(string name = null) where T : InputProcessor
@@ -95,6 +105,7 @@ namespace UnityEngine.InputSystem
         {
             ms_Devices.Add(device);
             device.MakeCurrent();
+            onDeviceChange?.Invoke(device, InputDeviceChange.Added);
             return device;
         }
 
@@ -146,6 +157,19 @@ namespace UnityEngine.InputSystem
         }
     }
 
+    public enum InputControlLayoutChange
+    {
+        Added,
+        Removed,
+        Replaced,
+    }
+
+    public enum InputDeviceChange
+    {
+        Added,
+        Removed,
+    }
+
     public abstract class InputProcessor
     {
     }
@@ -180,5 +204,37 @@ namespace UnityEngine.InputSystem.Layouts
     public sealed class InputControlLayoutAttribute : Attribute
     {
         public Type stateType { get; set; }
+    }
+}
+
+namespace UnityEngine.InputSystem.LowLevel
+{
+    /// <summary>
+    /// A raw input event; the stand-in passes controls, not event buffers.
+    /// </summary>
+    public struct InputEventPtr
+    {
+    }
+}
+
+namespace UnityEngine.InputSystem.Users
+{
+    public enum InputUserChange
+    {
+        Added,
+        Removed,
+        DevicePaired,
+        DeviceUnpaired,
+    }
+
+    /// <summary>
+    /// A player of the game with the devices paired to it. The stand-in has no users: all devices
+    /// serve the one player, so these events are never raised.
+    /// </summary>
+    public struct InputUser
+    {
+        public static event Action<InputUser, InputUserChange, InputDevice> onChange;
+
+        public static event Action<InputControl, LowLevel.InputEventPtr> onUnpairedDeviceUsed;
     }
 }
