@@ -71,20 +71,11 @@ namespace Scaffold.UI
 
         public void SetState(string animID, bool isApply, bool immediately = false, System.Action onComplete = null)
         {
-            if (string.IsNullOrWhiteSpace(animID)) return;
+            var anim = string.IsNullOrWhiteSpace(animID) ? null : m_States.FirstOrDefault(a => a.m_ID == animID);
 
-            var anim = m_States.FirstOrDefault(a => a.m_ID == animID);
-            if (anim == null) return;
-
-            // With no effects for this direction the completion callback still runs, so callers
-            // waiting on it are never left hanging.
-            if (isApply && anim.m_Apply.Length == 0)
-            {
-                onComplete?.Invoke();
-                return;
-            }
-
-            if (!isApply && anim.m_Remove.Length == 0)
+            // With no such state, or no effects for this direction, the completion callback still
+            // runs, so callers waiting on it are never left hanging.
+            if (anim == null || (isApply ? anim.m_Apply : anim.m_Remove).Length == 0)
             {
                 onComplete?.Invoke();
                 return;
@@ -105,10 +96,12 @@ namespace Scaffold.UI
 
         public void PlayAction(string animID, bool immediately = false, System.Action onComplete = null)
         {
-            if (string.IsNullOrWhiteSpace(animID)) return;
-
-            var anim = m_Actions.FirstOrDefault(a => a.m_ID == animID);
-            if (anim == null) return;
+            var anim = string.IsNullOrWhiteSpace(animID) ? null : m_Actions.FirstOrDefault(a => a.m_ID == animID);
+            if (anim == null)
+            {
+                onComplete?.Invoke();
+                return;
+            }
 
             PlayActionAnim(anim, immediately, onComplete);
         }

@@ -262,9 +262,8 @@ namespace Scaffold.UI
             // killed for nothing.
             if(!Content.anchoredPosition.Approximately(desiredPos))
             {
-                // Kills tweens whose target is the scroll rect itself. The DOAnchorPos below
-                // targets the content RectTransform.
-                DOTween.Kill(scrollRect);
+                // Kills the content's running scroll tween, which the DOAnchorPos below replaces.
+                DOTween.Kill(Content);
                 Content.DOAnchorPos(desiredPos, duration).SetUpdate(true);
             }
         }

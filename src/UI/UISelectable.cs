@@ -125,8 +125,8 @@ namespace Scaffold.UI
             m_IsSelected = true;
             SyncSelectedAnim();
             
-            // EventSystem callbacks carry no cause, so the type is None. NotifySelected then
-            // reports the real cause.
+            // EventSystem callbacks carry no cause, so the type is None. SelectionHelper calls
+            // NotifySelected first with the real cause, and then this returns early.
             IsSelectedChanged?.Invoke(this, m_IsSelected, SelectionTypes.None);
             
             eventData.Use();
@@ -162,7 +162,8 @@ namespace Scaffold.UI
 
         /// <summary>
         /// Sets the selected state independently of the EventSystem.SetSelectedGameObject().
-        /// This should be called _after_ EventSystem.SetSelectedGameObject() fires its callbacks.
+        /// This must be called _before_ EventSystem.SetSelectedGameObject() fires its callbacks,
+        /// as SelectionHelper does.
         /// </summary>
         internal void NotifySelected(SelectionTypes selectionType)
         {

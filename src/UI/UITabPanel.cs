@@ -103,8 +103,11 @@ namespace Scaffold.UI
                 if(info.m_TabToggle!=null)
                 { UnhookTab(info.m_TabToggle); }
                 m_Tabs.RemoveAt(tabID);
+                // An earlier tab's removal shifts the selected tab down one, so it stays selected.
                 // Keeps the selection in range: removing the last of three tabs while index 2 is
                 // selected moves the selection to 1.
+                if(tabID<m_SelectedID)
+                { m_SelectedID--; }
                 m_SelectedID = Mathf.Clamp(m_SelectedID, 0, m_Tabs.Count-1);
 
                 Sync(false);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TMPro;
-using Scaffold.Extend;
 using UnityEngine;
 
 namespace Scaffold.UI
@@ -26,7 +25,7 @@ namespace Scaffold.UI
     {
         [SerializeField] private List<UITextAnimationEffect> m_GlobalEffects = new List<UITextAnimationEffect>();
         [SerializeField] private TextAnimOptions m_Options = TextAnimOptions.ALL;
-        private UITextAnimationTagList           m_Tags;
+        [SerializeField] private UITextAnimationTagList m_Tags = new UITextAnimationTagList();
         private TMP_Text                         m_Text;
         /// <summary>
         /// Snapshot taken right before TextMeshPro renders; each frame starts from it so offsets

@@ -212,13 +212,17 @@ namespace Scaffold.UI
             {
                 Value = toggle;
             }
-            else
+            else if(Value == toggle)
             {
                 // Switching off the selected toggle only clears the value when all-off is allowed.
-                // Otherwise the value stays, and the next sync turns that toggle back on.
-                if(m_AllowAllOff && Value == toggle)
+                // Otherwise the value stays, and the toggle is turned back on at once.
+                if(m_AllowAllOff)
                 {
                     Value = null;
+                }
+                else
+                {
+                    toggle.IsToggled = true;
                 }
             }
         }

@@ -18,6 +18,32 @@ namespace DG.Tweening
             return Add(new TweenerCore<float>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
         }
 
+        public static TweenerCore<Color> To(Core.DOGetter<Color> getter, Core.DOSetter<Color> setter, Color endValue, float duration)
+        {
+            return Add(new TweenerCore<Color>(getter, setter, endValue, duration, Color.LerpUnclamped));
+        }
+
+        /// <summary>
+        /// A new empty sequence, stepped by the driver.
+        /// </summary>
+        public static Sequence Sequence() => Add(new Sequence());
+
+        /// <summary>
+        /// Kills the live tweens whose target is the given object, without calling OnComplete, and
+        /// returns how many.
+        /// </summary>
+        public static int Kill(object targetOrId)
+        {
+            var killed = ms_Tweens.FindAll(t => t.m_IsActive && Equals(t.m_Target, targetOrId));
+            killed.ForEach(t => t.Kill());
+            return killed.Count;
+        }
+
+        /// <summary>
+        /// Takes a tween off the driver, for a sequence that steps it.
+        /// </summary>
+        internal static void Nest(Tween tween) => ms_Tweens.Remove(tween);
+
         /// <summary>
         /// Hands a new tween to the driver, which the first tween of a player run creates.
         /// </summary>

@@ -1,5 +1,5 @@
-// Stand-in for DOTween (Demigiant), not DOTween: tweens with ease, delay, update type, OnComplete
-// and Kill.
+// Stand-in for DOTween (Demigiant), not DOTween: tweens with ease, delay, update type, target,
+// OnComplete and Kill.
 using System;
 using UnityEngine;
 
@@ -14,8 +14,13 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
+    /// <summary>
+    /// DOTween's values for the eases used; Unset takes the default, OutQuad.
+    /// </summary>
     public enum Ease
     {
+        Unset = 0,
+        Linear = 1,
         InOutSine = 4,
         OutQuad = 6,
     }
@@ -28,19 +33,33 @@ namespace DG.Tweening
         internal bool m_IsIndependentUpdate;
         internal TweenCallback m_OnComplete;
         internal bool m_IsActive = true;
+        internal object m_Target;
         private bool m_IsStarted;
         private float m_Position;
 
         /// <summary>
-        /// Stops the tween where it is, without calling OnComplete.
+        /// Stops the tween where it is, without calling OnComplete, or first completes it.
         /// </summary>
-        public void Kill() => m_IsActive = false;
+        public void Kill(bool complete = false)
+        {
+            if (complete)
+            {
+                Goto(float.PositiveInfinity);
+            }
+            m_IsActive = false;
+        }
+
+        /// <summary>
+        /// The time from the start to the end, delay included.
+        /// </summary>
+        internal float FullDuration => m_Delay + m_Duration;
 
         internal void Step(float deltaTime) => Goto(m_Position + deltaTime);
 
         /// <summary>
         /// Moves to a time since the tween began, its delay included: the first move past the delay
-        /// starts it, each move applies the eased value, and the one reaching the end completes it.
+        /// starts it, each move applies the eased value, and the one reaching the end completes it
+        /// (unless a callback on the way killed it).
         /// </summary>
         internal void Goto(float position)
         {
@@ -55,8 +74,8 @@ namespace DG.Tweening
                 Startup();
             }
             var t = m_Duration > 0f ? Mathf.Clamp01((position - m_Delay) / m_Duration) : 1f;
-            Apply(m_Ease == Ease.InOutSine ? -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f) : t * (2f - t));
-            if (t >= 1f)
+            Apply(m_Ease == Ease.Linear ? t : m_Ease == Ease.InOutSine ? -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f) : t * (2f - t));
+            if (t >= 1f && m_IsActive)
             {
                 m_IsActive = false;
                 m_OnComplete?.Invoke();

@@ -4,7 +4,6 @@ namespace Scaffold.UI.Animations
 {
     using System;
     using DG.Tweening;
-    using Scaffold.Animations;
     using UnityEngine;
     using UnityEngine.UI;
     using Object = UnityEngine.Object;
@@ -168,6 +167,10 @@ namespace Scaffold.UI.Animations
                     case AnimTypes.Fade:
                     case AnimTypes.Colour:
                     case AnimTypes.AnchorRect:
+                    case AnimTypes.Colour0:
+                    case AnimTypes.Colour1:
+                    case AnimTypes.Colour2:
+                    case AnimTypes.Colour3:
                         return true;
 
                     default:
@@ -485,7 +488,7 @@ namespace Scaffold.UI.Animations
         private void PlayAnimation(Sequence sequence, Object context)
         {
             // A UIAnimations.
-            if (GetShowableTarget(m_Target) is UIAnimations animations)
+            if (GetAnimationTarget(m_Target) is UIAnimations animations)
             {
                 if (sequence != null)
                     sequence.InsertCallback(m_Delay, () => { if (animations != null) animations.PlayAction(m_StringParameter); });
@@ -782,6 +785,23 @@ namespace Scaffold.UI.Animations
         }
 
         /// <summary>
+        /// Gets the target component for animation animations.
+        /// </summary>
+        private Object GetAnimationTarget(Object target)
+        {
+            // A gameobject.
+            if (target is GameObject gameObject)
+            {
+                // A UIAnimations.
+                if (gameObject.TryGetComponent(out UIAnimations animations))
+                    return animations;
+            }
+
+            // No work to do.
+            return target;
+        }
+
+        /// <summary>
         /// Gets the target component for anchor rect animations.
         /// </summary>
         private Object GetAnchorRectTarget(Object target)
@@ -861,6 +881,12 @@ namespace Scaffold.UI.Animations
 
                 case AnimTypes.AnchorRect:
                     return $"{targetString}: Set minAnchor to {m_RectParameter.min} and maxAnchor to {m_RectParameter.max}{immediateString}";
+
+                case AnimTypes.Colour0:
+                case AnimTypes.Colour1:
+                case AnimTypes.Colour2:
+                case AnimTypes.Colour3:
+                    return $"{targetString}: {m_Type} to {m_ColourParameter}{immediateString}";
 
                 default:
                     return "None";

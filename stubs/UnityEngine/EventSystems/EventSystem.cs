@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine, not the engine: UnityEngine.EventSystems.EventSystem and the
-// selection events (UGUI).
+// selection events (UGUI); pointer, submit and move events are in Events.cs.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.EventSystems
 {
@@ -13,6 +14,11 @@ namespace UnityEngine.EventSystems
         void OnDeselect(BaseEventData eventData);
     }
 
+    public interface ISelectHandler : IEventSystemHandler
+    {
+        void OnSelect(BaseEventData eventData);
+    }
+
     public class BaseEventData
     {
         private readonly EventSystem m_EventSystem;
@@ -22,7 +28,18 @@ namespace UnityEngine.EventSystems
             m_EventSystem = eventSystem;
         }
 
-        public GameObject selectedObject => m_EventSystem.currentSelectedGameObject;
+        public bool used { get; private set; }
+
+        public void Use() => used = true;
+
+        /// <summary>
+        /// Setting it selects the object in the event system this data came from.
+        /// </summary>
+        public GameObject selectedObject
+        {
+            get => m_EventSystem.currentSelectedGameObject;
+            set => m_EventSystem.SetSelectedGameObject(value, this);
+        }
     }
 
     /// <summary>
@@ -41,9 +58,42 @@ namespace UnityEngine.EventSystems
         public bool alreadySelecting => m_Selecting;
 
         /// <summary>
-        /// The previous object's active and enabled IDeselectHandlers hear of the change first.
+        /// The object the host's pointer is over, and the one it pressed (see Player.PointerEnter).
         /// </summary>
-        public void SetSelectedGameObject(GameObject selected)
+        internal GameObject m_PointerEnter, m_PointerPress;
+
+        public bool IsPointerOverGameObject() => m_PointerEnter != null;
+
+        /// <summary>
+        /// The active raycast-target graphics under a canvas whose world rect holds the position,
+        /// topmost (last drawn) first; a CanvasGroup that does not block raycasts hides its graphics.
+        /// </summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            var corners = new Vector3[4];
+            var p = eventData.position;
+            foreach (var graphic in Player.Roots().SelectMany(r => r.GetComponentsInChildren<UI.Graphic>()).Reverse())
+            {
+                if (graphic.raycastTarget && graphic.isActiveAndEnabled && graphic.transform is RectTransform rect && graphic.GetComponentInParent<Canvas>() != null
+                    && graphic.GetComponentsInParent<CanvasGroup>().All(g => g.blocksRaycasts))
+                {
+                    rect.GetWorldCorners(corners);
+                    if (p.x >= corners[0].x && p.x <= corners[2].x && p.y >= corners[0].y && p.y <= corners[2].y)
+                    {
+                        raycastResults.Add(new RaycastResult { gameObject = graphic.gameObject });
+                    }
+                }
+            }
+        }
+
+        public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
+
+        /// <summary>
+        /// The previous object's active and enabled IDeselectHandlers hear of the change first,
+        /// then the new object's ISelectHandlers.
+        /// </summary>
+        public void SetSelectedGameObject(GameObject selected, BaseEventData eventData)
         {
             if (m_Selecting)
             {
@@ -59,18 +109,9 @@ namespace UnityEngine.EventSystems
             m_Selecting = true;
             try
             {
-                if (m_CurrentSelected != null)
-                {
-                    var eventData = new BaseEventData(this);
-                    foreach (IDeselectHandler handler in m_CurrentSelected.GetComponents<IDeselectHandler>())
-                    {
-                        if (!(handler is Behaviour behaviour) || behaviour.isActiveAndEnabled)
-                        {
-                            handler.OnDeselect(eventData);
-                        }
-                    }
-                }
+                ExecuteEvents.Execute<IDeselectHandler>(m_CurrentSelected, h => h.OnDeselect(eventData));
                 m_CurrentSelected = selected;
+                ExecuteEvents.Execute<ISelectHandler>(m_CurrentSelected, h => h.OnSelect(eventData));
             }
             finally
             {

@@ -112,6 +112,11 @@ namespace UnityEngine.InputSystem
         public ButtonControl forwardButton { get; }
         public ButtonControl backButton { get; }
 
+        /// <summary>
+        /// Where the pointer is, in screen pixels; the host's Player.PointerEnter moves it.
+        /// </summary>
+        public Vector2Control position { get; } = new Vector2Control();
+
         public override void MakeCurrent()
         {
             base.MakeCurrent();
@@ -262,6 +267,13 @@ namespace UnityEngine.InputSystem.Controls
             }
             InputSystem.Queue(this);
         }
+    }
+
+    public class Vector2Control
+    {
+        internal Vector2 m_Value;
+
+        public Vector2 ReadValue() => m_Value;
     }
 
     public class KeyControl : ButtonControl

@@ -20,6 +20,9 @@ namespace UnityEngine
 
         public static Vector2 zero => new Vector2(0f, 0f);
 
+        /// <summary>Component 0 or 1 (x, y).</summary>
+        public float this[int index] => index == 0 ? x : index == 1 ? y : throw new IndexOutOfRangeException("Invalid Vector2 index!");
+
         [IgnoreDataMember]
         public float magnitude => MathF.Sqrt(x * x + y * y);
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, not the engine: UnityEngine.Canvas and UnityEngine.CanvasGroup
+// Stand-in for the Unity engine, not the engine: UnityEngine.Canvas, CanvasRenderer and CanvasGroup
 // (UI module).
 namespace UnityEngine
 {
@@ -15,6 +15,18 @@ namespace UnityEngine
         {
             willRenderCanvases?.Invoke();
         }
+    }
+
+    /// <summary>
+    /// Holds the tint a Graphic's cross-fade sets (nothing is drawn).
+    /// </summary>
+    public sealed class CanvasRenderer : Component
+    {
+        private Color m_Color = Color.white;
+
+        public Color GetColor() => m_Color;
+
+        public void SetColor(Color color) => m_Color = color;
     }
 
     public sealed class CanvasGroup : Behaviour

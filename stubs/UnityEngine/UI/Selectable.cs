@@ -5,6 +5,14 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour
     {
+        [SerializeField] private bool m_Interactable = true;
+
+        public bool interactable
+        {
+            get => m_Interactable;
+            set => m_Interactable = value;
+        }
+
         /// <summary>
         /// Makes this object the current event system's selection; ignored without one.
         /// </summary>
