@@ -89,6 +89,7 @@ namespace Scaffold.Example
             CreateScenes(globals);
             CreateInput(globals);
             CreateAudio(globals);
+            CreateUI(globals);
         }
 
         /// <summary>
@@ -303,6 +304,18 @@ namespace Scaffold.Example
                 Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
             }
             audio.SetActive(true);
+        }
+
+        /// <summary>
+        /// The `ui` monitor on page 7 (F8): the selected object (the console's input field while
+        /// it is open) and what the pointer is over.
+        /// </summary>
+        private static void CreateUI(GameObject globals)
+        {
+            var ui = Child(globals, "UI");
+            ui.SetActive(false);
+            Player.SetField(AddInternal(ui, "Scaffold.UI.UIDebugMonitor"), "m_PageId", 7);
+            ui.SetActive(true);
         }
 
         /// <summary>

@@ -18,6 +18,9 @@ namespace DG.Tweening
             return Add(new TweenerCore<float>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
         }
 
+        /// <summary>
+        /// Tweens a colour, as the float overload.
+        /// </summary>
         public static TweenerCore<Color> To(Core.DOGetter<Color> getter, Core.DOSetter<Color> setter, Color endValue, float duration)
         {
             return Add(new TweenerCore<Color>(getter, setter, endValue, duration, Color.LerpUnclamped));
