@@ -10,6 +10,8 @@ using Scaffold.Input;
 using Scaffold.InputUI;
 using Scaffold.Localisation;
 using Scaffold.Scenes;
+using Scaffold.UI;
+using Scaffold.UIScreens;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -34,6 +36,7 @@ namespace Scaffold.Example
             CreateGlobals();
 
             RunFrames(2);
+            Services.Get<IConfirmDialogManager>().Open("Quit?", "Yes", () => System.Console.WriteLine("[Confirm] confirmed"), "No", () => System.Console.WriteLine("[Confirm] cancelled"));
             PressKey(Key.F9);
 
             string line;
@@ -90,6 +93,7 @@ namespace Scaffold.Example
             CreateInput(globals);
             CreateAudio(globals);
             CreateUI(globals);
+            CreateScreens(globals);
         }
 
         /// <summary>
@@ -316,6 +320,53 @@ namespace Scaffold.Example
             ui.SetActive(false);
             Player.SetField(AddInternal(ui, "Scaffold.UI.UIDebugMonitor"), "m_PageId", 7);
             ui.SetActive(true);
+        }
+
+        /// <summary>
+        /// UI screens: the screen manager, a menu screen (layer 0) that ShowScreen opens at start,
+        /// the confirm dialog manager with its modal view (layer 1: title, confirm and cancel
+        /// buttons, whose texts are printed); the uiscreens monitor on page 7 (F8) at the top right.
+        /// </summary>
+        private static void CreateScreens(GameObject globals)
+        {
+            var screens = Child(globals, "Screens");
+            screens.SetActive(false);
+            AddInternal(screens, "Scaffold.UIScreens.ScreenManager");
+            var menu = Screen(screens, "Menu", 0, "Play");
+            var modal = Screen(screens, "Confirm", 1, "Title", "Yes", "No");
+            var dialog = AddInternal(screens, "Scaffold.UIScreens.ConfirmDialogManager");
+            Player.SetField(dialog, "m_Modal", modal);
+            foreach (var (field, index) in new[] { ("m_Title", 0), ("m_ConfirmLabel", 1), ("m_CancelLabel", 2) })
+            {
+                var label = modal.transform.GetChild(index);
+                Player.SetField(dialog, field, label.GetComponent<LocalisedText>());
+                ms_Printed.Add(($"[Confirm {label.name}] ", label.GetComponent<TMP_Text>(), string.Empty));
+            }
+            Player.SetField(dialog, "m_ConfirmButton", modal.transform.GetChild(1).GetComponent<UIClickable>());
+            Player.SetField(dialog, "m_CancelButton", modal.transform.GetChild(2).GetComponent<UIClickable>());
+            var monitor = AddInternal(screens, "Scaffold.UIScreens.UIScreensDebugMonitor");
+            Player.SetField(monitor, "m_PageId", 7);
+            Player.SetField(monitor, "m_Location", Scaffold.DebugMonitors.Locations.TopRight);
+            Player.SetField(Child(screens, "ShowMenu").AddComponent<ShowScreen>(), "m_ScreenId", "Menu");
+            screens.SetActive(true);
+        }
+
+        /// <summary>
+        /// A screen view with its canvas group and animations, and a labelled button per name.
+        /// </summary>
+        private static UIScreenView Screen(GameObject parent, string id, int layer, params string[] buttons)
+        {
+            var go = Child(parent, id, typeof(CanvasGroup), typeof(UIAnimations));
+            var view = go.AddComponent<UIScreenView>();
+            foreach (var (field, value) in new (string, object)[] { ("m_Id", id), ("m_LayerId", layer), ("m_CanvasGroup", go.GetComponent<CanvasGroup>()), ("m_Animations", go.GetComponent<UIAnimations>()) })
+            {
+                Player.SetField(view, field, value);
+            }
+            foreach (var name in buttons)
+            {
+                Child(go, name, typeof(UISelectable), typeof(UIClickable), typeof(TextMeshProUGUI), typeof(LocalisedText));
+            }
+            return view;
         }
 
         /// <summary>

@@ -60,6 +60,9 @@ namespace Scaffold.UI
         protected override void OnActivated()
         {
             base.OnActivated();
+            m_IsDisabled = m_Disableable != null && !m_Disableable.IsInteractable;
+            m_IsToggled = m_Toggleable != null && m_Toggleable.IsToggled;
+            m_IsSelected = m_Selectable != null && m_Selectable.IsSelected;
             // Snaps straight to the right colour on activation instead of fading from whatever was
             // there before.
             Sync(true);

@@ -239,7 +239,7 @@ namespace Scaffold.UIScreens
 
         public IEnumerable<IUIScreenView> AllOpenScreens => m_OpenScreens;
         
-        public IEnumerable<IUIScreenView> AllVisibleScreens => m_OpenScreens;
+        public IEnumerable<IUIScreenView> AllVisibleScreens => m_VisibleScreens;
         
         public IUIScreenView ActiveScreen => m_OpenScreens.LastOrDefault();
         
@@ -264,7 +264,7 @@ namespace Scaffold.UIScreens
         public IEnumerable<IUIScreenView> GetOpenModalsInLayer(int layerId)
         {
             var layer = GetLayer(layerId);
-            return layer?.ModalStack;
+            return layer == null ? Enumerable.Empty<IUIScreenView>() : layer.ModalStack;
         }
 
         public IUIScreenView GetVisibleModalInLayer(int layerId)
@@ -421,8 +421,7 @@ namespace Scaffold.UIScreens
                     return false;
                 }
 
-                // Not the right types.
-                if (m_OpenScreens.Contains(modal))
+                if (m_OpenModals.Contains(modal))
                 {
                     Log.Error($"Modal '<b>{modal.Id}</b>' is already open", this, modal);
                     return false;
@@ -442,9 +441,7 @@ namespace Scaffold.UIScreens
             }
 
             layer.ModalStack.Add(modal);
-
-            // Only need to update if the layer is the active one.
-            m_IsDirty |= layer == GetTopLayer();
+            m_IsDirty = true;
 
             return true;
         }
@@ -560,8 +557,6 @@ namespace Scaffold.UIScreens
         /// The keys are sorted, so Last is the highest layer id.
         /// </summary>
         private int GetTopLayerId() => !m_Layers.Any() ? -1 : m_Layers.Keys.Last();
-
-        private Layer GetTopLayer() => m_Layers.Values.LastOrDefault();
         #endregion
     }
 }

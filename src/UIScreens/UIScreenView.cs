@@ -279,9 +279,9 @@ namespace Scaffold.UIScreens
                 selected = SelectionHelper.GetSelected();
             }
 
-            // Capture last selected within our canvas
-            if (selected != null && selected != m_LastSelected && m_CanvasGroup != null &&
-                selected.transform.IsChildOf(m_CanvasGroup.transform))
+            // Capture last selected within our canvas group, or our root without one
+            if (selected != null && selected != m_LastSelected &&
+                selected.transform.IsChildOf((m_CanvasGroup.Ref()?.gameObject ?? m_Root).transform))
             {
                 m_LastSelected = selected;
             }

@@ -91,9 +91,8 @@ namespace Scaffold.UI.CVarControls
                     {
                         int value = intCVar.Value;
 
-                        // The int variable's Max goes straight into MaxValue; Min is not read, so
-                        // the stepper range is not set to it.
-                        m_UIStepper.MaxValue = intCVar.Max;
+                        // MaxValue is the count of values 0..Max, as in the bool and enum cases.
+                        m_UIStepper.MaxValue = intCVar.Max + 1;
                         m_UIStepper.CanWrap = true;
                         m_UIStepper.SetValue(value, false);
 

@@ -20,6 +20,7 @@ namespace TMPro
         [SerializeField] private string m_Text = string.Empty;
         private ITextPreprocessor m_TextPreprocessor;
         private float m_FontSize = 36f;
+        private Color m_Color = Color.white;
         private int m_MaxVisibleCharacters = 99999;
         private readonly TMP_TextInfo m_TextInfo = new TMP_TextInfo();
         private Mesh m_Mesh;
@@ -57,6 +58,17 @@ namespace TMPro
         }
 
         public TMP_FontAsset font { get; set; }
+
+        public FontStyles fontStyle { get; set; }
+
+        /// <summary>
+        /// The colour of the characters' vertices.
+        /// </summary>
+        public Color color
+        {
+            get => m_Color;
+            set { m_Color = value; ms_Dirty.Add(this); }
+        }
 
         public Material fontSharedMaterial { get; set; }
 
@@ -137,7 +149,7 @@ namespace TMPro
                 new TMP_MeshInfo
                 {
                     mesh = m_Mesh ??= new Mesh(), vertices = vertices.ToArray(), uvs0 = new Vector4[vertices.Count],
-                    uvs2 = new Vector2[vertices.Count], colors32 = Enumerable.Repeat((Color32)Color.white, vertices.Count).ToArray(),
+                    uvs2 = new Vector2[vertices.Count], colors32 = Enumerable.Repeat((Color32)m_Color, vertices.Count).ToArray(),
                 },
             };
             OnPreRenderText?.Invoke(m_TextInfo);

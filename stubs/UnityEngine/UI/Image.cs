@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
-    public abstract class Graphic : UIBehaviour
+    public abstract partial class Graphic : UIBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
@@ -16,7 +16,14 @@ namespace UnityEngine.UI
         public virtual Color color
         {
             get => m_Color;
-            set => m_Color = value;
+            set
+            {
+                if (m_Color != value)
+                {
+                    m_Color = value;
+                    SetVerticesDirty();
+                }
+            }
         }
 
         public virtual bool raycastTarget
