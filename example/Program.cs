@@ -42,7 +42,11 @@ namespace Scaffold.Example
             string line;
             while ((line = System.Console.ReadLine()) != null)
             {
-                Player.TypeText(line);
+                // The console takes focus back a frame after something else took it.
+                for (int i = 0; i < 3 && !Player.TypeText(line); i++)
+                {
+                    RunFrames(1);
+                }
                 PressKey(Key.Enter);
                 RunFrames(3);
                 // A context switch runs on, as frames would, until its loading screen has gone.
@@ -259,6 +263,19 @@ namespace Scaffold.Example
                 Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
             }
             managers.SetActive(true);
+
+            var view = Child(globals, "LoadingScreen");
+            view.SetActive(false);
+            var canvas = Child(view, "Canvas", typeof(Canvas), typeof(CanvasGroup));
+            var status = Child(canvas, "Status", typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
+            ms_Printed.Add(("[Loading status] ", status, string.Empty));
+            var vm = view.AddComponent<LoadingScreenVM>();
+            Player.SetField(vm, "m_Canvas", canvas.GetComponent<Canvas>());
+            Player.SetField(vm, "m_CanvasGroup", canvas.GetComponent<CanvasGroup>());
+            Player.SetField(vm, "m_ProgressBar", Child(canvas, "Progress", typeof(Slider)).GetComponent<Slider>());
+            Player.SetField(vm, "m_StatusLabel", status);
+            view.SetActive(true);
+
             loading.Showing += () => System.Console.WriteLine("[Loading] showing");
             loading.Shown += () => System.Console.WriteLine("[Loading] shown");
             loading.Hiding += () => System.Console.WriteLine("[Loading] hiding");

@@ -114,6 +114,9 @@ namespace Scaffold.Tests
         public void ContextSwitchRaisesItsPhasesInOrderWithTheLoadingScreenShownWhileUnloading()
         {
             var loading = Inactive<ILoadingScreenManager>("Scaffold.Scenes.LoadingScreenManager");
+            var canvas = Create("LoadingCanvas", typeof(Canvas), typeof(CanvasGroup));
+            var label = Create("Status", typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
+            Inactive<LoadingScreenVM>(typeof(LoadingScreenVM).FullName, ("m_Canvas", canvas.GetComponent<Canvas>()), ("m_CanvasGroup", canvas.GetComponent<CanvasGroup>()), ("m_StatusLabel", label));
             bool shown = false;
             loading.Showing += () => shown = true;
             Scenes.LoadContextAsync(Context(new[] { Ref(A) }), loadingScreenId: -1);
@@ -127,7 +130,7 @@ namespace Scaffold.Tests
             loading.Shown += () => shownAt = Time.unscaledTime;
             Scenes.ContextChanging += () => Log("Changing");
             Scenes.CanUnload += _ => Log("CanUnload");
-            Scenes.Unloading += _ => Log($"Unloading {loading.State}");
+            Scenes.Unloading += _ => Log($"Unloading {loading.State} {canvas.activeSelf} {canvas.GetComponent<CanvasGroup>().alpha}");
             Scenes.Progress += _ => Log("Progress");
             Scenes.Loading += _ => Log($"Loading {Time.timeScale}");
             Scenes.CanResume += _ => Log("CanResume");
@@ -138,9 +141,9 @@ namespace Scaffold.Tests
             Inactive<SwitchSceneContext>(typeof(SwitchSceneContext).FullName, ("m_Context", target));
             Frames(300);
 
-            Assert.Equal(new[] { "Changing", "CanUnload", "Unloading Shown", "Progress", "Loading 0", "Progress", "CanResume", "Progress", "Loaded", "Changed" }, phases.Where((p, i) => i == 0 || phases[i - 1] != p));
+            Assert.Equal(new[] { "Changing", "CanUnload", "Unloading Shown True 1", "Progress", "Loading 0", "Progress", "CanResume", "Progress", "Loaded", "Changed" }, phases.Where((p, i) => i == 0 || phases[i - 1] != p));
             Assert.True(resumedAt - shownAt >= 2f);
-            Assert.Equal((1f, ILoadingScreenManager.States.Hidden, false), (Time.timeScale, loading.State, Ref(A).IsLoaded));
+            Assert.Equal((1f, ILoadingScreenManager.States.Hidden, false, false), (Time.timeScale, loading.State, Ref(A).IsLoaded, canvas.activeSelf));
             Assert.Equal(B, USceneManager.GetActiveScene().path);
         }
 
