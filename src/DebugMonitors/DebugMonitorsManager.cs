@@ -146,10 +146,6 @@ namespace Scaffold.DebugMonitors
                             m_PageId = i;
                             IsVisible = true;
                         }
-
-                        // Marks the state dirty even on a toggle, so that canvas activation and
-                        // the visibility callbacks are re-run.
-                        m_IsDirty = true;
                     }
                 }
             }
@@ -238,7 +234,7 @@ namespace Scaffold.DebugMonitors
 
             // Only the owner's own monitor is removed; a failed removal is logged but the state is
             // still marked dirty.
-            if (!m_Monitors.TryGetValue(monitorId, out var monitor) || monitor.Owner != owner || !m_Monitors.Remove(monitorId))
+            if (GetMonitor(monitorId)?.Owner != owner || !m_Monitors.Remove(monitorId))
             {
                 Log.Error("Monitor not registered: '" + monitorId + "'", this);
             }

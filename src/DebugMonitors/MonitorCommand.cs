@@ -49,6 +49,7 @@ namespace Scaffold.DebugMonitors
                 "status" => ExecuteStatus(console, command, monitorsManager),
                 "show" => ExecuteShow(console, command, monitorsManager),
                 "hide" => ExecuteHide(console, command, monitorsManager),
+                "on" or "off" or "toggle" when command.NumParameters == 2 && command.GetParameter(1) == "all" => ExecuteAll(console, command.GetParameter(0), monitorsManager),
                 "on" => ExecuteOn(console, command, monitorsManager),
                 "off" => ExecuteOff(console, command, monitorsManager),
                 "toggle" => ExecuteToggle(console, command, monitorsManager),
@@ -140,8 +141,7 @@ namespace Scaffold.DebugMonitors
         }
 
         /// <summary>
-        /// Although the usage line mentions "all", only a single registered id is accepted here.
-        /// "all" is rejected as an unknown monitorId unless a monitor has that id.
+        /// Enables a single registered id; "all" is handled by ExecuteAll before this is reached.
         /// </summary>
         static bool ExecuteOn(IConsoleManager console, Command command, IDebugMonitorsManager monitorsManager)
         {
@@ -155,11 +155,6 @@ namespace Scaffold.DebugMonitors
             {
                 console.Error("Invalid monitorId");
                 return ShowUsage(console, true);
-            }
-
-            if (monitorId == "all")
-            {
-                return ExecuteAll(console, command.GetParameter(0), monitorsManager);
             }
 
             // Checking the id before acting matters because the manager's setters silently ignore
@@ -194,11 +189,6 @@ namespace Scaffold.DebugMonitors
             {
                 console.Error("Invalid monitorId");
                 return ShowUsage(console, true);
-            }
-
-            if (monitorId == "all")
-            {
-                return ExecuteAll(console, command.GetParameter(0), monitorsManager);
             }
 
             if (!monitorsManager.AllMonitorIds.Contains(monitorId))
@@ -236,11 +226,6 @@ namespace Scaffold.DebugMonitors
                 return ShowUsage(console, true);
             }
 
-            if (monitorId == "all")
-            {
-                return ExecuteAll(console, command.GetParameter(0), monitorsManager);
-            }
-
             if (!monitorsManager.AllMonitorIds.Contains(monitorId))
             {
                 console.Error($"Unknown monitorId: '{monitorId}'");
@@ -262,15 +247,11 @@ namespace Scaffold.DebugMonitors
         }
 
         /// <summary>
-        /// The page argument is any integer. The function keys only reach pages 0 to 7, so a
-        /// monitor moved outside that range is never shown.
-        /// </summary>
-        /// <summary>
         /// Applies on, off or toggle to every registered monitor.
         /// </summary>
         static bool ExecuteAll(IConsoleManager console, string subcommand, IDebugMonitorsManager monitorsManager)
         {
-            foreach (var monitorId in monitorsManager.AllMonitorIds.ToList())
+            foreach (var monitorId in monitorsManager.AllMonitorIds)
             {
                 var isEnabled = subcommand == "on" || (subcommand == "toggle" && !monitorsManager.IsMonitorEnabled(monitorId));
                 monitorsManager.SetMonitorEnabled(monitorId, isEnabled);
@@ -280,6 +261,10 @@ namespace Scaffold.DebugMonitors
             return true;
         }
 
+        /// <summary>
+        /// The page argument is any integer. The function keys only reach pages 0 to 7, so a
+        /// monitor moved outside that range is never shown.
+        /// </summary>
         static bool ExecutePage(IConsoleManager console, Command command, IDebugMonitorsManager monitorsManager)
         {
             if (command.NumParameters != 3)
