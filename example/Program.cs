@@ -40,7 +40,7 @@ namespace Scaffold.Example
             PressKey(Key.F9);
 
             string line;
-            while ((line = System.Console.ReadLine()) != null)
+            while (Player.IsRunning && (line = System.Console.ReadLine()) != null)
             {
                 // The console takes focus back a frame after something else took it.
                 for (int i = 0; i < 3 && !Player.TypeText(line); i++)
@@ -50,7 +50,7 @@ namespace Scaffold.Example
                 PressKey(Key.Enter);
                 RunFrames(3);
                 // A context switch runs on, as frames would, until its loading screen has gone.
-                while (Services.Get<ISceneManager>().IsContextChanging || Services.Get<ILoadingScreenManager>().IsVisible)
+                while (Player.IsRunning && (Services.Get<ISceneManager>().IsContextChanging || Services.Get<ILoadingScreenManager>().IsVisible))
                 {
                     RunFrames(1);
                 }
@@ -120,12 +120,8 @@ namespace Scaffold.Example
             Player.SetField(list, "m_Achievements", achievements);
             Player.SetField(managers.AddComponent<AchievementsManager>(), "m_Achievements", list);
             Player.SetField(AddInternal(managers, "Scaffold.Localisation.LocalisationManager"), "m_Database", Resources.Load<LocalisationDatabase>("Localisation/Database"));
-            foreach (var (type, location) in new[] { ("DebugMonitors.AchievementsDebugMonitor", 0), ("Localisation.LocalisationDebugMonitor", 1) })
-            {
-                var monitor = AddInternal(managers, "Scaffold." + type);
-                Player.SetField(monitor, "m_PageId", 3);
-                Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
-            }
+            AddMonitor(managers, "Scaffold.DebugMonitors.AchievementsDebugMonitor", 3);
+            AddMonitor(managers, "Scaffold.Localisation.LocalisationDebugMonitor", 3, 1);
             managers.SetActive(true);
 
             var title = Child(globals, "Title", typeof(TextMeshProUGUI), typeof(LocalisedText));
@@ -161,9 +157,7 @@ namespace Scaffold.Example
             monitors.SetActive(false);
             foreach (var (name, page, location) in new[] { ("Time", 0, 0), ("Watches", 0, 1), ("Log", 1, 0), ("LastError", 1, 1), ("Memory", 2, 0), ("Cameras", 2, 1) })
             {
-                var monitor = AddInternal(monitors, $"Scaffold.DebugMonitors.{name}DebugMonitor");
-                Player.SetField(monitor, "m_PageId", page);
-                Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
+                AddMonitor(monitors, $"Scaffold.DebugMonitors.{name}DebugMonitor", page, location);
             }
             monitors.SetActive(true);
         }
@@ -204,7 +198,7 @@ namespace Scaffold.Example
             input.AddComponent<InputPromptManager>();
             input.AddComponent<HapticsManager>();
             Player.SetField(input.AddComponent<RegisterInputActionLayer>(), "m_Layer", layer);
-            Player.SetField(AddInternal(input, "Scaffold.Input.InputDebugMonitor"), "m_PageId", 4);
+            AddMonitor(input, "Scaffold.Input.InputDebugMonitor", 4);
             input.SetActive(true);
         }
 
@@ -258,9 +252,7 @@ namespace Scaffold.Example
             AddInternal(managers, "Scaffold.Tools.RuntimeScreenshotTool");
             foreach (var (name, location) in new[] { ("Scenes", 0), ("Fps", 1), ("DisplayFps", 2) })
             {
-                var monitor = AddInternal(managers, $"Scaffold.DebugMonitors.{name}DebugMonitor");
-                Player.SetField(monitor, "m_PageId", 5);
-                Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
+                AddMonitor(managers, $"Scaffold.DebugMonitors.{name}DebugMonitor", 5, location);
             }
             managers.SetActive(true);
 
@@ -318,12 +310,8 @@ namespace Scaffold.Example
             }
             var listener = Child(audio, "AudioListener", typeof(AudioListener));
             Player.SetField(AddInternal(audio, "Scaffold.Audio.AudioListenerManager"), "m_Listeners", new[] { listener.transform });
-            foreach (var (name, location) in new[] { ("Music", 0), ("Sfx", 1) })
-            {
-                var monitor = AddInternal(audio, $"Scaffold.Audio.{name}DebugMonitor");
-                Player.SetField(monitor, "m_PageId", 6);
-                Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
-            }
+            AddMonitor(audio, "Scaffold.Audio.MusicDebugMonitor", 6);
+            AddMonitor(audio, "Scaffold.Audio.SfxDebugMonitor", 6, 1);
             audio.SetActive(true);
         }
 
@@ -335,7 +323,7 @@ namespace Scaffold.Example
         {
             var ui = Child(globals, "UI");
             ui.SetActive(false);
-            Player.SetField(AddInternal(ui, "Scaffold.UI.UIDebugMonitor"), "m_PageId", 7);
+            AddMonitor(ui, "Scaffold.UI.UIDebugMonitor", 7);
             ui.SetActive(true);
         }
 
@@ -361,9 +349,7 @@ namespace Scaffold.Example
             }
             Player.SetField(dialog, "m_ConfirmButton", modal.transform.GetChild(1).GetComponent<UIClickable>());
             Player.SetField(dialog, "m_CancelButton", modal.transform.GetChild(2).GetComponent<UIClickable>());
-            var monitor = AddInternal(screens, "Scaffold.UIScreens.UIScreensDebugMonitor");
-            Player.SetField(monitor, "m_PageId", 7);
-            Player.SetField(monitor, "m_Location", Scaffold.DebugMonitors.Locations.TopRight);
+            AddMonitor(screens, "Scaffold.UIScreens.UIScreensDebugMonitor", 7, (int)Scaffold.DebugMonitors.Locations.TopRight);
             Player.SetField(Child(screens, "ShowMenu").AddComponent<ShowScreen>(), "m_ScreenId", "Menu");
             screens.SetActive(true);
         }
@@ -384,6 +370,16 @@ namespace Scaffold.Example
                 Child(go, name, typeof(UISelectable), typeof(UIClickable), typeof(TextMeshProUGUI), typeof(LocalisedText));
             }
             return view;
+        }
+
+        /// <summary>
+        /// Adds a debug monitor on its page and corner (an index of Locations), as a scene sets them.
+        /// </summary>
+        private static void AddMonitor(GameObject host, string typeName, int page, int location = 0)
+        {
+            var monitor = AddInternal(host, typeName);
+            Player.SetField(monitor, "m_PageId", page);
+            Player.SetField(monitor, "m_Location", (Scaffold.DebugMonitors.Locations)location);
         }
 
         /// <summary>
