@@ -68,8 +68,6 @@ namespace UnityEngine
         /// </summary>
         public static string persistentDataPath => ms_PersistentDataPath;
 
-        internal static bool isQuitting { get; set; }
-
         internal static void Start(string persistentDataPath)
         {
             ms_PersistentDataPath = persistentDataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), companyName, productName);

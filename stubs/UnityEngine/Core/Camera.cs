@@ -22,7 +22,14 @@ namespace UnityEngine
         /// <summary>
         /// The first enabled camera tagged MainCamera; here the first enabled camera named so.
         /// </summary>
-        public static Camera main => allCameras.FirstOrDefault(c => c.tag == "MainCamera") ?? allCameras.FirstOrDefault();
+        public static Camera main
+        {
+            get
+            {
+                var cameras = allCameras;
+                return cameras.FirstOrDefault(c => c.tag == "MainCamera") ?? cameras.FirstOrDefault();
+            }
+        }
 
         public static Camera[] allCameras => Player.AllObjects().OfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray();
 

@@ -105,7 +105,6 @@ namespace UnityEngine
             }
             bool ready = m_Wait switch
             {
-                WaitForEndOfFrame _ => true,
                 WaitForSeconds _ => Time.time >= m_WaitUntil,
                 YieldInstruction instruction => instruction.IsReady,
                 _ => Player.FramesRun > m_WaitFrame,

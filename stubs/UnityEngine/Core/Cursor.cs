@@ -19,13 +19,10 @@ namespace UnityEngine
         public static CursorLockMode lockState { get; set; }
 
         /// <summary>
-        /// The image set last; null for the system's default.
+        /// Nothing is drawn, so the image is not kept.
         /// </summary>
-        internal static Texture2D texture { get; private set; }
-
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
         {
-            Cursor.texture = texture;
         }
     }
 }

@@ -14,11 +14,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>
-        /// Raised for every message, as Application.logMessageReceived is.
-        /// </summary>
-        public static event Action<string, string, LogType> logMessageReceived;
-
         public static void Log(object message, Object context = null) => Write(LogType.Log, message, context);
 
         public static void LogWarning(object message, Object context = null) => Write(LogType.Warning, message, context);
@@ -39,7 +34,6 @@ namespace UnityEngine
         {
             var text = message?.ToString() ?? "Null";
             System.Console.Error.WriteLine(type == LogType.Log ? text : $"{type}: {text}");
-            logMessageReceived?.Invoke(text, Environment.StackTrace, type);
         }
     }
 }

@@ -62,14 +62,11 @@ namespace UnityEngine
 
         private static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)
         {
-            for (var type = from.GetType(); type != null && type != typeof(object); type = type.BaseType)
+            foreach (var field in Player.SerialisedFields(from.GetType()))
             {
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!field.IsInitOnly)
                 {
-                    if (!field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute)) && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
-                    {
-                        field.SetValue(to, Copy(field.GetValue(from), map, depth + 1));
-                    }
+                    field.SetValue(to, Copy(field.GetValue(from), map, depth + 1));
                 }
             }
         }

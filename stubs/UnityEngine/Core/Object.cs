@@ -35,8 +35,6 @@ namespace UnityEngine
 
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => m_InstanceId;
-
         public static void Destroy(Object obj, float t = 0f)
         {
             if (obj != null)

@@ -88,13 +88,7 @@ namespace UnityEngine
                 {
                     return base.GetSerializableMembers(objectType);
                 }
-                var members = new System.Collections.Generic.List<MemberInfo>();
-                for (var type = objectType; type != null && type != typeof(Object); type = type.BaseType)
-                {
-                    members.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)))));
-                }
-                return members;
+                return Player.SerialisedFields(objectType).Cast<MemberInfo>().ToList();
             }
 
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)

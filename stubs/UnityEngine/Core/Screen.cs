@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine, not the engine: Screen, QualitySettings and Display for one
 // 1920x1080 monitor (nothing is drawn; the window is the size last set).
+using System.Linq;
+
 namespace UnityEngine
 {
     public enum FullScreenMode
@@ -15,8 +17,6 @@ namespace UnityEngine
         public int width { get; set; }
 
         public int height { get; set; }
-
-        public int refreshRate { get; set; }
     }
 
     public static class Screen
@@ -32,23 +32,12 @@ namespace UnityEngine
         /// <summary>
         /// The monitor's own resolution.
         /// </summary>
-        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080 };
 
         /// <summary>
-        /// The monitor's modes: each size at 60 and 120 Hz.
+        /// The monitor's modes, one a size.
         /// </summary>
-        public static Resolution[] resolutions
-        {
-            get
-            {
-                var modes = new Resolution[ms_Sizes.Length * 2];
-                for (int i = 0; i < modes.Length; i++)
-                {
-                    modes[i] = new Resolution { width = ms_Sizes[i / 2].Width, height = ms_Sizes[i / 2].Height, refreshRate = i % 2 == 0 ? 60 : 120 };
-                }
-                return modes;
-            }
-        }
+        public static Resolution[] resolutions => ms_Sizes.Select(s => new Resolution { width = s.Width, height = s.Height }).ToArray();
 
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
         {

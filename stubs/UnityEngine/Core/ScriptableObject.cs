@@ -47,7 +47,5 @@ namespace UnityEngine
         }
 
         public string text { get; }
-
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 }

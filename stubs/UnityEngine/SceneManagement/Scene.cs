@@ -6,15 +6,11 @@ namespace UnityEngine.SceneManagement
 {
     internal sealed class SceneData
     {
-        private static int ms_NextHandle = 1;
-
         public SceneData(string path)
         {
             Path = path ?? string.Empty;
             Name = System.IO.Path.GetFileNameWithoutExtension(Path);
         }
-
-        public readonly int Handle = ms_NextHandle++;
 
         public string Name;
 
@@ -36,8 +32,6 @@ namespace UnityEngine.SceneManagement
 
         public string path => m_Data?.Path;
 
-        public int handle => m_Data?.Handle ?? 0;
-
         public bool isLoaded => IsValid() && m_Data.IsLoaded;
 
         /// <summary>
@@ -55,7 +49,7 @@ namespace UnityEngine.SceneManagement
 
         public override bool Equals(object other) => other is Scene scene && Equals(scene);
 
-        public override int GetHashCode() => handle;
+        public override int GetHashCode() => m_Data?.GetHashCode() ?? 0;
 
         public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
 
