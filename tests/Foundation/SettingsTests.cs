@@ -33,5 +33,17 @@ namespace Scaffold.Tests
             Assert.Equal(7, volume.Value);
             Assert.Equal("1", Services.Get<ICVarManager>().GetCVar("other").StringValue);
         }
+
+        [Fact]
+        public void Setting_SavedWhenPausedNotOnResume()
+        {
+            Globals();
+            Frames(3);
+            Services.Get<ICVarManager>().SetValue("volume", "5");
+            Player.Pause(false);
+            Assert.False(PlayerPrefs.HasKey("volume"));
+            Player.Pause(true);
+            Assert.Equal("5", PlayerPrefs.GetString("volume"));
+        }
     }
 }

@@ -55,6 +55,8 @@ namespace UnityEngine
         /// </summary>
         public static event Action<bool> focusChanged;
 
+        internal static void RaiseFocusChanged(bool hasFocus) => focusChanged?.Invoke(hasFocus);
+
         public static bool runInBackground { get; set; }
 
         public static int targetFrameRate { get; set; } = -1;
