@@ -33,8 +33,6 @@ namespace Scaffold.UI
 
         public UIComponent UIComponent => m_UIComponent;
 
-        public IReadOnlyList<string> Options => m_Options;
-
         /// <summary>
         /// Setting it chooses an option: a change is reported, and the list closes.
         /// </summary>

@@ -31,8 +31,6 @@ namespace Scaffold.UI
             m_Slider.onValueChanged.AddListener(Slider_ValueChanged);
         }
 
-        public float Value => m_Value;
-
         /// <summary>
         /// Sets the slider's range; a value clamped into it is reported only when notify is set.
         /// </summary>

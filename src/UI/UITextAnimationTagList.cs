@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using TMPro;
 using UnityEngine;
 
@@ -28,9 +27,12 @@ namespace Scaffold.UI
                 ref TMP_MeshInfo[] updatedMesh, int startIndex, int endIndex, float time)
             {
                 var flags = TMP_VertexDataUpdateFlags.None;
-                foreach (var effect in m_Effects.Where(e => e != null))
+                foreach (var effect in m_Effects)
                 {
-                    flags |= effect.Process(textInfo, startIndex, endIndex, ref sourceMesh, ref updatedMesh, time, options);
+                    if (effect != null)
+                    {
+                        flags |= effect.Process(textInfo, startIndex, endIndex, ref sourceMesh, ref updatedMesh, time, options);
+                    }
                 }
                 return flags;
             }
@@ -43,6 +45,16 @@ namespace Scaffold.UI
         /// <summary>
         /// The tag whose id has this link hash (as TMP hashes a link's id), or null.
         /// </summary>
-        public Tag GetFromHash(int hash) => m_Tags.FirstOrDefault(t => t != null && TMP_TextUtilities.GetSimpleHashCode(t.Id) == hash);
+        public Tag GetFromHash(int hash)
+        {
+            foreach (var tag in m_Tags)
+            {
+                if (tag != null && TMP_TextUtilities.GetSimpleHashCode(tag.Id) == hash)
+                {
+                    return tag;
+                }
+            }
+            return null;
+        }
     }
 }

@@ -152,7 +152,7 @@ namespace Scaffold.UIScreens
             }
 
             // General fallback search
-            var root = (m_CanvasGroup != null ? m_CanvasGroup.gameObject : m_Root.Ref()?.gameObject).Ref();
+            var root = FocusRoot;
             // Includes inactive children is false here, so only active selectables are candidates;
             // the first one that accepts selection wins, in hierarchy order.
             var selectables = root.GetComponentsInChildren<UISelectable>();
@@ -281,11 +281,16 @@ namespace Scaffold.UIScreens
 
             // Capture last selected within our canvas group, or our root without one
             if (selected != null && selected != m_LastSelected &&
-                selected.transform.IsChildOf((m_CanvasGroup.Ref()?.gameObject ?? m_Root).transform))
+                selected.transform.IsChildOf(FocusRoot.transform))
             {
                 m_LastSelected = selected;
             }
         }
+
+        /// <summary>
+        /// Focus stays within the canvas group, or the screen's root without one.
+        /// </summary>
+        private GameObject FocusRoot => (m_CanvasGroup != null ? m_CanvasGroup.gameObject : m_Root.Ref()?.gameObject).Ref();
 
         private IEnumerator FocusAtEndOfFrame()
         {
