@@ -42,12 +42,18 @@ namespace UnityEngine.InputSystem
         {
             this.name = name;
             this.bindingGroup = bindingGroup ?? name;
-            deviceRequirements = devices?.ToArray() ?? Array.Empty<DeviceRequirement>();
+            m_DeviceRequirements = devices?.ToArray();
         }
+
+        private readonly DeviceRequirement[] m_DeviceRequirements;
 
         public string name { get; }
         public string bindingGroup { get; }
-        public IReadOnlyList<DeviceRequirement> deviceRequirements { get; }
+
+        /// <summary>
+        /// Empty for the default scheme too.
+        /// </summary>
+        public IReadOnlyList<DeviceRequirement> deviceRequirements => m_DeviceRequirements ?? Array.Empty<DeviceRequirement>();
 
         /// <summary>
         /// The scheme whose required devices are all present (and that uses mustIncludeDevice,
@@ -59,7 +65,7 @@ namespace UnityEngine.InputSystem
             int bestScore = -1;
             foreach (var scheme in schemes)
             {
-                var requirements = scheme.deviceRequirements ?? Array.Empty<DeviceRequirement>();
+                var requirements = scheme.deviceRequirements;
                 var used = requirements.Select(r => devices.FirstOrDefault(d => InputSystem.Matches(r.controlPath, d))).ToArray();
                 bool isMatch = requirements.Zip(used, (r, d) => d != null || r.isOptional).All(m => m)
                     && (mustIncludeDevice == null || used.Contains(mustIncludeDevice));
@@ -76,7 +82,7 @@ namespace UnityEngine.InputSystem
         public bool Equals(InputControlScheme other)
         {
             return string.Equals(name, other.name, StringComparison.OrdinalIgnoreCase) && string.Equals(bindingGroup, other.bindingGroup, StringComparison.OrdinalIgnoreCase)
-                && (deviceRequirements ?? Array.Empty<DeviceRequirement>()).SequenceEqual(other.deviceRequirements ?? Array.Empty<DeviceRequirement>());
+                && deviceRequirements.SequenceEqual(other.deviceRequirements);
         }
 
         public override bool Equals(object obj) => obj is InputControlScheme other && Equals(other);

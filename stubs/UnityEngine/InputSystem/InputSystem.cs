@@ -84,7 +84,7 @@ namespace UnityEngine.InputSystem
         internal static bool Matches(string path, InputControl control)
         {
             var match = Regex.Match(path ?? string.Empty, "^<([^>]+)>(?:/(.+))?$");
-            return match.Success && IsFirstLayoutBasedOnSecond(control.device.layout, match.Groups[1].Value)
+            return match.Success && ms_Layouts.TryGetValue(match.Groups[1].Value, out var layout) && layout.IsInstanceOfType(control.device)
                 && (match.Groups[2].Success ? control != control.device && string.Equals(control.name, match.Groups[2].Value, StringComparison.OrdinalIgnoreCase) : control == control.device);
         }
 
@@ -184,20 +184,14 @@ namespace UnityEngine.InputSystem.Layouts
 {
     /// <summary>
     /// Describes the devices a layout is for (interface, manufacturer, product, ids); no device
-    /// here carries such a description, so none is matched against it.
+    /// here carries such a description, so nothing is kept or matched.
     /// </summary>
     public struct InputDeviceMatcher
     {
-        private (string Key, object Value)[] m_Patterns;
-
-        public IEnumerable<(string Key, object Value)> patterns => m_Patterns ?? Enumerable.Empty<(string, object)>();
-
-        public InputDeviceMatcher WithInterface(string pattern) => With("interface", pattern);
-        public InputDeviceMatcher WithManufacturer(string pattern) => With("manufacturer", pattern);
-        public InputDeviceMatcher WithProduct(string pattern) => With("product", pattern);
-        public InputDeviceMatcher WithCapability<TValue>(string path, TValue value) => With(path, value);
-
-        private InputDeviceMatcher With(string key, object value) => new InputDeviceMatcher { m_Patterns = patterns.Append((key, value)).ToArray() };
+        public InputDeviceMatcher WithInterface(string pattern) => this;
+        public InputDeviceMatcher WithManufacturer(string pattern) => this;
+        public InputDeviceMatcher WithProduct(string pattern) => this;
+        public InputDeviceMatcher WithCapability<TValue>(string path, TValue value) => this;
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct)]

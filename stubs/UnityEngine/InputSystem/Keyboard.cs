@@ -16,17 +16,9 @@ namespace UnityEngine.InputSystem
         protected InputDevice()
         {
             m_Device = this;
-            name = layout;
         }
 
-        /// <summary>
-        /// The layout name: the registered name of the device's type, else the type's name.
-        /// </summary>
-        public string layout => InputSystem.LayoutOf(GetType());
-
         public IReadOnlyList<ButtonControl> allControls => m_Controls;
-
-        public override string path => "/" + name;
 
         /// <summary>
         /// Makes this the current device of its kind.
@@ -221,8 +213,6 @@ namespace UnityEngine.InputSystem
         public string name { get; protected set; }
 
         public InputDevice device => m_Device;
-
-        public virtual string path => m_Device.path + "/" + name;
     }
 }
 
@@ -236,7 +226,6 @@ namespace UnityEngine.InputSystem.Controls
     {
         private bool m_IsPressed;
         private int m_PressedFrame = -1;
-        private int m_ReleasedFrame = -1;
 
         public ButtonControl(string name)
         {
@@ -245,7 +234,6 @@ namespace UnityEngine.InputSystem.Controls
 
         public bool isPressed => m_IsPressed;
         public bool wasPressedThisFrame => m_PressedFrame == Time.frameCount;
-        public bool wasReleasedThisFrame => m_ReleasedFrame == Time.frameCount;
 
         /// <summary>
         /// Pressing a pressed button or releasing a released one changes nothing.
@@ -260,10 +248,6 @@ namespace UnityEngine.InputSystem.Controls
             if (isPressed)
             {
                 m_PressedFrame = Time.nextFrameCount;
-            }
-            else
-            {
-                m_ReleasedFrame = Time.nextFrameCount;
             }
             InputSystem.Queue(this);
         }
