@@ -15,7 +15,7 @@ namespace DG.Tweening
         /// </summary>
         public static TweenerCore<float> To(Core.DOGetter<float> getter, Core.DOSetter<float> setter, float endValue, float duration)
         {
-            return Add(new TweenerCore<float>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
+            return To(null, getter, setter, endValue, duration, Lerp);
         }
 
         /// <summary>
@@ -23,8 +23,18 @@ namespace DG.Tweening
         /// </summary>
         public static TweenerCore<Color> To(Core.DOGetter<Color> getter, Core.DOSetter<Color> setter, Color endValue, float duration)
         {
-            return Add(new TweenerCore<Color>(getter, setter, endValue, duration, Color.LerpUnclamped));
+            return To(null, getter, setter, endValue, duration, Color.LerpUnclamped);
         }
+
+        /// <summary>
+        /// A tween of the target's value, stepped by the driver; lerp gives the value at a point.
+        /// </summary>
+        internal static TweenerCore<T> To<T>(Object target, Core.DOGetter<T> getter, Core.DOSetter<T> setter, T endValue, float duration, System.Func<T, T, float, T> lerp)
+        {
+            return Add(new TweenerCore<T>(getter, setter, endValue, duration, lerp) { m_Target = target });
+        }
+
+        internal static float Lerp(float a, float b, float t) => a + (b - a) * t;
 
         /// <summary>
         /// A new empty sequence, stepped by the driver.

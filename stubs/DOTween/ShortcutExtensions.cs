@@ -1,6 +1,5 @@
 // Stand-in for DOTween (Demigiant), not DOTween: the shortcut tweens on engine objects (its
 // ShortcutExtensions and DOTweenModuleUI), each with the object as its target.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,7 +12,7 @@ namespace DG.Tweening
         /// </summary>
         public static TweenerCore<float> DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            return To(target, () => target.alpha, x => target.alpha = x, endValue, duration, (a, b, t) => a + (b - a) * t);
+            return DOTween.To(target, () => target.alpha, x => target.alpha = x, endValue, duration, DOTween.Lerp);
         }
 
         /// <summary>
@@ -21,17 +20,17 @@ namespace DG.Tweening
         /// </summary>
         public static TweenerCore<float> DOFade(this Graphic target, float endValue, float duration)
         {
-            return To(target, () => target.color.a, x => target.color = new Color(target.color.r, target.color.g, target.color.b, x), endValue, duration, (a, b, t) => a + (b - a) * t);
+            return DOTween.To(target, () => target.color.a, x => target.color = new Color(target.color.r, target.color.g, target.color.b, x), endValue, duration, DOTween.Lerp);
         }
 
         public static TweenerCore<Color> DOColor(this Graphic target, Color endValue, float duration)
         {
-            return To(target, () => target.color, x => target.color = x, endValue, duration, Color.LerpUnclamped);
+            return DOTween.To(target, () => target.color, x => target.color = x, endValue, duration, Color.LerpUnclamped);
         }
 
         public static TweenerCore<Vector3> DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return To(target, () => target.localPosition, x => target.localPosition = x, endValue, duration, Lerp);
+            return DOTween.To(target, () => target.localPosition, x => target.localPosition = x, endValue, duration, Lerp);
         }
 
         /// <summary>
@@ -39,42 +38,37 @@ namespace DG.Tweening
         /// </summary>
         public static TweenerCore<Vector3> DOLocalRotate(this Transform target, Vector3 endValue, float duration)
         {
-            return To(target, () => target.localEulerAngles, x => target.localEulerAngles = x, endValue, duration,
+            return DOTween.To(target, () => target.localEulerAngles, x => target.localEulerAngles = x, endValue, duration,
                 (a, b, t) => Lerp(a, a + new Vector3(Mathf.Repeat(b.x - a.x + 180f, 360f) - 180f, Mathf.Repeat(b.y - a.y + 180f, 360f) - 180f, Mathf.Repeat(b.z - a.z + 180f, 360f) - 180f), t));
         }
 
         public static TweenerCore<Vector3> DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            return To(target, () => target.localScale, x => target.localScale = x, endValue, duration, Lerp);
+            return DOTween.To(target, () => target.localScale, x => target.localScale = x, endValue, duration, Lerp);
         }
 
         public static TweenerCore<Vector2> DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
-            return To(target, () => target.anchoredPosition, x => target.anchoredPosition = x, endValue, duration, Lerp2);
+            return DOTween.To(target, () => target.anchoredPosition, x => target.anchoredPosition = x, endValue, duration, Lerp2);
         }
 
         public static TweenerCore<Vector2> DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
         {
-            return To(target, () => target.sizeDelta, x => target.sizeDelta = x, endValue, duration, Lerp2);
+            return DOTween.To(target, () => target.sizeDelta, x => target.sizeDelta = x, endValue, duration, Lerp2);
         }
 
         public static TweenerCore<Vector2> DOAnchorMin(this RectTransform target, Vector2 endValue, float duration)
         {
-            return To(target, () => target.anchorMin, x => target.anchorMin = x, endValue, duration, Lerp2);
+            return DOTween.To(target, () => target.anchorMin, x => target.anchorMin = x, endValue, duration, Lerp2);
         }
 
         public static TweenerCore<Vector2> DOAnchorMax(this RectTransform target, Vector2 endValue, float duration)
         {
-            return To(target, () => target.anchorMax, x => target.anchorMax = x, endValue, duration, Lerp2);
+            return DOTween.To(target, () => target.anchorMax, x => target.anchorMax = x, endValue, duration, Lerp2);
         }
 
         private static Vector2 Lerp2(Vector2 a, Vector2 b, float t) => a + t * (b - a);
 
         private static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
-
-        private static TweenerCore<T> To<T>(UnityEngine.Object target, Core.DOGetter<T> getter, Core.DOSetter<T> setter, T endValue, float duration, Func<T, T, float, T> lerp)
-        {
-            return DOTween.Add(new TweenerCore<T>(getter, setter, endValue, duration, lerp) { m_Target = target });
-        }
     }
 }

@@ -38,16 +38,9 @@ namespace DG.Tweening
         private float m_Position;
 
         /// <summary>
-        /// Stops the tween where it is, without calling OnComplete, or first completes it.
+        /// Stops the tween where it is, without calling OnComplete (src never asks to complete it).
         /// </summary>
-        public void Kill(bool complete = false)
-        {
-            if (complete)
-            {
-                Goto(float.PositiveInfinity);
-            }
-            m_IsActive = false;
-        }
+        public void Kill(bool complete = false) => m_IsActive = false;
 
         /// <summary>
         /// The time from the start to the end, delay included.

@@ -60,7 +60,6 @@ namespace UnityEngine.EventSystems
         /// </summary>
         public GameObject pointerEnter { get; set; }
 
-        public GameObject pointerPress { get; set; }
 
         public Vector2 position { get; set; }
     }
@@ -87,7 +86,7 @@ namespace UnityEngine.EventSystems
     {
         public static bool Execute<T>(GameObject target, Action<T> send)
         {
-            var handlers = target == null ? new T[0] : target.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
+            var handlers = Handlers<T>(target);
             foreach (var handler in handlers)
             {
                 try
@@ -103,13 +102,21 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>
+        /// The object's handlers of T whose behaviour is active and enabled.
+        /// </summary>
+        private static T[] Handlers<T>(GameObject target)
+        {
+            return target == null ? new T[0] : target.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
+        }
+
+        /// <summary>
         /// The first object from target up its parents with a handler of T.
         /// </summary>
         public static GameObject GetEventHandler<T>(GameObject target)
         {
             for (var t = target == null ? null : target.transform; t != null; t = t.parent)
             {
-                if (t.GetComponents<T>().Any(h => !(h is Behaviour b) || b.isActiveAndEnabled))
+                if (Handlers<T>(t.gameObject).Length > 0)
                 {
                     return t.gameObject;
                 }

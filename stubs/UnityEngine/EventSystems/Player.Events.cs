@@ -71,7 +71,7 @@ namespace UnityEngine
                 return;
             }
             system.m_PointerPress = null;
-            var data = new PointerEventData(system) { pointerEnter = system.m_PointerEnter, pointerPress = pressed };
+            var data = new PointerEventData(system) { pointerEnter = system.m_PointerEnter };
             ExecuteEvents.Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
             if (pressed == ExecuteEvents.GetEventHandler<IPointerClickHandler>(system.m_PointerEnter))
             {

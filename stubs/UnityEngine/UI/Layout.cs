@@ -26,18 +26,6 @@ namespace UnityEngine.UI
         [SerializeField] private FitMode m_HorizontalFit;
         [SerializeField] private FitMode m_VerticalFit;
 
-        public FitMode horizontalFit
-        {
-            get => m_HorizontalFit;
-            set => m_HorizontalFit = value;
-        }
-
-        public FitMode verticalFit
-        {
-            get => m_VerticalFit;
-            set => m_VerticalFit = value;
-        }
-
         public virtual void SetLayoutHorizontal() => Fit(0, m_HorizontalFit);
 
         public virtual void SetLayoutVertical() => Fit(1, m_VerticalFit);

@@ -56,14 +56,14 @@ namespace UnityEngine.UI
             get => m_VerticalScrollbar;
             set
             {
-                if (isActiveAndEnabled && m_VerticalScrollbar != null)
+                if (isActiveAndEnabled)
                 {
-                    m_VerticalScrollbar.onValueChanged.RemoveListener(SetVerticalNormalizedPosition);
+                    OnDisable();
                 }
                 m_VerticalScrollbar = value;
-                if (isActiveAndEnabled && m_VerticalScrollbar != null)
+                if (isActiveAndEnabled)
                 {
-                    m_VerticalScrollbar.onValueChanged.AddListener(SetVerticalNormalizedPosition);
+                    OnEnable();
                 }
             }
         }

@@ -23,14 +23,12 @@ namespace UnityEngine.UI
     public class VertexHelper
     {
         private readonly List<UIVertex> m_Vertices = new List<UIVertex>();
-        private readonly List<int> m_Indices = new List<int>();
 
         public int currentVertCount => m_Vertices.Count;
 
         public void Clear()
         {
             m_Vertices.Clear();
-            m_Indices.Clear();
         }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = m_Vertices[i];
@@ -42,7 +40,12 @@ namespace UnityEngine.UI
             m_Vertices.Add(new UIVertex { position = position, color = color, uv0 = uv0, uv1 = uv1, uv2 = uv2, uv3 = uv3, normal = normal, tangent = tangent });
         }
 
-        public void AddTriangle(int idx0, int idx1, int idx2) => m_Indices.AddRange(new[] { idx0, idx1, idx2 });
+        /// <summary>
+        /// Triangles only matter to drawing, and nothing is drawn.
+        /// </summary>
+        public void AddTriangle(int idx0, int idx1, int idx2)
+        {
+        }
 
         public void FillMesh(Mesh mesh)
         {
@@ -146,7 +149,6 @@ namespace UnityEngine.UI
                 var mesh = new Mesh();
                 vh.FillMesh(mesh);
                 graphic.canvasRenderer.SetMesh(mesh);
-                graphic.canvasRenderer.SetMaterial(graphic.materialForRendering, 0);
             }
         }
     }
