@@ -48,6 +48,19 @@ namespace Scaffold.Tests
         }
 
         /// <summary>
+        /// Runs a console line and returns what it printed once the frames have run (input runs
+        /// in LateUpdate).
+        /// </summary>
+        protected static string Run(string input, int frames = 1)
+        {
+            var console = Services.Get<Scaffold.Console.IConsoleManager>();
+            console.Clear();
+            console.Execute(input);
+            Frames(frames);
+            return console.Output;
+        }
+
+        /// <summary>
         /// Presses a key for one frame and releases it on the next.
         /// </summary>
         protected static void Tap(UnityEngine.InputSystem.Key key)

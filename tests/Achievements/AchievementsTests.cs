@@ -11,7 +11,6 @@ namespace Scaffold.Tests
 {
     public class AchievementsTests : PlayerTest
     {
-        private IConsoleManager m_Console;
         private IAchievementsManager m_Manager;
         private readonly List<(string, bool)> m_Changes = new List<(string, bool)>();
 
@@ -21,7 +20,7 @@ namespace Scaffold.Tests
         /// </summary>
         private void Load(bool withPlatform = true, string first = "a")
         {
-            m_Console = Create("Console", typeof(CVarManager), typeof(ConsoleManager)).GetComponent<ConsoleManager>();
+            Create("Console", typeof(CVarManager), typeof(ConsoleManager));
             var go = Create("Achievements");
             go.SetActive(false);
             if (withPlatform)
@@ -46,14 +45,6 @@ namespace Scaffold.Tests
         }
 
         private string[] Completed => m_Manager.CompletedAchievements.Select(a => a.Id).ToArray();
-
-        private string Run(string input)
-        {
-            m_Console.Clear();
-            m_Console.Execute(input);
-            Frames();
-            return m_Console.Output;
-        }
 
         [Fact]
         public void CompletedAchievementsSurviveARestart()

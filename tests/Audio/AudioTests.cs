@@ -13,7 +13,7 @@ namespace Scaffold.Tests
 {
     public class AudioTests : PlayerTest
     {
-        private readonly AudioMixer m_Asset = Resources.Load<AudioMixer>("Audio/Mixer");
+        private readonly AudioMixer m_Asset;
         private readonly IConsoleManager m_Console;
         private readonly IAudioManager m_Audio;
 
@@ -23,6 +23,7 @@ namespace Scaffold.Tests
         /// </summary>
         public AudioTests()
         {
+            m_Asset = Resources.Load<AudioMixer>("Audio/Mixer");
             m_Console = Create("Console", typeof(CVarManager), typeof(ConsoleManager)).GetComponent<ConsoleManager>();
             var go = Create("Audio");
             go.SetActive(false);

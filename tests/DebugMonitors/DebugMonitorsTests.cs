@@ -10,7 +10,6 @@ namespace Scaffold.Tests
 {
     public class DebugMonitorsTests : PlayerTest
     {
-        private readonly IConsoleManager m_Console;
         private readonly IDebugMonitorsManager m_Monitors;
         private readonly GameObject m_Canvas;
         private readonly TMP_Text[] m_Labels = new TMP_Text[4];
@@ -21,7 +20,7 @@ namespace Scaffold.Tests
         /// </summary>
         public DebugMonitorsTests()
         {
-            m_Console = Create("Console", typeof(CVarManager), typeof(ConsoleManager)).GetComponent<ConsoleManager>();
+            Create("Console", typeof(CVarManager), typeof(ConsoleManager));
             m_Canvas = Create("Canvas", typeof(Canvas));
             for (int i = 0; i < m_Labels.Length; i++)
             {
@@ -49,31 +48,25 @@ namespace Scaffold.Tests
             return go;
         }
 
-        private void Run(string input)
-        {
-            m_Console.Execute(input);
-            Frames(2);
-        }
-
         [Fact]
         public void MonitorCommandChangesWhatTheLabelsShow()
         {
-            Run("monitor page time -1 | monitor show");
+            Run("monitor page time -1 | monitor show", 2);
             Assert.True(m_Canvas.activeSelf);
             Assert.Contains("Time", m_Labels[0].text);
 
-            Run("monitor pos time br");
+            Run("monitor pos time br", 2);
             Assert.Contains("Time", m_Labels[(int)Locations.BottomRight].text);
             Assert.DoesNotContain("Time", m_Labels[0].text);
 
-            Run("monitor off all");
+            Run("monitor off all", 2);
             Assert.True(m_Monitors.AllMonitorIds.All(id => !m_Monitors.IsMonitorEnabled(id)));
             Assert.Equal(string.Empty, m_Labels[(int)Locations.BottomRight].text);
 
-            Run("monitor toggle all");
+            Run("monitor toggle all", 2);
             Assert.Contains("Time", m_Labels[(int)Locations.BottomRight].text);
 
-            Run("monitor hide");
+            Run("monitor hide", 2);
             Assert.False(m_Canvas.activeSelf);
         }
 

@@ -22,14 +22,6 @@ namespace Scaffold.Tests
             m_CVars.Register(m_X);
         }
 
-        private string Run(string input)
-        {
-            m_Console.Clear();
-            m_Console.Execute(input);
-            Frames();
-            return m_Console.Output;
-        }
-
         [Fact]
         public void SetEchoAndCvars_ChangeAndShowValues()
         {

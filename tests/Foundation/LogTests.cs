@@ -1,4 +1,3 @@
-#define SCAFFOLD_LOG_ERROR
 using System;
 using System.Linq;
 using Xunit;

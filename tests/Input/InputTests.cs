@@ -93,15 +93,6 @@ namespace Scaffold.Tests
             return target;
         }
 
-        private string Run(string command)
-        {
-            var console = Services.Get<IConsoleManager>();
-            console.Clear();
-            console.Execute(command);
-            Frames();
-            return console.Output;
-        }
-
         private bool[] Enabled => new[] { m_Schemes, m_Gameplay, m_Menu }.Select(m => m.enabled).ToArray();
 
         [Fact]

@@ -11,11 +11,10 @@ namespace Scaffold.Tests
 {
     public class LocalisationTests : PlayerTest
     {
-        private readonly IConsoleManager m_Console;
 
         public LocalisationTests()
         {
-            m_Console = Create("Console", typeof(CVarManager), typeof(ConsoleManager)).GetComponent<ConsoleManager>();
+            Create("Console", typeof(CVarManager), typeof(ConsoleManager));
         }
 
         /// <summary>
@@ -52,12 +51,6 @@ namespace Scaffold.Tests
             var array = Array.CreateInstance(value.GetType(), 1);
             array.SetValue(value, 0);
             return array;
-        }
-
-        private void Run(string input)
-        {
-            m_Console.Execute(input);
-            Frames();
         }
 
         [Fact]

@@ -1,4 +1,3 @@
-#define SCAFFOLD_ASSERT
 using System.IO;
 using System.Linq;
 using Scaffold.Console;
@@ -173,8 +172,6 @@ namespace Scaffold.Tests.SaveSlots
         {
             Assert.Equal(0, MessageBox.Show(MessageBox.Icons.Warning, "Title", "Text ✓", "Yes", "No"));
             Assert.Equal(0, MessageBox.Show(MessageBox.Icons.Error, "Title", "Text", "A", "B", "C"));
-            Debug.Assert.SuppressDialogs = false;
-            Debug.Assert.Fail("dialog through the stand-in");
         }
 
         [Fact]

@@ -22,7 +22,6 @@ namespace Scaffold.Tests
     {
         private const string G = "Scenes/G.unity", A = "Scenes/A.unity", B = "Scenes/B.unity", W = "Scenes/W.unity", L = "Scenes/L.unity";
         private readonly Dictionary<string, GameObject> m_Roots = new Dictionary<string, GameObject>();
-        private readonly IConsoleManager m_Console;
 
         /// <summary>
         /// Each registered scene holds one root; W is allowed on Windows only, L on Linux only (the
@@ -36,7 +35,6 @@ namespace Scaffold.Tests
             }
             var console = Create("Console", typeof(CVarManager), typeof(ConsoleManager));
             Object.DontDestroyOnLoad(console);
-            m_Console = console.GetComponent<ConsoleManager>();
         }
 
         private static ISceneManager Scenes => Services.Get<ISceneManager>();
@@ -74,14 +72,6 @@ namespace Scaffold.Tests
             }
             go.SetActive(true);
             return (T)(object)component;
-        }
-
-        private string Run(string input)
-        {
-            m_Console.Clear();
-            m_Console.Execute(input);
-            Frames(2);
-            return m_Console.Output;
         }
 
         [Fact]
@@ -163,11 +153,11 @@ namespace Scaffold.Tests
 
             Assert.Same(door.transform, manager.GetComponent<Transform>("door"));
             Assert.Same(door.transform, (Transform)new GameObjectRef("door"));
-            Assert.Contains("Findable GameObjects: <color=white>1</color>", Run("findable status"));
-            Assert.Contains("Setting inactive: 'door'", Run("findable toggle door"));
+            Assert.Contains("Findable GameObjects: <color=white>1</color>", Run("findable status", 2));
+            Assert.Contains("Setting inactive: 'door'", Run("findable toggle door", 2));
             Assert.False(door.activeSelf);
             Assert.False(lamp.activeSelf);
-            Run("findable toggle door");
+            Run("findable toggle door", 2);
             Assert.True(lamp.activeSelf);
         }
 
@@ -190,7 +180,7 @@ namespace Scaffold.Tests
             Player.SetField(first.GetComponent<Findable>(), "m_FindableId", "renamed");
             Object.Destroy(first);
             Frames();
-            Assert.Contains("<color=red>dup</color>", Run("findable go"));
+            Assert.Contains("<color=red>dup</color>", Run("findable go", 2));
         }
 
         [Fact]
@@ -199,7 +189,7 @@ namespace Scaffold.Tests
             var labels = new[] { Create("Label", typeof(TextMeshProUGUI)).GetComponent<TMP_Text>() };
             Inactive<MonoBehaviour>("Scaffold.DebugMonitors.DebugMonitorsManager", ("m_PageId", 0), ("m_Canvas", Create("Canvas", typeof(Canvas)).GetComponent<Canvas>()), ("m_Labels", labels));
             Inactive<MonoBehaviour>("Scaffold.DebugMonitors.FpsDebugMonitor");
-            Run("monitor show");
+            Run("monitor show", 2);
             Assert.Contains("No DisplayManager", labels[0].text);
 
             var display = Inactive<IDisplayManager>("Scaffold.Display.DisplayManager");

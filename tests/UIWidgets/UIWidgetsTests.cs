@@ -14,8 +14,17 @@ namespace Scaffold.Tests
 {
     public class UIWidgetsTests : PlayerTest
     {
-        private readonly EventSystem m_System = Create("EventSystem", typeof(EventSystem)).GetComponent<EventSystem>();
-        private readonly GameObject m_Canvas = Create("Canvas", typeof(RectTransform), typeof(Canvas));
+        private readonly EventSystem m_System;
+        private readonly GameObject m_Canvas;
+
+        /// <summary>
+        /// The event system and canvas a UI scene holds, made once the player has started.
+        /// </summary>
+        public UIWidgetsTests()
+        {
+            m_System = Create("EventSystem", typeof(EventSystem)).GetComponent<EventSystem>();
+            m_Canvas = Create("Canvas", typeof(RectTransform), typeof(Canvas));
+        }
 
         /// <summary>
         /// A rect of 100x100 placed from its parent's centre (the canvas by default).
