@@ -14,8 +14,8 @@ namespace Scaffold.Achievements
 		public bool							AreAchievementsReady						=> m_PlatformManager.Ref?.AreAchievementsLoaded == true;																	// Returns 'true' if the achievements are loaded
 		public IEnumerable<string>			AllAchievementIds							=> m_Achievements.Ref()?.AllIds ?? Enumerable.Empty<string>();
 		public IEnumerable<Achievement>		AllAchievements								=> m_Achievements.Ref()?.All ?? Enumerable.Empty<Achievement>();
-		public IEnumerable<Achievement>		CompletedAchievements						=> m_Achievements.All.Where(a => IsComplete(a));
-		public IEnumerable<Achievement>		InProgressAchievements						=> m_Achievements.All.Where(a => IsComplete(a) == false);
+		public IEnumerable<Achievement>		CompletedAchievements						=> AllAchievements.Where(a => IsComplete(a));
+		public IEnumerable<Achievement>		InProgressAchievements						=> AllAchievements.Where(a => IsComplete(a) == false);
 		
 		// public methods ------------------------------------
 
@@ -25,7 +25,7 @@ namespace Scaffold.Achievements
 		public void			ResetAll			(bool notify)
 		{
 			// Reset each achievement
-			foreach (Achievement achievement in m_Achievements.All)
+			foreach (Achievement achievement in AllAchievements)
 			{
 				SetAchievementState(achievement, false, notify);
 			}

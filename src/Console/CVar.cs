@@ -99,9 +99,9 @@ namespace Scaffold.Console
 
         public bool SetStringValue(string strValue)
         {
-            // Returns false for text that fails to parse, or when assignment throws, in which case
-            // the exception is logged.
-            if (TryParseValue(strValue, out T value))
+            // Returns false for a read-only variable, for text that fails to parse, or when
+            // assignment throws, in which case the exception is logged.
+            if (!IsReadOnly && TryParseValue(strValue, out T value))
             {
                 try
                 {

@@ -50,19 +50,19 @@ namespace Scaffold.Csv
             }
         }
 
-        private static bool TryReadRow(StringReader reader, out IEnumerable<string>? row, StringBuilder? quoteBuffer = null)
+        private bool TryReadRow(StringReader reader, out IEnumerable<string>? row, StringBuilder? quoteBuffer = null)
         {
             row = ReadRow(reader, quoteBuffer);
             return row != null;
         }
 
-        private static IEnumerable<string>? ReadRow(StringReader reader, StringBuilder? quoteBuffer = null)
+        private IEnumerable<string>? ReadRow(StringReader reader, StringBuilder? quoteBuffer = null)
         {
             string? line = reader.ReadLine();
             return line == null ? null : ReadCells(reader, line, quoteBuffer);
         }
 
-        private static IEnumerable<string> ReadCells(StringReader reader, string line, StringBuilder? buffer)
+        private IEnumerable<string> ReadCells(StringReader reader, string line, StringBuilder? buffer)
         {
             int pos = 0;
 
@@ -74,7 +74,7 @@ namespace Scaffold.Csv
             }
         }
 
-        private static string ReadCell(StringReader reader, ref string line, ref int position, ref StringBuilder? buffer)
+        private string ReadCell(StringReader reader, ref string line, ref int position, ref StringBuilder? buffer)
         {
             int length = line.Length;
             if (position >= length)
@@ -92,7 +92,7 @@ namespace Scaffold.Csv
             {
                 char character = line[position];
 
-                if (character == '"')
+                if (character == m_Config.QuotationMark)
                 {
                     buffer ??= new StringBuilder();
                     buffer.Clear();
@@ -103,7 +103,7 @@ namespace Scaffold.Csv
                     {
                         // A quote that is neither doubled nor followed by a comma or the line end
                         // is kept as text, and the search moves past it one character at a time.
-                        int next = position < length ? line.IndexOf('"', position) : -1;
+                        int next = position < length ? line.IndexOf(m_Config.QuotationMark, position) : -1;
                         int afterNext = next + 1;
                         // With no closing quote on this line, the cell continues on the next line,
                         // joined by '\n'. At the end of the input, the text gathered so far is the
@@ -127,7 +127,7 @@ namespace Scaffold.Csv
 
                         // This is a closing quote, so both it and the comma are skipped. For
                         // "a,b",c the cell is a,b and the position lands on c.
-                        if (afterNext == length || line[afterNext] == ',')
+                        if (afterNext == length || line[afterNext] == m_Config.Delimiter)
                         {
                             position = next + 2;
                             return buffer.Append(line, start, next - start).ToString();
@@ -135,7 +135,7 @@ namespace Scaffold.Csv
 
                         // A doubled quote keeps one quote, since the Append includes the first
                         // one, and scanning resumes after the second. "x""y" gives x"y.
-                        if (line[afterNext] == '"')
+                        if (line[afterNext] == m_Config.QuotationMark)
                         {
                             buffer.Append(line, start, next - start + 1);
                             position = start = next + 2;
@@ -147,7 +147,7 @@ namespace Scaffold.Csv
                     }
                 }
 
-                int comma = line.IndexOf(',', position);
+                int comma = line.IndexOf(m_Config.Delimiter, position);
                 int start_ = position;
 
                 // An unquoted cell with no comma after it runs to the line end and ends the row.

@@ -88,6 +88,17 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void WithoutAListNothingIsListedAndResetAllRuns()
+        {
+            Load();
+            Player.SetField(m_Manager, "m_Achievements", null);
+
+            Assert.Contains("Reset all achievements", Run("achievements reset all"));
+            Assert.Empty(Completed);
+            Assert.Empty(m_Manager.InProgressAchievements);
+        }
+
+        [Fact]
         public void NullSlotInTheListIsPassedOver()
         {
             Load(first: null);

@@ -57,6 +57,19 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void Set_RefusesReadOnlyCVars()
+        {
+            var ro = new IntCVar("ro", m_Globals, "", () => 11, null);
+            var made = new IntCVar("made", m_Globals, "", 1, isReadonly: true);
+            m_CVars.Register(ro);
+            m_CVars.Register(made);
+
+            Assert.Contains("<color=red>Error setting 'ro' to '12'", Run("set ro 12"));
+            Assert.Contains("<color=red>Error setting 'made' to '2'", Run("set made 2"));
+            Assert.Equal((11, 1), (ro.Value, made.Value));
+        }
+
+        [Fact]
         public void PipeAndNewline_RunEachCommandInOrder()
         {
             var output = Run("nosuch | set x 1|echo x\nset x 2");

@@ -29,6 +29,16 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void Read_UsesConfiguredDelimiterAndQuotationMark()
+        {
+            var reader = new CsvReader(new CsvConfig(true, ';', "\n", '\''));
+            var rows = reader.Read("a;'b;c'\n1;'x;y'").ToArray();
+
+            Assert.Equal(new[] { "a", "b;c" }, reader.Header.AllColumnIds);
+            Assert.Equal(new[] { new[] { "1", "x;y" } }, rows);
+        }
+
+        [Fact]
         public void Read_EmptyInputWithHeader_GivesNoRows()
         {
             var reader = new CsvReader();
