@@ -42,6 +42,12 @@ namespace Scaffold.Example
             string line;
             while (Player.IsRunning && (line = System.Console.ReadLine()) != null)
             {
+                var keys = KeyLine(line);
+                if (keys != null)
+                {
+                    PressKey(keys);
+                    continue;
+                }
                 // The console takes focus back a frame after something else took it.
                 for (int i = 0; i < 3 && !Player.TypeText(line); i++)
                 {
@@ -70,7 +76,8 @@ namespace Scaffold.Example
             Child(globals, "EventSystem", typeof(EventSystem));
             Child(globals, "CVarManager", typeof(CVarManager));
             Child(globals, "ConsoleManager", typeof(ConsoleManager));
-            Child(globals, "SettingsManager", typeof(SettingsManager));
+            var settings = Child(globals, "SettingsManager", typeof(SettingsManager)).GetComponent<SettingsManager>();
+            Player.SetField(settings, "m_CVarIds", new[] { "g_language", "input_gamepad_type", "input_haptics", "input_haptics_intensity", "audio_volume", "audio_volume_music", "audio_volume_sfx", "audio_volume_ambient", "audio_volume_dialogue", "audio_volume_ui" });
             AddInternal(Child(globals, "SaveSlotsManager"), "Scaffold.SaveSlots.SaveSlotsManager");
 
             var canvas = Child(globals, "ConsoleCanvas", typeof(Canvas));
@@ -397,12 +404,39 @@ namespace Scaffold.Example
             return child;
         }
 
-        private static void PressKey(Key key)
+        /// <summary>
+        /// Presses the keys together for a frame and releases them on the next.
+        /// </summary>
+        private static void PressKey(params Key[] keys)
         {
-            Player.Press(key);
+            Array.ForEach(keys, Player.Press);
             RunFrames(1);
-            Player.Release(key);
+            Array.ForEach(keys, Player.Release);
             RunFrames(1);
+        }
+
+        /// <summary>
+        /// The keys of a line that is just Key names in angle brackets joined by '+', such as
+        /// &lt;F2&gt; or &lt;Shift+F12&gt; (a modifier named without its side is the left one);
+        /// null for any other line.
+        /// </summary>
+        private static Key[] KeyLine(string line)
+        {
+            if (line.Length < 3 || line[0] != '<' || line[line.Length - 1] != '>')
+            {
+                return null;
+            }
+            var keys = new List<Key>();
+            foreach (var name in line.Substring(1, line.Length - 2).Split('+'))
+            {
+                var known = Array.Find(new[] { name, "Left" + name }, n => Enum.IsDefined(typeof(Key), n));
+                if (known == null)
+                {
+                    return null;
+                }
+                keys.Add(Enum.Parse<Key>(known));
+            }
+            return keys.ToArray();
         }
 
         /// <summary>
