@@ -6,7 +6,8 @@ namespace Scaffold.UI
 {
     /// <summary>
     /// Whether a widget can be interacted with; a parent's UIDisableable or CanvasGroup that is not
-    /// interactable makes it non-interactable in the hierarchy.
+    /// interactable makes it non-interactable in the hierarchy. Not interactable, it applies a
+    /// "Disabled" animation state.
     /// </summary>
     public class UIDisableable : MonoBehaviour
     {
@@ -20,6 +21,15 @@ namespace Scaffold.UI
 
         [SerializeField]
         private IsInteractableChangedEvent m_IsInteractableChanged = new IsInteractableChangedEvent();
+
+        [SerializeField]
+        private string m_DisabledAnimID = "Disabled";
+
+        private UIAnimations m_Animations;
+
+        protected void Awake() => m_Animations = GetComponent<UIAnimations>();
+
+        protected void OnEnable() => SyncDisabledAnim(true);
 
         /// <summary>
         /// Raised with the new value when IsInteractable changes.
@@ -56,8 +66,11 @@ namespace Scaffold.UI
             if (m_IsInteractable != isInteractable)
             {
                 m_IsInteractable = isInteractable;
+                SyncDisabledAnim();
                 m_IsInteractableChanged.Invoke(this, isInteractable);
             }
         }
+
+        private void SyncDisabledAnim(bool immediate = false) => m_Animations.Ref()?.SetState(m_DisabledAnimID, !m_IsInteractable, immediate);
     }
 }

@@ -215,6 +215,20 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void Disableable_AppliesItsDisabledStateWhileNotInteractable()
+        {
+            var group = m_Widget.GetComponent<CanvasGroup>();
+            Animations(m_Widget, "Disabled", new[] { Effect(Types.Fade, m_Widget, 0f, 0f, F, 0.5f) }, new[] { Effect(Types.Fade, m_Widget, 0f, 0f, F, 1f) });
+            var disableable = m_Widget.AddComponent<UIDisableable>();
+            disableable.SetInteractable(false);
+            Frames(2);
+            var disabled = group.alpha;
+            disableable.SetInteractable(true);
+            Frames(2);
+            Assert.Equal((0.5f, 1f), (disabled, group.alpha));
+        }
+
+        [Fact]
         public void InputSchemeAnimations_WithNoInputManagerRemoveEveryDeviceStateAtOnce()
         {
             Animations(m_Widget, "Input.Pointer", remove: new[] { Effect(Types.Fade, m_Widget, 1f, 1f, F, 0f) });
