@@ -339,7 +339,7 @@ namespace Scaffold.UIScreens
                 // open; without it, its layer is emptied first.
                 if (canPop)
                 {
-                    if (m_OpenScreens.Contains(screen))
+                    if (m_Layers.Values.Any(l => l.Stack.Contains(screen)))
                     {
                         Log.Error($"Screen '<b>{screen.Id}</b>' is already open", this, screen);
                         return false;
@@ -421,7 +421,7 @@ namespace Scaffold.UIScreens
                     return false;
                 }
 
-                if (m_OpenModals.Contains(modal))
+                if (m_Layers.Values.Any(l => l.ModalStack.Contains(modal)))
                 {
                     Log.Error($"Modal '<b>{modal.Id}</b>' is already open", this, modal);
                     return false;

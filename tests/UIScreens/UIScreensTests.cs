@@ -203,6 +203,18 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void ConfirmDialogOpenedTwiceInAFrameClosesAtOnce()
+        {
+            var (dialog, _) = ConfirmDialog();
+            dialog.Open("Quit?", "Yes", null);
+            dialog.Open("Quit?", "Yes", null);
+            Frames(2);
+            dialog.Close();
+            Frames(2);
+            Assert.Empty(m_Screens.AllOpenModals);
+        }
+
+        [Fact]
         public void ConfirmDialogCancelRunsOnCancelOnce()
         {
             var (dialog, modal) = ConfirmDialog();
