@@ -129,18 +129,23 @@ namespace Scaffold.Tests
         }
 
         [Fact]
-        public void CVarStepperCountsTheIntCVarsValuesAndWritesBack()
+        public void CVarStepperStepsTheIntCVarsRangeAndWritesBack()
         {
-            var cvar = new IntCVar("n", m_Globals, "", 3, new IntRange(0, 3));
+            var cvar = new IntCVar("n", m_Globals, "", 2, new IntRange(2, 4));
             CVars.Register(cvar);
             var go = Create("Stepper", typeof(UIComponent), typeof(UIStepper), typeof(UICVarStepper));
-            var stepper = Field(go.GetComponent<UICVarStepper>(), "m_UIStepper", go.GetComponent<UIStepper>());
+            Field(go.GetComponent<UICVarStepper>(), "m_UIStepper", go.GetComponent<UIStepper>());
             Field(go.GetComponent<UICVarStepper>(), "m_CVarId", "n");
             Frames();
-            Assert.Equal((4, 3), (stepper.MaxValue, stepper.Value));
+            SelectionHelper.SetSelected(go);
 
-            stepper.SetValue(1);
-            Assert.Equal(1, cvar.Value);
+            var values = new int[3];
+            for (int i = 0; i < values.Length; i++)
+            {
+                Player.Move(UnityEngine.EventSystems.MoveDirection.Right);
+                values[i] = cvar.Value;
+            }
+            Assert.Equal(new[] { 3, 4, 2 }, values);
         }
 
         [Fact]

@@ -91,10 +91,11 @@ namespace Scaffold.UI.CVarControls
                     {
                         int value = intCVar.Value;
 
-                        // MaxValue is the count of values 0..Max, as in the bool and enum cases.
-                        m_UIStepper.MaxValue = intCVar.Max + 1;
+                        // MaxValue is the count of values Min..Max, as in the bool and enum cases;
+                        // stepper value 0 is Min.
+                        m_UIStepper.MaxValue = intCVar.Max - intCVar.Min + 1;
                         m_UIStepper.CanWrap = true;
-                        m_UIStepper.SetValue(value, false);
+                        m_UIStepper.SetValue(value - intCVar.Min, false);
 
                         break;
                     }
@@ -125,7 +126,7 @@ namespace Scaffold.UI.CVarControls
                     boolCVar.SetValue(newValue != 0);
                     break;
                 case IntCVar intCVar:
-                    intCVar.SetValue(newValue);
+                    intCVar.SetValue(newValue + intCVar.Min);
                     break;
                 case EnumCVar enumCVar:
                     // The stepper value is used directly as the enum value index.
