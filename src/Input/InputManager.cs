@@ -641,10 +641,13 @@ namespace Scaffold.Input
         /// The active layer is the registered layer with the highest index in the settings,
         /// whatever order the registrations came in. For example, registrations for layers at
         /// indices 0, 3 and 1 give layer 3. With no registrations the index stays at -1 and the
-        /// result is whatever GetLayerByIndex returns for -1.
+        /// result is whatever GetLayerByIndex returns for -1. Without settings there is no layer.
         /// </summary>
         InputActionLayer SyncLayer()
         {
+            if (m_Settings == null)
+                return null;
+
             var maxLayerIndex = -1;
             foreach (var registration in m_LayerRegistry)
             {
@@ -1150,6 +1153,9 @@ namespace Scaffold.Input
                 // An unknown or missing subcommand prints the usage and counts as success.
                 switch (command.GetParameter(0))
                 {
+                    case "status" or "assets" or "schemes" or "layers" or "actionmaps" when inputManager.m_Settings == null:
+                        console.Error("No input manager settings");
+                        return false;
                     case "status":      return ExecuteStatus(console, command, inputManager);
                     case "assets":      return ExecuteAssets(console, command, inputManager);
                     case "schemes":     return ExecuteSchemes(console, command, inputManager);

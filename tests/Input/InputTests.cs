@@ -205,6 +205,18 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void ManagerWithoutSettings_SurvivesConsoleOpening_StatusSaysSo()
+        {
+            UnityEngine.Object.Destroy(((Component)m_Input).gameObject);
+            Frames();
+            var input = (IInputManager)Add(Create("Input"), "Scaffold.Input.InputManager");
+            Frames();
+            // What the console does as it opens.
+            input.SetEnabled(false);
+            Assert.Contains("No input manager settings", Run("input status"));
+        }
+
+        [Fact]
         public void Prompt_ShowsBindingIconWithHoldAndPressedStates_GoesOnRemove()
         {
             Sprite normal = Sprite.Create(null, new Rect(0, 0, 32, 32), Vector2.zero), pressed = Sprite.Create(null, default, default);
