@@ -62,6 +62,10 @@ namespace Scaffold.InputUI
             }
             m_StartedIndicator.Ref()?.SetActive(false);
             m_PerformedIndicator.Ref()?.SetActive(false);
+            // An action set in the scene is listened to from here; removing first keeps one
+            // registration when SetContext ran before Start.
+            m_Action.UnregisterListeners(Action_Started, Action_Performed, Action_Cancelled);
+            m_Action.RegisterListeners(Action_Started, Action_Performed, Action_Cancelled);
         }
 
         protected override void OnDestroyed()

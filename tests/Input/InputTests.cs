@@ -261,6 +261,18 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void ScenePlacedPrompt_LightsPerformedIndicatorOnItsKey()
+        {
+            m_Input.RegisterLayer(m_Globals, m_GameplayLayer);
+            var performed = Create("Performed");
+            Make<InputActionVM>(("m_Action", new InputActionRef(m_Jump)), ("m_PerformedIndicator", performed));
+            Frames();
+            Player.Press(Key.Space);
+            Frames();
+            Assert.True(performed.activeSelf);
+        }
+
+        [Fact]
         public void HapticEffect_DrivesGamepadMotorsThenStops()
         {
             var haptics = Create("Haptics", typeof(HapticsManager)).GetComponent<HapticsManager>();
