@@ -111,7 +111,6 @@ namespace Scaffold.InputUI
         /// </summary>
         public bool Add(InputActionRef action, string overrideLabel = null)
         {
-            // The label change is kept in the list but not passed to the existing view.
             if (action.Action == null)
                 return false;
 
@@ -126,6 +125,7 @@ namespace Scaffold.InputUI
                     PromptInfo prompt = m_Prompts[index];
                     prompt.m_OverrideLabel = overrideLabel;
                     m_Prompts[index] = prompt;
+                    prompt.m_View.SetLabel(overrideLabel);
                     m_IsDirty = true;
                 }
             }

@@ -273,6 +273,22 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void ListView_ReAddingListedActionWithLabel_ShowsIt()
+        {
+            m_Input.RegisterLayer(m_Globals, m_GameplayLayer);
+            Frames();
+            var items = Create("Items");
+            var item = Create("Item", typeof(TextMeshProUGUI), typeof(TextView));
+            item.transform.SetParent(items.transform);
+            var label = Set(item.GetComponent<TextView>(), ("m_Labels", new[] { new TextView.Labels { Text = item.GetComponent<TMP_Text>() } }));
+            var list = Make<InputActionListView>(("m_Template", Set(item.AddComponent<InputActionVM>(), ("m_LabelText", label))), ("m_Actions", new[] { new InputActionRef(m_Jump) }));
+            Frames();
+            list.Add(new InputActionRef(m_Jump), "New");
+            Frames();
+            Assert.Equal("New", items.GetComponentInChildren<TextView>().Text);
+        }
+
+        [Fact]
         public void HapticEffect_DrivesGamepadMotorsThenStops()
         {
             var haptics = Create("Haptics", typeof(HapticsManager)).GetComponent<HapticsManager>();
