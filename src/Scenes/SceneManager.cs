@@ -137,6 +137,12 @@ namespace Scaffold.Scenes
         /// <inheritdoc />
         public CustomYieldInstruction LoadContextAsync(SceneContext context, SceneReference[] additionalScenes = null, Action onComplete = null, bool retainCommon = false, int loadingScreenId = 0)
         {
+            if (context == null)
+            {
+                Log.Error("Cannot set a null context", this);
+                return null;
+            }
+
             // Schedule task
             Log.Important($"Setting context: '<b>{context.name}</b>' | {nameof(retainCommon)}={retainCommon}\n" +
                 $"Global scenes:\n{ToString(context.GlobalScenes.ToArray(), "- ")}\n\nNon-global scenes:\n{ToString(context.NonGlobalScenes.ToArray(), "- ")}\n\nAdditional scenes:\n{ToString(additionalScenes, "- ")}\n\n",
@@ -162,7 +168,7 @@ namespace Scaffold.Scenes
             // it, the others load additively.
             LoadSceneMode mode = default;
 
-            foreach (SceneReference scene in context.AllScenes)
+            foreach (SceneReference scene in context.AllScenes.Concat(additionalScenes ?? Array.Empty<SceneReference>()))
             {
                 if (!scene.IsAllowed)
                 {
@@ -354,10 +360,10 @@ namespace Scaffold.Scenes
                 yield return ActivateScenes_Coroutine(operations, task.Context.ActiveScene);
 
                 // Gather scenes
-                m_GlobalScenes.UnionWith(globalScenes);
+                m_GlobalScenes.UnionWith(globalScenes.Where(s => s.IsLoaded));
                 // The sets are updated after activation, so StartLoadingScenes for this task
-                // compared against the old sets.
-                m_LoadedScenes.UnionWith(nonGlobalScenes);
+                // compared against the old sets. Scenes that did not load are left out.
+                m_LoadedScenes.UnionWith(nonGlobalScenes.Where(s => s?.IsLoaded == true));
 
                 // Merge global scenes into a single scene
                 yield return MergeGlobalScene_Coroutine(globalScenes);

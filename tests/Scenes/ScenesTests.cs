@@ -101,6 +101,36 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void LoadContextImmediateLoadsTheAdditionalScenes()
+        {
+            Assert.True(Scenes.LoadContextImmediate(Context(new[] { Ref(A) }), new[] { Ref(B) }));
+            Frames();
+            Assert.Equal(new[] { A, B }, Scenes.LoadedScenes.Select(s => s.Path));
+            Assert.True(Ref(B).IsLoaded);
+        }
+
+        [Fact]
+        public void ContextSwitchListsOnlyTheScenesThatLoadedAndUnloadsThemWithoutError()
+        {
+            Scenes.LoadContextAsync(Context(new[] { Ref(A), Ref(L, PlatformFlags.Linux) }));
+            Frames(20);
+            Assert.Equal(new[] { A }, Scenes.LoadedScenes.Select(s => s.Path));
+            int errors = Debug.LogEntries.ErrorCount;
+            Scenes.LoadContextAsync(Context(new[] { Ref(B) }));
+            Frames(20);
+            Assert.Equal((errors, false), (Debug.LogEntries.ErrorCount, Ref(A).IsLoaded));
+        }
+
+        [Fact]
+        public void NullContextIsRefusedWithAnErrorAndTimeLeftRunning()
+        {
+            int errors = Debug.LogEntries.ErrorCount;
+            Assert.Null(Scenes.LoadContextAsync(null));
+            Frames(20);
+            Assert.Equal((errors + 1, 1f), (Debug.LogEntries.ErrorCount, Time.timeScale));
+        }
+
+        [Fact]
         public void ContextSwitchRaisesItsPhasesInOrderWithTheLoadingScreenShownWhileUnloading()
         {
             var loading = Inactive<ILoadingScreenManager>("Scaffold.Scenes.LoadingScreenManager");
