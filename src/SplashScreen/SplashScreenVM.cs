@@ -24,9 +24,9 @@ namespace Scaffold.SplashScreen
 		private CanvasGroup m_CanvasGroup;
 
 		/// <summary>
-		/// Starts invisible, so the fade-in always begins from alpha 0.
+		/// Starts invisible from its first activation, so the fade-in always begins from alpha 0.
 		/// </summary>
-		private void Start() => m_CanvasGroup.Ref()?.SetAlpha(0);
+		private void Awake() => m_CanvasGroup.Ref()?.SetAlpha(0);
 
 		public IEnumerator PlayScreen_Coroutine()
 		{

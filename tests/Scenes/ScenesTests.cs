@@ -253,17 +253,22 @@ namespace Scaffold.Tests
             }
         }
 
-        [Fact]
-        public void SplashSequencePlaysEachScreenThenLoadsTheNextContext()
+        /// <summary>
+        /// Plays a splash sequence of screens with these fade-in times until it loads its next
+        /// context; returns each screen's alpha per 0.05 s frame (-1 while hidden).
+        /// </summary>
+        private List<float>[] PlaySplash(SceneContext next, params float[] fadeIns)
         {
-            var screens = new[] { Create("One", typeof(CanvasGroup)), Create("Two", typeof(CanvasGroup)) };
+            var screens = fadeIns.Select(_ => Create("Screen", typeof(CanvasGroup))).ToArray();
             var alphas = screens.Select(_ => new List<float>()).ToArray();
-            var next = Context(new[] { Ref(A) });
             var vms = Array.CreateInstance(typeof(ISceneManager).Assembly.GetType("Scaffold.SplashScreen.SplashScreenVM"), screens.Length);
             for (int i = 0; i < screens.Length; i++)
             {
+                screens[i].SetActive(false);
                 vms.SetValue(Add(screens[i], vms.GetType().GetElementType().FullName), i);
                 Player.SetField(vms.GetValue(i), "m_CanvasGroup", screens[i].GetComponent<CanvasGroup>());
+                Player.SetField(vms.GetValue(i), "m_FadeInDuration", fadeIns[i]);
+                screens[i].SetActive(true);
             }
             Inactive<MonoBehaviour>("Scaffold.SplashScreen.SplashSequenceVM", ("m_NextContext", next), ("m_Screens", vms));
             for (int frame = 0; frame < 400 && Scenes.Context == null; frame++)
@@ -274,12 +279,28 @@ namespace Scaffold.Tests
                     alphas[i].Add(screens[i].activeSelf ? screens[i].GetComponent<CanvasGroup>().alpha : -1f);
                 }
             }
+            return alphas;
+        }
+
+        [Fact]
+        public void SplashSequencePlaysEachScreenThenLoadsTheNextContext()
+        {
+            var next = Context(new[] { Ref(A) });
+            var alphas = PlaySplash(next, 0.5f, 0.5f);
             Assert.Same(next, Scenes.Context);
-            Assert.All(screens, s => Assert.False(s.activeSelf));
+            Assert.All(alphas, a => Assert.Equal(-1f, a.Last()));
             // Each fades in, holds at 1 for 2 s and fades out, the second only after the first.
             Assert.True(alphas[0].Count(x => x == 1f) >= 38);
             Assert.True(alphas[1].FindIndex(x => x >= 0f) > alphas[0].FindLastIndex(x => x >= 0f));
             Assert.All(alphas, a => Assert.Contains(a, x => x > 0f && x < 1f));
+        }
+
+        [Fact]
+        public void SplashScreenIsHiddenBeforeItsFadeInAndAZeroFadeInHoldsAtOne()
+        {
+            var alphas = PlaySplash(Context(new[] { Ref(A) }), 0f, 0.5f);
+            Assert.True(alphas[0].Count(x => x == 1f) >= 38);
+            Assert.True(alphas[1].First(x => x >= 0f) < 1f);
         }
     }
 }
