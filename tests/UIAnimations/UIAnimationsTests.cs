@@ -130,6 +130,18 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void DefaultStates_LetASelectableBeSelected()
+        {
+            Create("Events", typeof(EventSystem));
+            m_Widget.AddComponent<UIAnimations>();
+            var selectable = m_Widget.AddComponent<UISelectable>();
+            Frames();
+
+            SelectionHelper.SetSelected(m_Widget);
+            Assert.True(selectable.IsSelected);
+        }
+
+        [Fact]
         public void ColourSlot_TweensAGraphicOverItsDurationAndNamesItself()
         {
             var image = m_Widget.GetComponent<Image>();
