@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Scaffold.Console;
 using Scaffold.DebugMonitors;
 using TMPro;
@@ -97,6 +98,20 @@ namespace Scaffold.Tests
             Assert.Contains("time", m_Monitors.AllMonitorIds);
             Tap(Key.F1);
             Assert.Contains("Time", m_Labels[0].text);
+        }
+
+        [Fact]
+        public void MemoryMonitorShowsGcReservedNoLessThanGcUsed()
+        {
+            AddMonitor("Memory", 0);
+            Tap(Key.F1);
+            long Bytes(string name)
+            {
+                var match = Regex.Match(m_Labels[0].text, name + @": \D*([\d.]+)([KMG])b");
+                return (long)(double.Parse(match.Groups[1].Value) * (1L << (10 * ("KMG".IndexOf(match.Groups[2].Value) + 1))));
+            }
+
+            Assert.True(Bytes("GC Reserved") >= Bytes("GC Used"), m_Labels[0].text);
         }
 
         [Fact]

@@ -21,7 +21,7 @@ namespace Unity.Profiling
                 "Total Used Memory" => () => Process.GetCurrentProcess().WorkingSet64,
                 "Total Reserved Memory" => () => Process.GetCurrentProcess().PrivateMemorySize64,
                 "GC Used Memory" => () => GC.GetTotalMemory(false),
-                "GC Reserved Memory" => () => GC.GetGCMemoryInfo().HeapSizeBytes,
+                "GC Reserved Memory" => () => Math.Max(GC.GetGCMemoryInfo().HeapSizeBytes, GC.GetTotalMemory(false)),
                 _ => null,
             };
             return new ProfilerRecorder { m_Read = read };
