@@ -357,8 +357,7 @@ namespace Scaffold.UI
             }
             set
             {
-                // Sets the base Image fill amount. Nothing here marks the vertices dirty, so no
-                // rebuild is requested here.
+                // Sets the base Image fill amount, which marks the vertices dirty on a change.
                 fillAmount = value;
             }
         }

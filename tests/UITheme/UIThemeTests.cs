@@ -100,6 +100,18 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void RoundedImageRebuildsWhenOnlyItsFillAmountChanges()
+        {
+            var image = Create("Image", typeof(RectTransform), typeof(UIRoundedImage)).GetComponent<UIRoundedImage>();
+            image.FillStyle = UIRoundedImage.FillStyles.HorizontalForward;
+            Frames();
+
+            image.FillAmount = 0.25f;
+            Frames();
+            Assert.Equal(new Vector3(-25f, 50f), image.canvasRenderer.GetMesh().vertices[2]);
+        }
+
+        [Fact]
         public void StyleChangesReachOnlyTheirAppliers()
         {
             var style = ScriptableObject.CreateInstance<ColourStyle>();

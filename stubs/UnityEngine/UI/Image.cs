@@ -83,12 +83,19 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
-        /// Clamped to 0..1.
+        /// Clamped to 0..1; a change marks the vertices dirty.
         /// </summary>
         public float fillAmount
         {
             get => m_FillAmount;
-            set => m_FillAmount = Mathf.Clamp01(value);
+            set
+            {
+                if (m_FillAmount != Mathf.Clamp01(value))
+                {
+                    m_FillAmount = Mathf.Clamp01(value);
+                    SetVerticesDirty();
+                }
+            }
         }
 
         /// <summary>
