@@ -112,6 +112,16 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void InverseMaskHandsItsStencilMaterialToTheRenderer()
+        {
+            var mask = Create("Mask", typeof(RectTransform), typeof(UIInverseMask)).GetComponent<UIInverseMask>();
+            Frames();
+
+            Assert.NotNull(mask.canvasRenderer.GetMaterial());
+            Assert.NotSame(mask.material, mask.canvasRenderer.GetMaterial());
+        }
+
+        [Fact]
         public void StyleChangesReachOnlyTheirAppliers()
         {
             var style = ScriptableObject.CreateInstance<ColourStyle>();

@@ -18,17 +18,22 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Holds the tint a Graphic's cross-fade sets, and the mesh its rebuild sets (nothing is
-    /// drawn).
+    /// Holds the tint a Graphic's cross-fade sets, and the mesh and material its rebuild sets
+    /// (nothing is drawn).
     /// </summary>
     public sealed class CanvasRenderer : Component
     {
         private Color m_Color = Color.white;
         private Mesh m_Mesh;
+        private Material m_Material;
 
         public void SetMesh(Mesh mesh) => m_Mesh = mesh;
 
         public Mesh GetMesh() => m_Mesh;
+
+        public void SetMaterial(Material material, int index) => m_Material = material;
+
+        public Material GetMaterial(int index = 0) => m_Material;
 
         public Color GetColor() => m_Color;
 

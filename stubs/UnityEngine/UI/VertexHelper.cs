@@ -149,6 +149,7 @@ namespace UnityEngine.UI
                 var mesh = new Mesh();
                 vh.FillMesh(mesh);
                 graphic.canvasRenderer.SetMesh(mesh);
+                graphic.canvasRenderer.SetMaterial(graphic.materialForRendering, 0);
             }
         }
     }
