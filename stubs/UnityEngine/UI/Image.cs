@@ -90,9 +90,10 @@ namespace UnityEngine.UI
             get => m_FillAmount;
             set
             {
-                if (m_FillAmount != Mathf.Clamp01(value))
+                value = Mathf.Clamp01(value);
+                if (m_FillAmount != value)
                 {
-                    m_FillAmount = Mathf.Clamp01(value);
+                    m_FillAmount = value;
                     SetVerticesDirty();
                 }
             }
