@@ -51,9 +51,11 @@ namespace Scaffold.Audio
                 return;
             }
 
-            // Decide
-            ProcessRequest(m_Request);
+            // Decide; the request is taken before processing, so a Play or Stop made by an event
+            // handler during it is kept for the next frame.
+            var request = m_Request;
             m_Request = null;
+            ProcessRequest(request);
 
             // A fader at or under -80 dB counts as fully faded; with no mixer this is null, which
             // reads as false and stalls stopping and switching.

@@ -154,10 +154,11 @@ namespace Scaffold.Audio
                 if (fadeOutDuration <= 0f && delay <= 0f) source.Ref()?.Stop();
                 else
                 {
-                    // Fade it out after the delay / Stop when ready
+                    // Fade it out after the delay / Stop when ready, unless the voice has ended and
+                    // its source went back to the pool meanwhile
                     DOTween.To(() => GetVolume(voiceId), v => SetVolume(voiceId, v), 0f, fadeOutDuration)
                         .SetDelay(delay)
-                        .OnComplete(() => source.Ref()?.Stop());
+                        .OnComplete(() => { if (m_Voices.ContainsKey(voiceId)) source.Ref()?.Stop(); });
                 }
                 return true;
             }

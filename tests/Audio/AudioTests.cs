@@ -151,6 +151,21 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void MusicPlayAskedForByAnEventHandlerIsKept()
+        {
+            var music = m_Audio.Music;
+            var first = Track("First");
+            var second = Track("Second");
+            music.TrackStarted += t =>
+            {
+                if (t == first) music.Play(second, 0f);
+            };
+            music.Play(first);
+            Frames(10);
+            Assert.Same(second, music.Current);
+        }
+
+        [Fact]
         public void IntroPlaysThenBodyOnTheDspClock()
         {
             var track = ScriptableObject.CreateInstance<IntroAndBodyMusicTrack>();
