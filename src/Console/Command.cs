@@ -21,14 +21,14 @@ namespace Scaffold.Console
         }
 
         public string CommandId => m_CommandId;
-        public int NumParameters => m_Parameters.Length;
+        public int NumParameters => m_Parameters?.Length ?? 0;
         public IEnumerable<string?>? Parameters => m_Parameters;
 
-        public bool HasParameter(int index) => index >= 0 && index < m_Parameters.Length;
+        public bool HasParameter(int index) => index >= 0 && index < NumParameters;
         /// <summary>
-        /// An index out of range gives null.
+        /// An index out of range, or a command without parameters, gives null.
         /// </summary>
-        public string? GetParameter(int index) => m_Parameters.ElementAtOrDefault(index);
+        public string? GetParameter(int index) => m_Parameters?.ElementAtOrDefault(index);
 
         public bool TryGetStringParameter(int index, out string? value)
         {

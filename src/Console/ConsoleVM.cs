@@ -225,7 +225,7 @@ namespace Scaffold.Console
 
         private void SyncOutput()
         {
-            m_Output.Ref()?.SetText(m_ConsoleManager.Ref.Output);
+            m_Output.Ref()?.SetText(m_ConsoleManager.Ref?.Output);
         }
 
         private void Toggle_Performed(InputAction.CallbackContext context)

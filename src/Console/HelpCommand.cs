@@ -28,9 +28,7 @@ namespace Scaffold.Console
                 case 1: return ExecuteCommand(console, command.GetParameter(0));
                 default:
                     console.Error("Invalid parameters");
-                    // Too many parameters prints an error, but isError is false, so the result is
-                    // still success.
-                    return ShowUsage(console, false);
+                    return ShowUsage(console, true);
             }
         }
 

@@ -102,6 +102,15 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void CommandWithoutParameters_HasNone()
+        {
+            foreach (var command in new[] { new Command("x"), default(Command) })
+            {
+                Assert.Equal((0, false, null), (command.NumParameters, command.HasParameter(0), command.GetParameter(0)));
+            }
+        }
+
+        [Fact]
         public void ThrowingHandler_IsLoggedAndLaterCommandsRun()
         {
             m_Console.RegisterCommand(m_Globals, "boom", (c, cmd) => throw new InvalidOperationException("bang"), "Throws.", "boom");
