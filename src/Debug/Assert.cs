@@ -50,6 +50,12 @@ namespace Scaffold.Debug
             // null.
             Log.AssertFail(message + " | " + location, context as Object);
 
+            // A test run asks for the failure as an exception, which fails the running test.
+            if(ThrowNUnitExceptions)
+            {
+                throw new NUnit.Framework.AssertionException(message + " | " + location);
+            }
+
             // Logging happens before the dialog and does not depend on it, so suppressing dialogs
             // only removes the popup.
             if(SuppressDialogs == false)

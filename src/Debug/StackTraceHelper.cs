@@ -180,11 +180,12 @@ namespace Scaffold.Debug
         }
 
         /// <summary>
-        /// Example: "List`1[[System.Int32, mscorlib]].Add" becomes "List`1.Add".
+        /// Example: "List`1[[System.Int32, mscorlib]].Add" becomes "List`1.Add". Each bracketed
+        /// block is removed up to its own closing bracket, so parts between two blocks stay.
         /// </summary>
         private static string StripAssemblyInfo(string function)
         {
-            return new Regex(@"\[\[.*\]\]").Replace(function, string.Empty);
+            return new Regex(@"\[(?=\[)(?>[^\[\]]+|\[(?<n>)|\](?<-n>))*(?(n)(?!))\]").Replace(function, string.Empty);
         }
 
         /// <summary>

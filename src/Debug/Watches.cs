@@ -19,17 +19,41 @@ namespace Scaffold.Debug
             public string Value { get; }
         }
 
-        public static int Count => ms_Watches.Count;
+        public static int Count
+        {
+            get
+            {
+                lock (ms_Watches)
+                {
+                    return ms_Watches.Count;
+                }
+            }
+        }
 
-        public static IEnumerable<Watch> All =>
-            ms_Watches.Select(kv => new Watch(kv.Key, kv.Value));
+        /// <summary>
+        /// A copy taken under the lock, so writers on other threads don't change it while it is
+        /// enumerated.
+        /// </summary>
+        public static IEnumerable<Watch> All
+        {
+            get
+            {
+                lock (ms_Watches)
+                {
+                    return ms_Watches.Select(kv => new Watch(kv.Key, kv.Value)).ToArray();
+                }
+            }
+        }
 
         public static Watch Get(int index)
         {
             // An index outside 0..Count-1 yields a default pair, so the returned Watch has null
             // Label and Value.
-            var kv = ms_Watches.ElementAtOrDefault(index);
-            return new Watch(kv.Key, kv.Value);
+            lock (ms_Watches)
+            {
+                var kv = ms_Watches.ElementAtOrDefault(index);
+                return new Watch(kv.Key, kv.Value);
+            }
         }
 
         public static void Clear()

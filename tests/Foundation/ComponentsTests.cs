@@ -89,6 +89,15 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void ConsoleVM_WithoutConsoleManager_StartsHidden()
+        {
+            var panel = Create("Panel");
+            Set(Add(Create("ConsoleVM"), "Scaffold.Console.ConsoleVM"), ("m_Panel", panel), ("m_Output", New<TextMeshProUGUI>("Output")));
+            Frames();
+            Assert.False(panel.activeSelf);
+        }
+
+        [Fact]
         public void BoolCVarComponents_RegisterToggleByKeyAndDriveGroupAndObject()
         {
             Create("Globals", typeof(CVarManager), typeof(ConsoleManager));
@@ -131,6 +140,12 @@ namespace Scaffold.Tests
             Debug.Watches.Add("hp", "5");
             Debug.Watches.Remove("hp");
             Assert.Equal(new[] { ("fps", "30") }, Debug.Watches.All.Select(w => (w.Label, w.Value)));
+            using (var all = Debug.Watches.All.GetEnumerator())
+            {
+                Assert.True(all.MoveNext());
+                Debug.Watches.Add("hp", "5");
+                Assert.False(all.MoveNext());
+            }
             Debug.Watches.Clear();
 
             Assert.Equal("gone", Assert.Throws<ArgumentException>(() => Debug.ThrowIf.IsNull(null, "gone")).Message);
@@ -145,7 +160,7 @@ namespace Scaffold.Tests
         }
 
         [Fact]
-        public void AssertFail_LogsEntry_DialogOnlyWhenNotSuppressed()
+        public void AssertFail_LogsEntry_DialogOnlyWhenNotSuppressed_ThrowsWhenAsked()
         {
             Debug.Assert.SuppressDialogs = false;
             Assert.Contains("[MessageBox] Assert Failed\nshown", NativeStderr(() => Debug.Assert.Fail("shown")));
@@ -156,6 +171,16 @@ namespace Scaffold.Tests
             var last = Debug.LogEntries.All.Last();
             Assert.Equal(LogTypes.AssertFail, last.LogType);
             Assert.Matches(@"^hidden \| .*ComponentsTests\.cs:\d+\)$", last.Message);
+
+            Debug.Assert.ThrowNUnitExceptions = true;
+            try
+            {
+                Assert.Throws<NUnit.Framework.AssertionException>(() => Debug.Assert.Fail("thrown"));
+            }
+            finally
+            {
+                Debug.Assert.ThrowNUnitExceptions = false;
+            }
         }
 
         [Fact]
