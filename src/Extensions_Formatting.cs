@@ -9,13 +9,13 @@ namespace Scaffold
         public static string KiloFormat(this int value)
         {
             // The suffix is picked from the magnitude: below 1000 in either sign it stays 1 and
-            // gets no suffix.
+            // gets no suffix. A value that rounds to 1000 of a suffix takes the next one.
             var divideBy = value <= -1000 ?
-                              value <= -1000000000 ? 1000000000
-                            : value <= -1000000    ? 1000000
+                              value <= -999500000  ? 1000000000
+                            : value <= -999500     ? 1000000
                             :                        1000
-                         : value >= 1000000 ?
-                              value >= 1000000000  ? 1000000000
+                         : value >= 999500 ?
+                              value >= 999500000   ? 1000000000
                             :                        1000000
                         : value >= 1000 ?
                                                      1000
@@ -32,7 +32,7 @@ namespace Scaffold
             var toStr = (float) value;
             // Scales down independently of divideBy until the magnitude is under 1000, e.g.
             // 1234567 becomes 1.234567.
-            while ((toStr >= 1000f) || (toStr <= -1000f)){
+            while ((toStr >= 999.5f) || (toStr <= -999.5f)){
                 toStr /= 1000f;
             }
             

@@ -130,8 +130,8 @@ namespace Scaffold
         private bool TryStringToFloat(string text, out float value) // sigh, inconsistencies
         {
             // A stored float looks like "text|HEX". If the hex half parses, its bits win;
-            // otherwise only the text half is parsed.
-            if (text.Contains('|'))
+            // otherwise only the text half is parsed. Null text fails below.
+            if (text != null && text.Contains('|'))
             {
                 // RemoveEmptyEntries means "1.5|" gives one part, so the hex branch is skipped and
                 // "1.5" is parsed as text.
@@ -157,7 +157,7 @@ namespace Scaffold
         private bool TryStringToDouble(string text, out double value)
         {
             // Same "text|HEX" layout as floats, but the hex half is 64 bits wide.
-            if (text.Contains('|'))
+            if (text != null && text.Contains('|'))
             {
                 var splitStrings = text.Split('|', StringSplitOptions.RemoveEmptyEntries);
                 if (splitStrings.Length == 2 && long.TryParse(splitStrings[1], NumberStyles.HexNumber,
@@ -270,10 +270,11 @@ namespace Scaffold
                     case JsonData innerData:
                         data = innerData;
                         return true;
-                    // A nested record loaded from JSON is a JObject and is converted on every
-                    // read. The result is not stored back, so changes to it are not kept.
+                    // A nested record loaded from JSON is a JObject; it is converted on the first
+                    // read and stored back, so changes to it are kept.
                     case JObject jObject:
                         data = jObject.ToObject<JsonData>();
+                        m_Dictionary[key] = data;
                         return true;
                 }
             }
@@ -366,7 +367,7 @@ namespace Scaffold
                         else
                         {
                             values = null;
-                            return true;
+                            return false;
                         }
                     case string[] array:
                         // Stays true only if every element parses. Values that failed to parse are
@@ -418,10 +419,13 @@ namespace Scaffold
         private bool TryReadArrayInternal<T>(string key, out T[] values, TryFromStringDelegate<T> converter)
         {
             values = null;
-            // A single stored string reads as a one-element array. A stored null reads as success,
-            // but the loop below would throw on it.
+            // A single stored string reads as a one-element array. A stored null reads as success
+            // with a null array.
             if (TryReadStringArrayInternal(key, out var enumerable))
             {
+                if (enumerable == null)
+                    return true;
+
                 var newList = new List<T>();
                 foreach (var str in enumerable)
                 {
@@ -447,10 +451,11 @@ namespace Scaffold
                     case IEnumerable<JsonData> dataEnumerable:
                         data = dataEnumerable.ToArray();
                         return true;
-                    // A JArray is converted on every read, so the elements returned are fresh
-                    // copies.
+                    // A JArray is converted on the first read and stored back, so changes to the
+                    // elements are kept.
                     case JArray jArray:
                         data = jArray.ToObject<JsonData[]>();
+                        m_Dictionary[key] = data;
                         return true;
                 }
             }
@@ -482,12 +487,12 @@ namespace Scaffold
         
         private void WriteStringInternal(string key, string value) => WriteInternal(key, value);
         private void WriteDataInternal(string key, JsonData data) => WriteInternal(key, data);
-        private void WriteStringArrayInternal(string key, IEnumerable<string> values) => WriteInternal(key, values);
         /// <summary>
-        /// Select is lazy, so the converter runs when the entry is enumerated or serialised, not at
-        /// write time. A null sequence is stored as null.
+        /// The array writers store a copy made at write time, so later changes to the caller's
+        /// sequence don't reach the stored data. A null sequence is stored as null.
         /// </summary>
-        private void WriteArrayInternal<T>(string key, IEnumerable<T> values, ToStringDelegate<T> converter) => WriteInternal(key, values?.Select(v => converter?.Invoke(v)));
-        private void WriteDataArrayInternal(string key, IEnumerable<JsonData> data) => WriteInternal(key, data);
+        private void WriteStringArrayInternal(string key, IEnumerable<string> values) => WriteInternal(key, values?.ToArray());
+        private void WriteArrayInternal<T>(string key, IEnumerable<T> values, ToStringDelegate<T> converter) => WriteInternal(key, values?.Select(v => converter?.Invoke(v)).ToArray());
+        private void WriteDataArrayInternal(string key, IEnumerable<JsonData> data) => WriteInternal(key, data?.ToArray());
     }
 }

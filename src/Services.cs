@@ -37,14 +37,17 @@ namespace Scaffold
 		}
 
 		/// <summary>
-		/// Unregisters an interface as a service.
+		/// Unregisters an interface as a service, only when the given instance is the one registered.
 		/// </summary>
 		/// <typeparam name="T"> Type of the strictly-typed service </typeparam>
 		/// <param name="service"> Instance of the service </param>
 		public static void Unregister<T>(T service) where T : class
 		{
-			ms_Services.Remove(typeof(T));
-			Unregistered?.Invoke(typeof(T));
+			if (ms_Services.TryGetValue(typeof(T), out var current) && current == service)
+			{
+				ms_Services.Remove(typeof(T));
+				Unregistered?.Invoke(typeof(T));
+			}
 		}
 
 		/// <summary>

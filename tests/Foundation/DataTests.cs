@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Scaffold.Csv;
 using Xunit;
@@ -83,6 +84,22 @@ namespace Scaffold.Tests
             Assert.Equal(new[] { "x", null }, back.ReadStringArray("sa"));
             Assert.Equal("q\"n", back.ReadData("inner").ReadString("name"));
             Assert.Equal(new[] { "q\"n", null }, back.ReadDataArray("list").Select(d => d.ReadString("name")));
+        }
+
+        [Fact]
+        public void Read_NullValuesAndArraysWrittenFromAChangedList()
+        {
+            var data = new JsonData();
+            var list = new List<int> { 1, 2 };
+            data.WriteIntArray("list", list);
+            data.WriteString("null", null);
+            list.Clear();
+
+            Assert.Equal(new[] { 1, 2 }, data.ReadIntArray("list"));
+            Assert.True(data.TryReadIntArray("null", out var none));
+            Assert.Null(none);
+            Assert.False(data.TryReadFloat("null", out _));
+            Assert.False(JsonData.FromJson("{\"a\":[\"1\",null]}").TryReadDoubleArray("a", out _));
         }
 
         [Fact]
