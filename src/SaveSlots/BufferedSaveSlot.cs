@@ -9,7 +9,7 @@ namespace Scaffold.SaveSlots
     /// <summary>
     /// Slot whose files live in a single buffered container beside a separate metadata file.
     /// Changes stay in memory until Commit, and Unload commits pending changes before dropping the
-    /// buffer.
+    /// buffer; when that commit fails the slot stays loaded.
     /// </summary>
     internal class BufferedSaveSlot : BaseSaveSlot
     {
@@ -139,11 +139,11 @@ namespace Scaffold.SaveSlots
 
         protected override void Unload_Internal()
         {
-            // Pending changes are written before the container is dropped; otherwise buffered
-            // writes would be lost.
-            if (HasChanges)
+            // Pending changes are written before the container is dropped; a failed commit keeps
+            // the slot loaded, so the buffered writes are not lost and a later Commit can retry.
+            if (HasChanges && !Commit())
             {
-                Commit();
+                return;
             }
 
             UnloadFileSystem();

@@ -45,8 +45,7 @@ namespace Scaffold.SaveSlots
 
         protected override void Erase_Internal()
         {
-            // Files are removed before the metadata; the metadata file lives in the same folder,
-            // so it is also caught by the delete-all sweep.
+            // Files are removed before the metadata, which the file list leaves out.
             DeleteAllFiles_Internal();
             FileSystem.DeleteFile(GetMetadataFilename());
             m_Metadata = null;
@@ -59,8 +58,8 @@ namespace Scaffold.SaveSlots
         protected override IEnumerable<string> GetFilenames_Internal()
         {
             // Names are made relative to the slot folder so they match the names callers pass to
-            // read, write and delete.
-            return FileSystem.GetFiles(Path).Select(p => System.IO.Path.GetRelativePath(Path, p));
+            // read, write and delete; the metadata file is not one of the slot's files.
+            return FileSystem.GetFiles(Path).Where(p => p != GetMetadataFilename()).Select(p => System.IO.Path.GetRelativePath(Path, p));
         }
 
         protected override DateTime? GetTimestamp_Internal()
@@ -143,12 +142,15 @@ namespace Scaffold.SaveSlots
                 return false;
             }
 
-            // From here the full path is used, so the created and modified events carry the full
-            // path rather than the name the caller gave.
-            filename = System.IO.Path.Combine(Path, filename);
+            // The events carry the name the caller gave, as the deleted event and the file list do.
+            string fullFilename = System.IO.Path.Combine(Path, filename);
 
-            bool existed = FileSystem.FileExists(filename);
-            FileSystem.WriteBinary(filename, data);
+            bool existed = FileSystem.FileExists(fullFilename);
+            if (!FileSystem.WriteBinary(fullFilename, data))
+            {
+                Log.Error("WriteFile: Error writing file: filename=" + fullFilename);
+                return false;
+            }
             if (existed)
             {
                 RaiseFileModified(filename);

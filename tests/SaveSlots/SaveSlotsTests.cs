@@ -142,6 +142,39 @@ namespace Scaffold.Tests.SaveSlots
         }
 
         [Fact]
+        public void CloseWhileTheWriteFailsKeepsTheFilesForALaterCommit()
+        {
+            var saveSlots = CreateManager();
+            saveSlots.SetSlotID(1);
+            saveSlots.WriteTextFile("notes.txt", "hello");
+            Directory.CreateDirectory(SlotPath(".slot"));
+            saveSlots.ClearSlotID();
+
+            Directory.Delete(SlotPath(".slot"));
+            saveSlots.Commit();
+            Object.DestroyImmediate(((Component)saveSlots).gameObject);
+            saveSlots = CreateManager();
+            saveSlots.SetSlotID(1);
+            Assert.True(saveSlots.ReadTextFile("notes.txt", out var text));
+            Assert.Equal("hello", text);
+        }
+
+        [Fact]
+        public void UnbufferedSlotListsAndDeletesOnlyItsOwnFiles()
+        {
+            var path = Path.Combine(m_DataPath, "Plain");
+            var slot = System.Activator.CreateInstance(typeof(ISaveSlotsManager).Assembly.GetType("Scaffold.SaveSlots.UnbufferedSaveSlot"), path);
+            object Call(string name, params object[] args) => slot.GetType().GetMethod(name).Invoke(slot, args);
+            Call("SetData", "level 3");
+            Call("Load");
+            Call("WriteTextFile", "notes.txt", "hello");
+
+            Assert.Equal(new[] { "notes.txt" }, slot.GetType().GetProperty("Filenames").GetValue(slot));
+            Call("DeleteAllFiles");
+            Assert.True(File.Exists(Path.Combine(path, "Metadata.dat")));
+        }
+
+        [Fact]
         public void MetadataWriteFailingOnDiskKeepsHasChanges()
         {
             var saveSlots = CreateManager();
