@@ -13,16 +13,15 @@ namespace Scaffold.Scenes
 
 		public IEnumerable<SceneReference> All
 		{
-			// Filters out empty entries; GetByID and ContainsID do not, so a null entry there
-			// would throw.
+			// Filters out empty entries, for GetByID and ContainsID too.
 			get => m_Scenes.Where(s => s != null);
 		}
 
 		/// <summary>
 		/// Returns the first match when IDs are duplicated, or null when none match.
 		/// </summary>
-		public SceneReference GetByID(string sceneID) => m_Scenes.FirstOrDefault(scene => scene.SceneID == sceneID);
+		public SceneReference GetByID(string sceneID) => All.FirstOrDefault(scene => scene.SceneID == sceneID);
 
-		public bool ContainsID(string sceneID) => m_Scenes.Any(scene => scene.SceneID == sceneID);
+		public bool ContainsID(string sceneID) => All.Any(scene => scene.SceneID == sceneID);
 	}
 }

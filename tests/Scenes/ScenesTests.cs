@@ -110,6 +110,15 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void SceneListLookupSkipsAnEmptySlot()
+        {
+            var list = ScriptableObject.CreateInstance<SceneList>();
+            Player.SetField(list, "m_Scenes", new List<SceneReference> { null, Ref(A) });
+            Assert.Equal(A, list.GetByID("id-" + A).Path);
+            Assert.False(list.ContainsID("id-" + B));
+        }
+
+        [Fact]
         public void ContextSwitchListsOnlyTheScenesThatLoadedAndUnloadsThemWithoutError()
         {
             Scenes.LoadContextAsync(Context(new[] { Ref(A), Ref(L, PlatformFlags.Linux) }));
