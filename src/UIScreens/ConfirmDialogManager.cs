@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Scaffold.Localisation;
 using Scaffold.Scenes;
 using Scaffold.UI;
@@ -87,6 +88,11 @@ namespace Scaffold.UIScreens
         
         public void PerformConfirm()
         {
+            if (!IsOpen)
+            {
+                return;
+            }
+
             // The handler is copied before Close clears it, so the callback can open a new dialog
             // without being wiped.
             var onConfirm = m_ConfirmedHandler;
@@ -97,6 +103,11 @@ namespace Scaffold.UIScreens
 
         public void PerformCancel()
         {
+            if (!IsOpen)
+            {
+                return;
+            }
+
             // Same order as confirm: close first, then run the handler, then raise the event.
             var onCancel = m_CancelledHandler;
             Close();
@@ -104,6 +115,11 @@ namespace Scaffold.UIScreens
             Cancelled?.Invoke();
         }
         
+        /// <summary>
+        /// The dialog is open while its modal is in its layer's modal stack.
+        /// </summary>
+        private bool IsOpen => m_Modal != null && (m_ScreenManager.Ref?.GetOpenModalsInLayer(m_Modal.LayerId).Contains(m_Modal) ?? false);
+
         private void ConfirmButton_Clicked(UIClickable clickable)
         {
             PerformConfirm();

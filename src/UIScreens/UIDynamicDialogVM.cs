@@ -22,9 +22,9 @@ namespace Scaffold.UIScreens
         {
             base.OnAwake();
 
-            // The template stays hidden and serves only as a source for clones; the cancel
-            // template is not hidden here.
+            // The templates stay hidden and serve only as sources for clones.
             m_ButtonTemplate.Ref()?.gameObject.SetActive(false);
+            m_CancelButtonTemplate.Ref()?.gameObject.SetActive(false);
         }
 
         public void Init(string title, params (Sprite, string, bool)[] buttons)

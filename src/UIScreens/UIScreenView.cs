@@ -176,13 +176,15 @@ namespace Scaffold.UIScreens
                 // The root is activated before the animation starts so that the tween has visible
                 // objects to drive.
                 m_Root.Ref()?.SetActive(true);
-                m_Animations.Ref()?.SetState(m_ShownAnimId, true, immediate, () =>
+                // Shown is reached from the animation callback, or at once with no animations
+                // component.
+                Action onShown = () =>
                 {
-                    // Shown is only reached from the animation callback; with no animations
-                    // component the state stays at Showing.
                     m_State = States.Shown;
                     Shown?.Invoke(this);
-                });
+                };
+                if (m_Animations != null) m_Animations.SetState(m_ShownAnimId, true, immediate, onShown);
+                else onShown();
 
                 return true;
             }
@@ -197,13 +199,15 @@ namespace Scaffold.UIScreens
                 m_State = States.Hiding;
                 Hiding?.Invoke(this);
 
-                m_Animations.Ref()?.SetState(m_ShownAnimId, false, immediate, () =>
+                Action onHidden = () =>
                 {
                     // Hide never deactivates the root; that happens only on unfocus when the
                     // disable option is set.
                     m_State = States.Hidden;
                     Hidden?.Invoke(this);
-                });
+                };
+                if (m_Animations != null) m_Animations.SetState(m_ShownAnimId, false, immediate, onHidden);
+                else onHidden();
 
                 return true;
             }
@@ -249,14 +253,16 @@ namespace Scaffold.UIScreens
                 Unfocused?.Invoke(this);
 
                 // The root is disabled only after the unfocus animation completes, so the
-                // animation stays visible while it plays.
-                m_Animations.Ref()?.SetState(m_FocusedAnimId, false, immediate, () =>
+                // animation stays visible while it plays; with no animations component, at once.
+                Action onUnfocused = () =>
                 {
                     if (m_DisableWhenUnfocused)
                     {
                         m_Root.Ref()?.SetActive(false);
                     }
-                });
+                };
+                if (m_Animations != null) m_Animations.SetState(m_FocusedAnimId, false, immediate, onUnfocused);
+                else onUnfocused();
             }
         }
 

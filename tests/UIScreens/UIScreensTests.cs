@@ -121,6 +121,26 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void ScreenWithoutAnimationsReachesShownAndHidden()
+        {
+            var view = Screen("S", 0);
+            Set(view, ("m_Animations", null));
+            var events = new List<string>();
+            view.Shown += _ => events.Add("Shown");
+            view.Hidden += _ => events.Add("Hidden");
+            Frames();
+            events.Clear();
+
+            view.Open();
+            Frames(2);
+            Assert.Equal((true, false), (view.IsShown, view.IsTransitioning));
+            view.Close();
+            Frames(2);
+            Assert.Equal((false, false, false), (view.IsShown, view.IsTransitioning, view.gameObject.activeSelf));
+            Assert.Equal(new[] { "Shown", "Hidden" }, events);
+        }
+
+        [Fact]
         public void EveryLayersTopModalShowsButAHigherScreenKeepsFocus()
         {
             var top = Screen("Top", 2);
@@ -258,6 +278,7 @@ namespace Scaffold.Tests
 
             Assert.Equal(new[] { 2, 11, 10 }, clicked);
             Assert.False(buttons[3].gameObject.activeSelf);
+            Assert.False(buttons[4].gameObject.activeSelf);
         }
     }
 }
