@@ -59,7 +59,7 @@ namespace Scaffold.InputUI
         public void SetContext(UIBindingInfo.Part part)
         {
             // Listeners are swapped only when the action changes; a new part of the same action
-            // keeps the old part and icons.
+            // keeps the listeners and the pressed state, and shows the new part's icons.
             if (m_Part.Parent?.Action.Action != part.Parent?.Action.Action)
             {
                 m_Part.Parent?.Action.UnregisterListeners(Action_Started, Action_Performed, Action_Cancelled);
@@ -67,6 +67,11 @@ namespace Scaffold.InputUI
                 m_IsBeingHeld = false;
                 m_IsPerforming = false;
                 m_Part.Parent?.Action.RegisterListeners(Action_Started, Action_Performed, Action_Cancelled);
+                Sync();
+            }
+            else
+            {
+                m_Part = part;
                 Sync();
             }
         }
@@ -100,6 +105,7 @@ namespace Scaffold.InputUI
         {
             m_BindingIcon.SetSprite(m_Part.Icon);
             m_IsPerforming = false;
+            m_IsBeingHeld = false;
             m_HoldProgress.SetFillAmount(0);
             Sync();
         }

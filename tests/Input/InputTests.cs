@@ -261,6 +261,25 @@ namespace Scaffold.Tests
         }
 
         [Fact]
+        public void BindingPart_ShowsANewPartOfItsAction_LetsGoOfItWhenDestroyed()
+        {
+            m_Input.RegisterLayer(m_Globals, m_GameplayLayer);
+            Sprite up = Sprite.Create(null, default, default), down = Sprite.Create(null, default, default), downPressed = Sprite.Create(null, default, default);
+            var icon = Create("Icon", typeof(Image)).GetComponent<Image>();
+            var part = Make<InputBindingPartVM>(("m_BindingIcon", icon));
+            var info = new UIBindingInfo(new InputActionRef(m_Move));
+            part.SetContext(new UIBindingInfo.Part(info, "Up", up, up, null, false));
+            part.SetContext(new UIBindingInfo.Part(info, "Down", down, downPressed, null, false));
+            Assert.Equal(("Down", down), (part.Context.Label, icon.sprite));
+
+            UnityEngine.Object.Destroy(part.gameObject);
+            Frames();
+            Player.Press(Key.S);
+            Frames();
+            Assert.Same(down, icon.sprite);
+        }
+
+        [Fact]
         public void ScenePlacedPrompt_LightsPerformedIndicatorOnItsKey()
         {
             m_Input.RegisterLayer(m_Globals, m_GameplayLayer);
