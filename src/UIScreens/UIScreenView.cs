@@ -176,15 +176,11 @@ namespace Scaffold.UIScreens
                 // The root is activated before the animation starts so that the tween has visible
                 // objects to drive.
                 m_Root.Ref()?.SetActive(true);
-                // Shown is reached from the animation callback, or at once with no animations
-                // component.
-                Action onShown = () =>
+                SetAnimationState(m_ShownAnimId, true, immediate, () =>
                 {
                     m_State = States.Shown;
                     Shown?.Invoke(this);
-                };
-                if (m_Animations != null) m_Animations.SetState(m_ShownAnimId, true, immediate, onShown);
-                else onShown();
+                });
 
                 return true;
             }
@@ -199,15 +195,13 @@ namespace Scaffold.UIScreens
                 m_State = States.Hiding;
                 Hiding?.Invoke(this);
 
-                Action onHidden = () =>
+                SetAnimationState(m_ShownAnimId, false, immediate, () =>
                 {
                     // Hide never deactivates the root; that happens only on unfocus when the
                     // disable option is set.
                     m_State = States.Hidden;
                     Hidden?.Invoke(this);
-                };
-                if (m_Animations != null) m_Animations.SetState(m_ShownAnimId, false, immediate, onHidden);
-                else onHidden();
+                });
 
                 return true;
             }
@@ -253,17 +247,25 @@ namespace Scaffold.UIScreens
                 Unfocused?.Invoke(this);
 
                 // The root is disabled only after the unfocus animation completes, so the
-                // animation stays visible while it plays; with no animations component, at once.
-                Action onUnfocused = () =>
+                // animation stays visible while it plays.
+                SetAnimationState(m_FocusedAnimId, false, immediate, () =>
                 {
                     if (m_DisableWhenUnfocused)
                     {
                         m_Root.Ref()?.SetActive(false);
                     }
-                };
-                if (m_Animations != null) m_Animations.SetState(m_FocusedAnimId, false, immediate, onUnfocused);
-                else onUnfocused();
+                });
             }
+        }
+
+        /// <summary>
+        /// Plays the state on the animations component; without one, the completion runs at once,
+        /// so Shown, Hidden and the unfocused root are still reached.
+        /// </summary>
+        private void SetAnimationState(string animId, bool isApply, bool immediate, Action onComplete)
+        {
+            if (m_Animations != null) m_Animations.SetState(animId, isApply, immediate, onComplete);
+            else onComplete();
         }
 
         protected virtual bool OnEnsureItemFocused()
