@@ -158,6 +158,7 @@ namespace Scaffold.UI
         {
             var current = Selectable;
             IEnumerable<UISelectable> selectables = UISelectable.AllEnabled;
+            var visited = new HashSet<UISelectable>();
             
             while (current != null)
             {
@@ -176,9 +177,9 @@ namespace Scaffold.UI
                         break;
                 }
 
-                // Coming back to the start means the chain looped, so there is no target. A loop
-                // that never passes through the start is not caught and would not end.
-                if (current == null || current == Selectable)
+                // Coming back to the start, or to a widget already passed, means the chain looped,
+                // so there is no target.
+                if (current == null || current == Selectable || !visited.Add(current))
                     return null;
                 
                 if (NavigationHelper.IsNavigable(current))

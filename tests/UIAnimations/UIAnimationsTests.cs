@@ -152,6 +152,10 @@ namespace Scaffold.Tests
             Assert.Equal(("RGBA(1.000, 0.500, 0.500, 1.000)", 0), (image.color.ToString(), m_Done));
             Frames(2, 0.25f);
             Assert.Equal((Color.red, 1), (image.color, m_Done));
+
+            // An object with a Graphic and no colourable has its Graphic coloured.
+            Effect(Types.Colour0, m_Widget, 0f, 0f, C, Color.blue).Play(null, null);
+            Assert.Equal(Color.blue, image.color);
         }
 
         [Fact]

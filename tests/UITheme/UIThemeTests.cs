@@ -45,6 +45,12 @@ namespace Scaffold.Tests
             Services.Get<IConsoleManager>().Execute("set volume 0.25");
             Frames();
             Assert.Equal((0.25f, "25"), (slider.value, label.text));
+
+            // Without its slider it still shows the value.
+            Field<UISlider>(go.GetComponent<UICVarSlider>(), "m_Slider", null);
+            Services.Get<IConsoleManager>().Execute("set volume 0.75");
+            Frames();
+            Assert.Equal("75", label.text);
         }
 
         [Fact]

@@ -97,7 +97,7 @@ namespace Scaffold.Tests
             disabled.GetComponent<UIDisableable>().IsInteractable = false;
             Frames();
             var navigated = new List<string>();
-            a.GetComponent<UINavigable>().RightNavigated += r => navigated.Add(r.Result.name);
+            a.GetComponent<UINavigable>().RightNavigated += r => navigated.Add(r.Result?.name);
 
             SelectionHelper.SetSelected(a);
             Player.Move(MoveDirection.Right);
@@ -115,6 +115,15 @@ namespace Scaffold.Tests
             Player.Move(MoveDirection.Up);
             Assert.Equal(right, Selected);
             Assert.Equal(new[] { "Right" }, navigated);
+
+            // A skipped widget that links back to itself ends the search with no target.
+            SelectionHelper.SetSelected(a);
+            disabled.GetComponent<UINavigable>().RightMode = UINavigable.Modes.Explicit;
+            disabled.GetComponent<UINavigable>().RightTarget = disabled.GetComponent<UISelectable>();
+            var move = new System.Threading.Thread(() => Player.Move(MoveDirection.Right)) { IsBackground = true };
+            move.Start();
+            Assert.True(move.Join(TimeSpan.FromSeconds(5)));
+            Assert.Equal(a, Selected);
         }
 
         [Fact]

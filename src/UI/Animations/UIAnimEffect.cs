@@ -400,7 +400,7 @@ namespace Scaffold.UI.Animations
             }
 
             // A graphic.
-            else if (GetColourableTarget(m_Target) is Graphic graphic)
+            else if (GetColourTarget(m_Target) is Graphic graphic)
             {
                 // A Graphic only has one colour. Only index 0 is tweened, and any other index is
                 // applied at once even when a sequence is given, so a Colour1 to Colour3 step on a

@@ -84,7 +84,7 @@ namespace Scaffold.UI.CVarControls
             if (m_CVar == null) return;
 
             // The range is set before the value so the value is not limited by the previous range.
-            m_Slider.SetRange(m_CVar.Min, m_CVar.Max, false);
+            Extensions.Ref(m_Slider)?.SetRange(m_CVar.Min, m_CVar.Max, false);
             Extensions.Ref(m_Slider)?.SetValue(m_CVar.Value, false);
 
             // Shows the value scaled by 100 and rounded, e.g. 0.756 shows as 76.
