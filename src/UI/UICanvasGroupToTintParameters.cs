@@ -20,6 +20,11 @@ namespace Scaffold.UI
         /// </summary>
         private readonly int m_Blend = Shader.PropertyToID("_Blend");
 
+        /// <summary>
+        /// The image's own copy of its material, so images sharing one are not all changed.
+        /// </summary>
+        private Material m_Material;
+
         /************************************************************************************************************************/
 
         private void Update()
@@ -30,8 +35,13 @@ namespace Scaffold.UI
 
             var blend = m_CanvasGroup.alpha;
             // Copies the group's alpha into the shader's _Blend every frame, so fades driven by
-            // the CanvasGroup also reach the material.
-            m_Graphics.material.SetFloat(m_Blend, blend);
+            // the CanvasGroup also reach the image's own material.
+            if (m_Graphics.material != m_Material)
+            {
+                if (m_Material != null) Destroy(m_Material);
+                m_Graphics.material = m_Material = new Material(m_Graphics.material);
+            }
+            m_Material.SetFloat(m_Blend, blend);
         }
 
         /************************************************************************************************************************/

@@ -8,15 +8,24 @@ namespace Scaffold.UI
     /// </summary>
     public class UIInverseMask : Image // Helper component for inverted 2D masks
     {
+        private Material m_BaseMaterial;
+        private Material m_StencilMaterial;
+
         public override Material materialForRendering
         {
             get
             {
-                // A new material is created on every call to leave the shared base material
+                // A copy is made once per base material to leave the shared base material
                 // unchanged.
-                Material newMat = new Material(base.materialForRendering);
-                newMat.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
-                return newMat;
+                Material baseMaterial = base.materialForRendering;
+                if (m_StencilMaterial == null || m_BaseMaterial != baseMaterial)
+                {
+                    if (m_StencilMaterial != null) Destroy(m_StencilMaterial);
+                    m_BaseMaterial = baseMaterial;
+                    m_StencilMaterial = new Material(baseMaterial);
+                    m_StencilMaterial.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
+                }
+                return m_StencilMaterial;
             }
         }
     }

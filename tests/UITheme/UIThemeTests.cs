@@ -125,6 +125,26 @@ namespace Scaffold.Tests
 
             Assert.NotNull(mask.canvasRenderer.GetMaterial());
             Assert.NotSame(mask.material, mask.canvasRenderer.GetMaterial());
+            Assert.Same(mask.materialForRendering, mask.materialForRendering);
+        }
+
+        [Fact]
+        public void CanvasGroupTintGivesEachImageItsOwnMaterial()
+        {
+            var shared = Create("Shared", typeof(RectTransform), typeof(Image)).GetComponent<Image>().material;
+            var images = new Image[2];
+            for (int i = 0; i < images.Length; i++)
+            {
+                var go = Create("Tinted", typeof(RectTransform), typeof(CanvasGroup), typeof(Image));
+                var tint = Add(go, "Scaffold.UI.UICanvasGroupToTintParameters");
+                Field(tint, "m_CanvasGroup", go.GetComponent<CanvasGroup>());
+                images[i] = Field(tint, "m_Graphics", go.GetComponent<Image>());
+                images[i].material = shared;
+            }
+            Frames();
+
+            Assert.NotSame(shared, images[0].material);
+            Assert.NotSame(images[0].material, images[1].material);
         }
 
         [Fact]
