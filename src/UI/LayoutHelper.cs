@@ -32,17 +32,17 @@ namespace Scaffold.UI
             var layoutGroups = transform.GetComponents<LayoutGroup>();
             foreach(LayoutGroup group in layoutGroups)
             {
-                group.CalculateLayoutInputVertical();
                 group.CalculateLayoutInputHorizontal();
+                group.CalculateLayoutInputVertical();
             }
 
             var fitters = transform.GetComponents<ContentSizeFitter>();
             foreach(ContentSizeFitter fitter in fitters)
             {
-                // Vertical runs before horizontal here, the reverse of Unity's usual
-                // horizontal-then-vertical order.
-                fitter.SetLayoutVertical();
+                // Horizontal runs before vertical, so a height that depends on the width (wrapping
+                // text) is computed against the new width.
                 fitter.SetLayoutHorizontal();
+                fitter.SetLayoutVertical();
             }
         }
     }

@@ -112,10 +112,11 @@ namespace Scaffold.UI
         
         private void SetTargetColour(Color colour, bool immediate)
         {
-            // The fade only restarts when the target changes, so repeated Sync calls don't restart
-            // a fade that is running. The first target is the default Color, which is zero, so the
-            // first sync always starts a fade unless a colour is exactly that.
-            if (m_TargetColour != colour)
+            // The fade only restarts when the target changes or the colour must snap, so repeated
+            // Sync calls don't restart a fade that is running. The first target is the default
+            // Color, which is zero, so the first sync always starts a fade unless a colour is
+            // exactly that.
+            if (m_TargetColour != colour || immediate)
             {
                 m_TargetColour = colour;
                 // The last three arguments ignore the time scale, use alpha and use RGB, so fades

@@ -45,12 +45,8 @@ namespace Scaffold.UI
         public UIInputAction InputAction => Get(ref m_InputAction);
 
         // Interactable
-        public bool IsInteractable => Extensions.Ref(m_Disableable)?.IsInteractable ?? false;
-        /// <summary>
-        /// Reads the cached field straight, unlike the members using the lazy getters, so before
-        /// Awake this returns false even if a UIDisableable exists.
-        /// </summary>
-        public bool IsInteractableInHierarchy => Extensions.Ref(m_Disableable)?.IsInteractableInHierarchy ?? false;
+        public bool IsInteractable => Extensions.Ref(Disableable)?.IsInteractable ?? false;
+        public bool IsInteractableInHierarchy => Extensions.Ref(Disableable)?.IsInteractableInHierarchy ?? false;
         public void Click(bool isPointer = false, bool isSubmit = false) => Extensions.Ref(Clickable)?.Click(isPointer, isSubmit);
         public void SetInteractable(bool isInteractable) => Extensions.Ref(Disableable)?.SetInteractable(isInteractable);
 

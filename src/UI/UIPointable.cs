@@ -65,10 +65,16 @@ namespace Scaffold.UI
         protected void OnDisable()
         {
             // Both states are cleared when disabled, so a widget turned off mid-hover or mid-press
-            // does not come back stuck.
+            // does not come back stuck, and listeners hear of each change.
+            var wasHovered = m_IsHovered;
+            var wasPressed = m_IsPressed;
             m_IsHovered = m_IsPressed = false;
             SyncHoveredAnim(true);
             SyncPressedAnim(true);
+            if (wasHovered)
+                IsHoveredChanged.Invoke(this, false);
+            if (wasPressed)
+                IsPressedChanged.Invoke(this, false);
         }
 
         void IPointerEnterHandler.OnPointerEnter(PointerEventData eventData)

@@ -37,9 +37,11 @@ namespace Scaffold.UI
                     continue;
                 }
 
-                // Pivot is the midpoint of the character's bounds, so the glyph rocks in place
-                // instead of swinging around the origin.
-                var offset = (charInfo.topRight + charInfo.bottomLeft) * 0.5f;
+                // Pivot is the midpoint of the character's quad as earlier effects left it (vertices
+                // 0 and 2 are opposite corners), so the glyph rocks in place instead of swinging
+                // around another point.
+                var vertices = updatedMeshInfo[charInfo.materialReferenceIndex].vertices;
+                var offset = (vertices[charInfo.vertexIndex] + vertices[charInfo.vertexIndex + 2]) * 0.5f;
 
                 // Perlin output in 0..1 is remapped to -1..1 so the tilt goes both ways.
                 var noise = Mathf.PerlinNoise1D(-time * m_Speed + i * m_Frequency) * 2 - 1;
