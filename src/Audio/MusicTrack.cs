@@ -23,9 +23,8 @@ namespace Scaffold.Audio
 
         public void Play(float? fadeOut = null)
         {
-            IAudioManager audio = Services.Get<IAudioManager>();
             // Does nothing when no audio manager or music player is present.
-            audio?.Music?.Play(this, fadeOut);
+            Services.Get<IAudioManager>()?.Music?.Play(this, fadeOut);
         }
     }
 }
