@@ -72,8 +72,7 @@ namespace Scaffold.Achievements
 			if (achievement == null) return false;
 			
 			// Set the platform achievement state
-			IPlatformManager platformManager = m_PlatformManager.Ref;
-			if (platformManager?.SetAchievementCompleted(achievement.Id, isCompleted) != true)
+			if (m_PlatformManager.Ref?.SetAchievementCompleted(achievement.Id, isCompleted) != true)
 			{
 				#if SCAFFOLD_LOG_ERROR
 					Log.Error($"Error setting achievement state: id={achievement.Id} | isCompleted={isCompleted}");
