@@ -424,8 +424,7 @@ public class LocalisationDatabase : ScriptableObject
 
 		try
 		{
-			var dt = DateTime.ParseExact(timestamp, "yy-MM-dd.HH-mm", CultureInfo.InvariantCulture);
-			return dt;
+			return DateTime.ParseExact(timestamp, "yy-MM-dd.HH-mm", CultureInfo.InvariantCulture);
 		}
 		catch (Exception)
 		{
