@@ -434,7 +434,7 @@ public class LocalisationDatabase : ScriptableObject
 			throw;
 		}
 	}
-	#endregion // Methods
+	#endregion // Properties
 }
 
 /// <summary>
