@@ -170,22 +170,22 @@ sealed class DevLocalisationManager : MonoBehaviour, ILocalisationManager
 #region CVars
 	private void RegisterCVars()
 	{
-		var console = Services.Get<ICVarManager>(false);
-		if (console == null)
+		var cvarManager = Services.Get<ICVarManager>(false);
+		if (cvarManager == null)
 			return;
 
 		var language = new EnumCVar("g_language", this, "Localisation language",
 			() => LanguageId, SetLanguageId, m_LanguageIds);
-		console.Register(language);
+		cvarManager.Register(language);
 	}
 
 	private void UnregisterCVars()
 	{
-		var console = Services.Get<ICVarManager>(false);
-		if (console == null)
+		var cvarManager = Services.Get<ICVarManager>(false);
+		if (cvarManager == null)
 			return;
 
-		console.UnregisterAll(this);
+		cvarManager.UnregisterAll(this);
 	}
 	#endregion // CVars
 }
