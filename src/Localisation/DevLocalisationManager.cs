@@ -139,8 +139,7 @@ sealed class DevLocalisationManager : MonoBehaviour, ILocalisationManager
 		var regex = new Regex("(?<id>[^\\s]+)(\\s+)(?<text>.*)");
 		foreach (var file in m_Files)
 		{
-			var content = file.text;
-			var lines = content.Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.None);
+			var lines = file.text.Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.None);
 			foreach (var line in lines)
 			{
 				var trim = line.Trim();
