@@ -221,8 +221,7 @@ sealed class LocalisationManager : MonoBehaviour, ILocalisationManager
 
 		if (code == null)
 		{
-			var lang = Application.systemLanguage;
-			switch (lang)
+			switch (Application.systemLanguage)
 			{
 				case SystemLanguage.English:
 					code = "en";
