@@ -137,9 +137,9 @@ namespace Scaffold
                 // "1.5" is parsed as text.
                 var splitStrings = text.Split('|', StringSplitOptions.RemoveEmptyEntries);
                 if (splitStrings.Length == 2 && int.TryParse(splitStrings[1], NumberStyles.HexNumber,
-                    CultureInfo.InvariantCulture, out int i))
+                    CultureInfo.InvariantCulture, out int bits))
                 {
-                    value = BitConverter.Int32BitsToSingle(i);
+                    value = BitConverter.Int32BitsToSingle(bits);
                     return true;
                 }
                 text = splitStrings[0];
@@ -161,9 +161,9 @@ namespace Scaffold
             {
                 var splitStrings = text.Split('|', StringSplitOptions.RemoveEmptyEntries);
                 if (splitStrings.Length == 2 && long.TryParse(splitStrings[1], NumberStyles.HexNumber,
-                    CultureInfo.InvariantCulture, out long i))
+                    CultureInfo.InvariantCulture, out long bits))
                 {
-                    value = BitConverter.Int64BitsToDouble(i);
+                    value = BitConverter.Int64BitsToDouble(bits);
                     return true;
                 }
                 text = splitStrings[0];
@@ -229,9 +229,9 @@ namespace Scaffold
 
             // After a JSON round trip, arrays come back as JArray, which matches
             // IEnumerable<object> and becomes a string[] of element texts.
-            if (m_Dictionary.TryGetValue(key, out object obj1))
+            if (m_Dictionary.TryGetValue(key, out object stored))
             {
-                switch (obj1)
+                switch (stored)
                 {
                     // A key present with a null value counts as a successful read of null, not as
                     // missing.
@@ -239,8 +239,8 @@ namespace Scaffold
                         value = null;
                         return true;
                     // String value
-                    case string str1:
-                        value = str1;
+                    case string str:
+                        value = str;
                         return true;
                     // Any other stored type, such as a number or a nested object, falls through
                     // and reads as missing.
@@ -322,10 +322,10 @@ namespace Scaffold
                         value = default;
                         return true;
                     // Attempt to interpret enumerable as having at least one element as Enum
-                    case string str1:
+                    case string str:
                         // Enum.TryParse also accepts numeric text, so "3" parses even if no member
                         // has that value.
-                        return Enum.TryParse(str1, out value);
+                        return Enum.TryParse(str, out value);
                     case string[] array:
                         return Enum.TryParse(array.FirstOrDefault(), out value);
                 }
@@ -372,11 +372,11 @@ namespace Scaffold
                     case string[] array:
                         // Stays true only if every element parses. Values that failed to parse are
                         // left as default(T) in the array.
-                        bool anyFail = true;
+                        bool allParsed = true;
                         values = new T[array.Length];
                         for (int i = 0; i < array.Length; ++i)
-                            anyFail &= Enum.TryParse(array[i], out values[i]);
-                        return anyFail;
+                            allParsed &= Enum.TryParse(array[i], out values[i]);
+                        return allParsed;
                 }
             }
             else
