@@ -29,21 +29,21 @@ namespace Scaffold
                                                                             "K"
                              :                                              "";
 
-            var toStr = (float) value;
+            var scaled = (float) value;
             // Scales down independently of divideBy until the magnitude is under 1000, e.g.
             // 1234567 becomes 1.234567.
-            while ((toStr >= 999.5f) || (toStr <= -999.5f)){
-                toStr /= 1000f;
+            while ((scaled >= 999.5f) || (scaled <= -999.5f)){
+                scaled /= 1000f;
             }
             
             // Digits after the point shrink as the integer part grows: 1234567 gives "1.23M",
             // 12345 gives "12.3K", 999 gives "999", and 0 gives "0.00".
             return
-                    toStr <= -10 || toStr >= 10 ?
-                        toStr <= -100 || toStr >= 100 ?
-                                string.Format("{0:000}", toStr) + suffix :
-                                        string.Format("{0:00.0}", toStr) + suffix :
-                                    string.Format("{0:0.00}", toStr) + suffix;
+                    scaled <= -10 || scaled >= 10 ?
+                        scaled <= -100 || scaled >= 100 ?
+                                string.Format("{0:000}", scaled) + suffix :
+                                        string.Format("{0:00.0}", scaled) + suffix :
+                                    string.Format("{0:0.00}", scaled) + suffix;
             
         }
     }
