@@ -43,10 +43,10 @@ namespace Scaffold
             /// <summary>
             /// Converts a base-100 logarithmic gain value to a linear gain value.
             /// </summary>
-            public static float MbToLinear(float db)
+            public static float MbToLinear(float mb)
             {
                 // Inverse of LinearToMb above its floor, e.g. -20 gives 0.01.
-                return Mathf.Pow(100, db / 20);
+                return Mathf.Pow(100, mb / 20);
             }            
         #endregion
         
