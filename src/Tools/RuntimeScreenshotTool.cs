@@ -41,10 +41,10 @@ namespace Scaffold.Tools
 
 		private void TakeScreenshot(int superSize)
 		{
-			string fileName = Application.productName;
+			string productName = Application.productName;
 
 			// Documents path should be consistent amongts all platforms
-			var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), m_Directory, fileName);
+			var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), m_Directory, productName);
 			// Names have one-second resolution, so two captures in the same second share a file
 			// name.
 			var file = DateTime.Now.ToString("yyMMdd-HHmmss") + ".png";
