@@ -22,14 +22,13 @@ namespace Scaffold.Build
             var build = GetBuildSuffix();
             var editor = GetEditorSuffix();
 
-            var versionLabel = version;
             var buildLabel = VersionManager.BuildID;
             // Suffixes concatenate with no separator, so a Windows Steam demo reads "WS DEMO";
             // Generic vendor and Release add nothing.
             var configLabel = platform + vendor + debug + build + editor;
 
             // Each label is optional; a label left unassigned is skipped rather than throwing.
-            m_VersionLabel.Ref()?.SetText(versionLabel);
+            m_VersionLabel.Ref()?.SetText(version);
             m_BuildLabel.Ref()?.SetText(buildLabel);
             m_ConfigLabel.Ref()?.SetText(configLabel);
         }
