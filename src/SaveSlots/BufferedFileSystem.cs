@@ -98,8 +98,7 @@ namespace Scaffold.SaveSlots
 
 		private IEnumerable<string> GetFilenames_Internal()
 		{
-			var result = m_Files.Keys;
-			return result;
+			return m_Files.Keys;
 		}
 
 		private bool Commit_Internal()
@@ -198,7 +197,7 @@ namespace Scaffold.SaveSlots
 
 		private FilesInfo ToFilesInfo()
 		{
-			var info = new FilesInfo
+			return new FilesInfo
 			{
 				Files = m_Files.Select(f => new FileInfo
 				{
@@ -206,7 +205,6 @@ namespace Scaffold.SaveSlots
 					Data = f.Value,
 				}).ToArray(),
 			};
-			return info;
 		}
 
 		private bool FromFilesInfo(FilesInfo filesInfo)
@@ -217,10 +215,8 @@ namespace Scaffold.SaveSlots
 				m_Files.Clear();
 				foreach (var file in filesInfo.Files)
 				{
-					var filename = file.Filename;
-					var bytes = file.Data;
 					// Indexer assignment means a duplicate name keeps the last entry's data.
-					m_Files[filename] = bytes;
+					m_Files[file.Filename] = file.Data;
 				}
 
 				return true;
@@ -231,8 +227,7 @@ namespace Scaffold.SaveSlots
 
 		private static string ToJson(FilesInfo filesInfo)
 		{
-			var json = Serialisation.ToJson(filesInfo);
-			return json;
+			return Serialisation.ToJson(filesInfo);
 		}
 
 		private static FilesInfo FromJson(string json)
@@ -241,8 +236,7 @@ namespace Scaffold.SaveSlots
 			{
 				if (!string.IsNullOrWhiteSpace(json))
 				{
-					var data = Serialisation.FromJson<FilesInfo>(json);
-					return data;
+					return Serialisation.FromJson<FilesInfo>(json);
 				}
 			}
 			catch (Exception e)
@@ -284,8 +278,7 @@ namespace Scaffold.SaveSlots
 					// compressed text, letting both forms load.
 					if (json.Length > 0 && json[0] != '{')
 						json = CompressionHelper.DecompressString(json);
-					var data = FromJson(json);
-					return FromFilesInfo(data);
+					return FromFilesInfo(FromJson(json));
 				}
 			}
 			catch (Exception e)
