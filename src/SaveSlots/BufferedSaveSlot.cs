@@ -302,8 +302,7 @@ namespace Scaffold.SaveSlots
             if (Platform.FileSystem.FileExists(fullFilename))
             {
                 Platform.FileSystem.ReadTextFile(fullFilename, out string json);
-                var metadata = SaveSlotMetadata.FromJson(json);
-                m_Metadata = metadata;
+                m_Metadata = SaveSlotMetadata.FromJson(json);
             }
         }
 

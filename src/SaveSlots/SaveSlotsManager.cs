@@ -56,10 +56,9 @@ namespace Scaffold.SaveSlots
                 FileSystem.CreateDirectory( baseDirectory );
             }
 
-            var numSlots = NumSlots;
             // Slots are built once and never replaced, so a slot ID stays tied to one
             // BufferedSaveSlot instance for the component's lifetime.
-            m_Slots = new BaseSaveSlot[ numSlots ];
+            m_Slots = new BaseSaveSlot[ NumSlots ];
             for ( int i = 0 ; i < m_Slots.Length ; i++ )
             {
                 m_Slots[ i ] = CreateSlot( i );

@@ -243,8 +243,7 @@ namespace Scaffold.SaveSlots
             if (FileSystem.FileExists(fullFilename))
             {
                 FileSystem.ReadTextFile(fullFilename, out string json);
-                var metadata = Serialisation.FromJson<SaveSlotMetadata>(json);
-                m_Metadata = metadata;
+                m_Metadata = Serialisation.FromJson<SaveSlotMetadata>(json);
             }
         }
 
