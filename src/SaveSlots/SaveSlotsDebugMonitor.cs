@@ -38,8 +38,7 @@ namespace Scaffold.SaveSlots
 				}
 				else
 				{
-					var now = DateTime.Now;
-					var delta = now - lastWriteTime.Value;
+					var delta = DateTime.Now - lastWriteTime.Value;
 					// A write within the last two seconds is shown in green to flag a recent
 					// commit.
 					if (delta <= TimeSpan.FromSeconds(2.0))
