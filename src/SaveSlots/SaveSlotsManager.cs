@@ -542,7 +542,7 @@ namespace Scaffold.SaveSlots
                 }
                 else
                 {
-                    sb.AppendLine( $"Slot: " + formatter.Red( "No save slot open" ) );
+                    sb.AppendLine( "Slot: " + formatter.Red( "No save slot open" ) );
                 }
 
                 console.Print( sb.ToString() );
@@ -622,7 +622,7 @@ namespace Scaffold.SaveSlots
 
                 if ( saveSlotsManager.SlotId < 0 )
                 {
-                    console.Error( $"No save slot open" );
+                    console.Error( "No save slot open" );
                     return false;
                 }
 
@@ -669,7 +669,7 @@ namespace Scaffold.SaveSlots
 
                 if ( saveSlotsManager.SlotId < 0 )
                 {
-                    console.Error( $"No save slot open" );
+                    console.Error( "No save slot open" );
                     return false;
                 }
 
@@ -687,7 +687,7 @@ namespace Scaffold.SaveSlots
                 }
                 else if ( string.IsNullOrEmpty( fileData ) )
                 {
-                    console.Error( $"File is empty" );
+                    console.Error( "File is empty" );
                     return false;
                 }
 

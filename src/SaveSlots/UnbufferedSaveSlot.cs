@@ -234,7 +234,7 @@ namespace Scaffold.SaveSlots
 
         private string GetMetadataFilename()
         {
-            return System.IO.Path.Combine(Path, $"Metadata.dat");
+            return System.IO.Path.Combine(Path, "Metadata.dat");
         }
 
         private void LoadMetadata()
