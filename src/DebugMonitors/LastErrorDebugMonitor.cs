@@ -40,9 +40,7 @@ namespace Scaffold.DebugMonitors
                 return "No errors";
             }
 
-            var message = m_Error.Value.Message;
-
-            return message;
+            return m_Error.Value.Message;
         }
         #endregion // ADebugMonitor Implementation
 
