@@ -45,14 +45,12 @@ namespace Scaffold.DebugMonitors
         {
             // A vSyncCount of 0 adds nothing, 1 adds "V", and any higher count adds its number,
             // such as "2V".
-            var vsync = QualitySettings.vSyncCount switch
+            return QualitySettings.vSyncCount switch
             {
                 0 => "",
                 1 => "V",
                 _ => $"{QualitySettings.vSyncCount}V"
             };
-
-            return vsync;
         }
 
         private static string GetTarget(Config config)
