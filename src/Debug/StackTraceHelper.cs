@@ -252,8 +252,7 @@ namespace Scaffold.Debug
 
                 // Parameter types use their short names, such as "Int32" rather than
                 // "System.Int32".
-                var typeName = parameter.ParameterType.Name;
-                sb.Append(typeName + " " + parameter.Name);
+                sb.Append(parameter.ParameterType.Name + " " + parameter.Name);
             }
             sb.Append(")");
 
