@@ -48,7 +48,7 @@ namespace Scaffold.UI
 
             if (m_Toggleable != null)
             {
-                m_Toggleable.IsToggledChanged.AddListener(Selectable_IsToggledChanged);
+                m_Toggleable.IsToggledChanged.AddListener(Toggleable_IsToggledChanged);
             }
 
             if (m_Disableable != null)
@@ -98,7 +98,7 @@ namespace Scaffold.UI
             Sync();
         }
 
-        private void Selectable_IsToggledChanged(UIToggleable toggleable, bool isToggled)
+        private void Toggleable_IsToggledChanged(UIToggleable toggleable, bool isToggled)
         {
             m_IsToggled = isToggled;
             Sync();
