@@ -111,7 +111,7 @@ namespace Scaffold.UI
             ApplyStateIfTrue(m_PointerAnimID, isPointer);
         }
         
-        private void InputManager_SchemeChanged(Schemes obj)
+        private void InputManager_SchemeChanged(Schemes scheme)
         {
             // Inactive widgets skip the change, and OnActivated catches them up when they are
             // shown again.
