@@ -35,22 +35,22 @@ namespace Scaffold.UI
                 return;
             }
 
-            var graph = m_Graphic;
+            var graphic = m_Graphic;
 
-            if (graph == null) {
+            if (graphic == null) {
                 return;
             }
 
-            var current = graph.color;
+            var current = graphic.color;
 
-            var newC = m_Style.Get(m_Variant);
+            var colour = m_Style.Get(m_Variant);
             
             // Keeps the graphic's own alpha so fades done elsewhere are not overwritten.
             if (!m_ApplyAlpha) {
-                newC.a = current.a;
+                colour.a = current.a;
             }
 
-            graph.color = newC;
+            graphic.color = colour;
         }
     }
 }
