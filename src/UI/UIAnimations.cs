@@ -189,9 +189,9 @@ namespace Scaffold.UI
         {
             float duration = 0;
 
-            foreach (var anim in effects)
+            foreach (var effect in effects)
             {
-                duration = Mathf.Max(duration, anim.Duration);
+                duration = Mathf.Max(duration, effect.Duration);
             }
 
             return duration;
