@@ -469,8 +469,7 @@ namespace Scaffold.Scenes
                 try
                 {
                     AsyncOperation operation = USceneManager.UnloadSceneAsync(scene.Path);
-                    Operation asyncOperation = new Operation(scene, operation);
-                    operations.Add(asyncOperation);
+                    operations.Add(new Operation(scene, operation));
                 }
                 catch (Exception e)
                 {
@@ -516,8 +515,7 @@ namespace Scaffold.Scenes
 
                 // Configure operation
                 operation.allowSceneActivation = false;
-                Operation asyncOperation = new Operation(scene, operation);
-                yield return asyncOperation;
+                yield return new Operation(scene, operation);
             }
         }
 
