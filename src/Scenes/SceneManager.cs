@@ -749,7 +749,7 @@ namespace Scaffold.Scenes
 
             public event Action<Operation> Completed;
 
-            private void AsyncOperation_Completed(AsyncOperation obj)
+            private void AsyncOperation_Completed(AsyncOperation asyncOperation)
             {
                 Completed?.Invoke(this);
             }
