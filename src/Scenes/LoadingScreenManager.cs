@@ -153,7 +153,7 @@ namespace Scaffold.Scenes
         void Sync()
         {
             float target;
-            float speed;
+            float duration;
             float delta;
 
             switch (m_State)
@@ -161,11 +161,11 @@ namespace Scaffold.Scenes
                 case ILoadingScreenManager.States.Showing:
                 case ILoadingScreenManager.States.Shown:
                     target = 1f;
-                    speed = m_ShowDuration;
+                    duration = m_ShowDuration;
                     break;
                 default:
                     target = 0f;
-                    speed = -m_HideDuration;
+                    duration = -m_HideDuration;
                     break;
             }
 
@@ -174,7 +174,7 @@ namespace Scaffold.Scenes
             // Duration doubles as speed: alpha moves by delta / duration per frame, e.g. a 1 s
             // show with 0.02 s frames adds 0.02, so about 50 frames to reach 1. Hide negates it to
             // fade down, and a zero duration snaps straight to the target.
-            m_Alpha = Mathf.Approximately(speed, 0f) ? target : Mathf.Clamp01(m_Alpha + delta / speed);
+            m_Alpha = Mathf.Approximately(duration, 0f) ? target : Mathf.Clamp01(m_Alpha + delta / duration);
 
             if (Mathf.Approximately(m_Alpha, target))
                 switch (m_State)
