@@ -335,9 +335,9 @@ namespace Scaffold.Findables
         /// </summary>
         public ScriptableObject GetGlobal(string id)
         {
-            foreach (var config in m_Globals)
+            foreach (var list in m_Globals)
             {
-                if (config.TryGet(id, out var findable))
+                if (list.TryGet(id, out var findable))
                 {
                     return findable;
                 }
