@@ -29,9 +29,9 @@ namespace Scaffold.Console
                             continue;
                         }
                         AppendCurrentToken(ref tokens, ref currentToken);
-                        if(TryCreateCommand(out var command0, ref tokens))
+                        if(TryCreateCommand(out var lineCommand, ref tokens))
                         {
-                            yield return command0;
+                            yield return lineCommand;
                         }
                         break;
 
@@ -42,9 +42,9 @@ namespace Scaffold.Console
                             continue;
                         }
                         AppendCurrentToken(ref tokens, ref currentToken);
-                        if(TryCreateCommand(out var command1, ref tokens))
+                        if(TryCreateCommand(out var pipedCommand, ref tokens))
                         {
-                            yield return command1;
+                            yield return pipedCommand;
                         }
                         break;
 
@@ -76,9 +76,9 @@ namespace Scaffold.Console
             // Flush whatever remains so the last command needs no terminator; e.g. "set a 1 | echo
             // hi" yields two commands.
             AppendCurrentToken(ref tokens, ref currentToken);
-            if(TryCreateCommand(out var command3, ref tokens))
+            if(TryCreateCommand(out var lastCommand, ref tokens))
             {
-                yield return command3;
+                yield return lastCommand;
             }
         }
 
