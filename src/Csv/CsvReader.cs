@@ -148,13 +148,13 @@ namespace Scaffold.Csv
                 }
 
                 int comma = line.IndexOf(m_Config.Delimiter, position);
-                int start_ = position;
+                int cellStart = position;
 
                 // An unquoted cell with no comma after it runs to the line end and ends the row.
                 if (comma < 0)
                 {
                     position = length + 1;
-                    return line.Substring(start_, line.Length - start_);
+                    return line.Substring(cellStart, line.Length - cellStart);
                 }
                 else if (comma == position)
                 {
@@ -166,7 +166,7 @@ namespace Scaffold.Csv
                 else
                 {
                     position = comma + 1;
-                    return line.Substring(start_, comma - start_);
+                    return line.Substring(cellStart, comma - cellStart);
                 }
             }
         }
