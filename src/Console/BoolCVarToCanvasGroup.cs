@@ -41,7 +41,7 @@ namespace Scaffold.Console
         {
             // Only the exact text "true", as BoolCVar writes it, counts as true. A null value from
             // a missing cvar counts as false.
-            bool v = newValue == "true";
+            bool isTrue = newValue == "true";
             foreach (CGInfo cg in m_CanvasGroups)
             {
                 // Unassigned entries are skipped so the remaining groups are still updated.
@@ -53,15 +53,15 @@ namespace Scaffold.Console
                 // A property whose flag is off keeps its current value.
                 if (cg.m_Effects.HasFlag(Effects.Alpha))
                 {
-                    cg.m_CanvasGroup.alpha = v ? cg.m_AlphaWhenTrue : cg.m_AlphaWhenFalse;
+                    cg.m_CanvasGroup.alpha = isTrue ? cg.m_AlphaWhenTrue : cg.m_AlphaWhenFalse;
                 }
                 if (cg.m_Effects.HasFlag(Effects.Interactable))
                 {
-                    cg.m_CanvasGroup.interactable = v ? cg.m_InteractableWhenTrue : cg.m_InteractableWhenFalse;
+                    cg.m_CanvasGroup.interactable = isTrue ? cg.m_InteractableWhenTrue : cg.m_InteractableWhenFalse;
                 }
                 if (cg.m_Effects.HasFlag(Effects.BlocksRaycasts))
                 {
-                    cg.m_CanvasGroup.blocksRaycasts = v ? cg.m_BlocksRaycastsWhenTrue : cg.m_BlocksRaycastsWhenFalse;
+                    cg.m_CanvasGroup.blocksRaycasts = isTrue ? cg.m_BlocksRaycastsWhenTrue : cg.m_BlocksRaycastsWhenFalse;
                 }
             }
         }

@@ -27,7 +27,7 @@ namespace Scaffold.Console
         {
             // Only "true" counts as true. A missing cvar gives null, which counts as false, so
             // EnableIfFalse objects become active.
-            bool v = newValue == "true";
+            bool isTrue = newValue == "true";
             foreach (ToggleInfo toggle in m_Toggles)
             {
                 // Unassigned entries are skipped.
@@ -39,10 +39,10 @@ namespace Scaffold.Console
                 switch (toggle.m_Effect)
                 {
                     case Effects.EnableIfTrue:
-                        toggle.m_ObjectToToggle.SetActive(v);
+                        toggle.m_ObjectToToggle.SetActive(isTrue);
                         break;
                     case Effects.EnableIfFalse:
-                        toggle.m_ObjectToToggle.SetActive(!v);
+                        toggle.m_ObjectToToggle.SetActive(!isTrue);
                         break;
                 }
             }

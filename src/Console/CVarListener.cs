@@ -53,12 +53,12 @@ namespace Scaffold.Console
 
         private void CVar_Changed(ICVar cvar)
         {
-            string v = cvar.StringValue;
+            string newValue = cvar.StringValue;
             // Only real changes of the text value reach Sync.
-            if (v != m_Value)
+            if (newValue != m_Value)
             {
-                Sync(cvar, m_Value, v);
-                m_Value = v;
+                Sync(cvar, m_Value, newValue);
+                m_Value = newValue;
             }
         }
     }
