@@ -73,7 +73,7 @@ namespace Scaffold.InputUI
             base.OnDestroyed();
             // Passing null removes the action listeners so a destroyed view gets no more
             // callbacks.
-            SetContext((InputAction)null, null);
+            SetContext(null, null);
             if (m_InputUIManager.Ref != null)
             {
                 m_InputUIManager.Ref.IconsChanged -= InputUIManager_IconsChanged;
