@@ -705,7 +705,7 @@ namespace Scaffold.Input
             {
                 var numVisibles         = 0;
                 var numHiddens          = 0;
-                var numHiddenLocks      = 0;
+                var numConfines         = 0;
                 var numLocks            = 0;
                 var numInvalids         = 0;
                 foreach (var registration in m_MouseVisibilityRegistry)
@@ -732,7 +732,7 @@ namespace Scaffold.Input
                         // Confined is counted separately and takes priority over Locked when the
                         // lock state is chosen below.
                         if (registration.m_State.HasFlag(IInputManager.MouseStates.Confined) == true)
-                            numHiddenLocks++;
+                            numConfines++;
                     }
                 }
 
@@ -758,7 +758,7 @@ namespace Scaffold.Input
                 }
 
                 Cursor.visible = m_IsMouseVisible;
-                if (numHiddenLocks > 0)
+                if (numConfines > 0)
                     Cursor.lockState = CursorLockMode.Confined;
                 else if (numLocks > 0)
                     Cursor.lockState = CursorLockMode.Locked;
