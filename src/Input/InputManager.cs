@@ -984,24 +984,24 @@ namespace Scaffold.Input
             var binding = inputAction.Action.bindings[bindingIndex];
             if (binding.isPartOfComposite == false)
             {
-                var path = inputAction.Action.GetBindingDisplayString(bindingIndex, out var device, out var control);
-                info.AddPart(device, control, path, hasHoldInteraction);
+                var displayString = inputAction.Action.GetBindingDisplayString(bindingIndex, out var device, out var controlPath);
+                info.AddPart(device, controlPath, displayString, hasHoldInteraction);
             }
             else
             {
                 while (true)
                 {
-                    var path = inputAction.Action.GetBindingDisplayString(bindingIndex, out var device, out var control);
+                    var displayString = inputAction.Action.GetBindingDisplayString(bindingIndex, out var device, out var controlPath);
                     if (string.IsNullOrEmpty(partId) == false)
                     {
                         if (string.Compare(inputAction.Action.bindings[bindingIndex].name, partId, StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            info.AddPart(device, control, path, hasHoldInteraction);
+                            info.AddPart(device, controlPath, displayString, hasHoldInteraction);
                         }
                     }
                     else
                     {
-                        info.AddPart(device, control, path, hasHoldInteraction);
+                        info.AddPart(device, controlPath, displayString, hasHoldInteraction);
                     }
                     bindingIndex++;
                     
