@@ -499,7 +499,7 @@ namespace Scaffold.Input
         {
             // True maps to a state of zero, meaning visible and unlocked; false maps to Hidden
             // combined with Locked.
-            var state = (IInputManager.MouseStates)(visibility == true ? 0 : IInputManager.MouseStates.Hidden | IInputManager.MouseStates.Locked);
+            var state = visibility == true ? IInputManager.MouseStates.Normal : IInputManager.MouseStates.Hidden | IInputManager.MouseStates.Locked;
             RegisterMouseVisibility(owner, state, layer);
         }
 
