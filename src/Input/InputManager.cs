@@ -1330,7 +1330,7 @@ namespace Scaffold.Input
                     sb.Append("- ");
                     // Owners with no state flags set, meaning visible and unlocked, are shown in
                     // green; any other state is shown in red.
-                    sb.Append(registration.m_State != 0 ? formatter.Red(registration.m_OwnerName) : formatter.Green(registration.m_OwnerName));
+                    sb.Append(registration.m_State != IInputManager.MouseStates.Normal ? formatter.Red(registration.m_OwnerName) : formatter.Green(registration.m_OwnerName));
                     sb.AppendLine();
                 }
 
