@@ -975,7 +975,7 @@ namespace Scaffold.Input
             // Create a binding data object
             var info = new BindingInfo(bindingIndex);
 
-            // Extract ifnormation about the binding and its interactions
+            // Extract information about the binding and its interactions
             var hasHoldInteraction = false;
             var interactions = inputAction.Action.interactions;
             if (string.IsNullOrWhiteSpace(interactions) == false)
