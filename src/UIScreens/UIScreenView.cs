@@ -152,10 +152,9 @@ namespace Scaffold.UIScreens
             }
 
             // General fallback search
-            var root = FocusRoot;
             // Includes inactive children is false here, so only active selectables are candidates;
             // the first one that accepts selection wins, in hierarchy order.
-            var selectables = root.GetComponentsInChildren<UISelectable>();
+            var selectables = FocusRoot.GetComponentsInChildren<UISelectable>();
             foreach (var selectable in selectables)
             {
                 if (SelectionHelper.SetSelected(selectable, UISelectable.SelectionTypes.Initial)) return true;
