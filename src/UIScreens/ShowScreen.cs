@@ -15,8 +15,7 @@ namespace Scaffold.UIScreens
 
         protected void Start()
         {
-            var screenManager = Services.Get<IScreenManager>(true);
-            screenManager?.OpenScreen(m_ScreenId, true);
+            Services.Get<IScreenManager>(true)?.OpenScreen(m_ScreenId, true);
         }
     }
 }
