@@ -587,22 +587,20 @@ namespace Scaffold.UI.Animations
                     // The instant path works out the same offsets as the tweened path. Here they
                     // are applied before the anchors change, because the deltas are read from the
                     // current anchors.
-                    var transform = rectTransform;
-
                     if (keepTransform)
                     {
-                        var anchoredPositionDelta = transform.anchorMin - m_RectParameter.min;
-                        var sizeDeltaDelta = transform.anchorMax - m_RectParameter.max - anchoredPositionDelta;
-                        var parentSize = ((RectTransform)transform.parent).rect.size;
+                        var anchoredPositionDelta = rectTransform.anchorMin - m_RectParameter.min;
+                        var sizeDeltaDelta = rectTransform.anchorMax - m_RectParameter.max - anchoredPositionDelta;
+                        var parentSize = ((RectTransform)rectTransform.parent).rect.size;
 
-                        transform.sizeDelta += parentSize * sizeDeltaDelta;
-                        transform.anchoredPosition += parentSize * (anchoredPositionDelta + transform.pivot * sizeDeltaDelta);
+                        rectTransform.sizeDelta += parentSize * sizeDeltaDelta;
+                        rectTransform.anchoredPosition += parentSize * (anchoredPositionDelta + rectTransform.pivot * sizeDeltaDelta);
                     }
 
                     // The anchors must be written last. If they were set first, the deltas worked
                     // out above would no longer match the anchor values being read.
-                    transform.anchorMin = m_RectParameter.min;
-                    transform.anchorMax = m_RectParameter.max;
+                    rectTransform.anchorMin = m_RectParameter.min;
+                    rectTransform.anchorMax = m_RectParameter.max;
                 }
             }
 
