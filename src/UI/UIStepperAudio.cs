@@ -6,7 +6,7 @@ namespace Scaffold.UI
     /// <summary>
     /// Plays audio bound to <see cref="UIStepper"/> events.
     /// </summary>
-    public class UISteppeAudio : LifecycleBehaviour
+    public class UIStepperAudio : LifecycleBehaviour
     {
         /************************************************************************************************************************/
 
