@@ -495,14 +495,14 @@ namespace Scaffold.UI
             {
                 // Per-vertex parameters packed into a Vector4. Only the z component, 1, differs
                 // from the fill quad; the border width is carried in w.
-                Vector4 aaa = new Vector4(0f, 0f, 1f, borderWidth);
+                Vector4 layerParams = new Vector4(0f, 0f, 1f, borderWidth);
 
                 // The border colour is multiplied by the Image tint, as is the fill. The shadow
                 // colour is not tinted.
-                vh.AddVert(new Vector3(vertexPositions.x, vertexPositions.y), m_BorderColour * color, uv1, rect.size, radii, aaa, Vector3.zero, Vector4.zero); // BL
-                vh.AddVert(new Vector3(vertexPositions.x, vertexPositions.w), m_BorderColour * color, uv2, rect.size, radii, aaa, Vector3.zero, Vector4.zero); // TL
-                vh.AddVert(new Vector3(vertexPositions.z, vertexPositions.w), m_BorderColour * color, uv3, rect.size, radii, aaa, Vector3.zero, Vector4.zero); // TR
-                vh.AddVert(new Vector3(vertexPositions.z, vertexPositions.y), m_BorderColour * color, uv4, rect.size, radii, aaa, Vector3.zero, Vector4.zero); // BR
+                vh.AddVert(new Vector3(vertexPositions.x, vertexPositions.y), m_BorderColour * color, uv1, rect.size, radii, layerParams, Vector3.zero, Vector4.zero); // BL
+                vh.AddVert(new Vector3(vertexPositions.x, vertexPositions.w), m_BorderColour * color, uv2, rect.size, radii, layerParams, Vector3.zero, Vector4.zero); // TL
+                vh.AddVert(new Vector3(vertexPositions.z, vertexPositions.w), m_BorderColour * color, uv3, rect.size, radii, layerParams, Vector3.zero, Vector4.zero); // TR
+                vh.AddVert(new Vector3(vertexPositions.z, vertexPositions.y), m_BorderColour * color, uv4, rect.size, radii, layerParams, Vector3.zero, Vector4.zero); // BR
 
                 // Two triangles over BL, TL, TR, BR form the quad. The generators depend on this
                 // winding.
@@ -523,14 +523,14 @@ namespace Scaffold.UI
             // An invisible fill adds no vertices. Shadow and border still draw.
             if (m_FillColour.a > 0f)
             {
-                Vector4 aaa = new Vector4(0f, 0f, 0f, borderWidth);
+                Vector4 layerParams = new Vector4(0f, 0f, 0f, borderWidth);
 
                 // Each corner gets a distinct Vector3 here, and only the fill quad sets them. The
                 // other layers pass zero.
-                vh.AddVert(new Vector3(vertexPositions.x, vertexPositions.y), m_FillColour * color, uv1, rect.size, radii, aaa, new Vector3(1f, 0f, 0f), Vector4.zero); // BL
-                vh.AddVert(new Vector3(vertexPositions.x, vertexPositions.w), m_FillColour * color, uv2, rect.size, radii, aaa, new Vector3(0f, 1f, 0f), Vector4.zero); // TL
-                vh.AddVert(new Vector3(vertexPositions.z, vertexPositions.w), m_FillColour * color, uv3, rect.size, radii, aaa, new Vector3(0f, 1f, 1f), Vector4.zero); // TR
-                vh.AddVert(new Vector3(vertexPositions.z, vertexPositions.y), m_FillColour * color, uv4, rect.size, radii, aaa, new Vector3(0f, 0f, 1f), Vector4.zero); // BR
+                vh.AddVert(new Vector3(vertexPositions.x, vertexPositions.y), m_FillColour * color, uv1, rect.size, radii, layerParams, new Vector3(1f, 0f, 0f), Vector4.zero); // BL
+                vh.AddVert(new Vector3(vertexPositions.x, vertexPositions.w), m_FillColour * color, uv2, rect.size, radii, layerParams, new Vector3(0f, 1f, 0f), Vector4.zero); // TL
+                vh.AddVert(new Vector3(vertexPositions.z, vertexPositions.w), m_FillColour * color, uv3, rect.size, radii, layerParams, new Vector3(0f, 1f, 1f), Vector4.zero); // TR
+                vh.AddVert(new Vector3(vertexPositions.z, vertexPositions.y), m_FillColour * color, uv4, rect.size, radii, layerParams, new Vector3(0f, 0f, 1f), Vector4.zero); // BR
 
                 vh.AddTriangle(i, i + 1, i + 2);
                 vh.AddTriangle(i + 2, i + 3, i);
@@ -553,14 +553,14 @@ namespace Scaffold.UI
                 float shadowScale = m_ManualShadowScale ? m_ShadowScale : (m_ShadowBlur / 2f);
                 // x = 1 marks the shadow layer, y carries the blur amount, and w is the border
                 // width.
-                Vector4 aaa = new Vector4(1f, m_ShadowBlur, 0f, borderWidth);
+                Vector4 layerParams = new Vector4(1f, m_ShadowBlur, 0f, borderWidth);
 
                 // The shadow is expanded by shadowScale, then offset. The default (5, -5) moves it
                 // right and down.
-                vh.AddVert(new Vector3(vertexPositions.x - shadowScale + m_ShadowOffset.x, vertexPositions.y - shadowScale + m_ShadowOffset.y), m_ShadowColour, uv1, rect.size, radii, aaa, Vector3.zero, Vector4.zero); // BL
-                vh.AddVert(new Vector3(vertexPositions.x - shadowScale + m_ShadowOffset.x, vertexPositions.w + shadowScale + m_ShadowOffset.y), m_ShadowColour, uv2, rect.size, radii, aaa, Vector3.zero, Vector4.zero); // TL
-                vh.AddVert(new Vector3(vertexPositions.z + shadowScale + m_ShadowOffset.x, vertexPositions.w + shadowScale + m_ShadowOffset.y), m_ShadowColour, uv3, rect.size, radii, aaa, Vector3.zero, Vector4.zero); // TR
-                vh.AddVert(new Vector3(vertexPositions.z + shadowScale + m_ShadowOffset.x, vertexPositions.y - shadowScale + m_ShadowOffset.y), m_ShadowColour, uv4, rect.size, radii, aaa, Vector3.zero, Vector4.zero); // BR
+                vh.AddVert(new Vector3(vertexPositions.x - shadowScale + m_ShadowOffset.x, vertexPositions.y - shadowScale + m_ShadowOffset.y), m_ShadowColour, uv1, rect.size, radii, layerParams, Vector3.zero, Vector4.zero); // BL
+                vh.AddVert(new Vector3(vertexPositions.x - shadowScale + m_ShadowOffset.x, vertexPositions.w + shadowScale + m_ShadowOffset.y), m_ShadowColour, uv2, rect.size, radii, layerParams, Vector3.zero, Vector4.zero); // TL
+                vh.AddVert(new Vector3(vertexPositions.z + shadowScale + m_ShadowOffset.x, vertexPositions.w + shadowScale + m_ShadowOffset.y), m_ShadowColour, uv3, rect.size, radii, layerParams, Vector3.zero, Vector4.zero); // TR
+                vh.AddVert(new Vector3(vertexPositions.z + shadowScale + m_ShadowOffset.x, vertexPositions.y - shadowScale + m_ShadowOffset.y), m_ShadowColour, uv4, rect.size, radii, layerParams, Vector3.zero, Vector4.zero); // BR
 
                 vh.AddTriangle(i, i + 1, i + 2);
                 vh.AddTriangle(i + 2, i + 3, i);
