@@ -193,7 +193,7 @@ namespace Scaffold.UI
             m_Animations.Ref()?.SetState(m_SelectedAnimID, showSelectedState, immediate);
         }
         
-        private void InputManager_SchemeChanged(Schemes obj)
+        private void InputManager_SchemeChanged(Schemes scheme)
         {
             SyncSelectedAnim();
         }
