@@ -11,9 +11,9 @@ namespace Scaffold.UI
     /// </summary>
     public static class TextAnimOptionsExtensions
     {
-        public static bool Contains(this TextAnimOptions sides, TextAnimOptions flags)
+        public static bool Contains(this TextAnimOptions options, TextAnimOptions flags)
         {
-            return (sides & flags) == flags;
+            return (options & flags) == flags;
         }
     }
 
