@@ -64,7 +64,7 @@ namespace Scaffold.UI
         protected void LateUpdate()
         {
             // No snapshot means no text has rendered yet, so there is nothing to animate.
-            if (m_Text == null || m_Options == 0 || m_CachedMesh == null || m_CachedMesh.Length == 0) {
+            if (m_Text == null || m_Options == TextAnimOptions.NONE || m_CachedMesh == null || m_CachedMesh.Length == 0) {
                 return;
             }
 
