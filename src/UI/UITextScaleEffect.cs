@@ -42,9 +42,9 @@ namespace Scaffold.UI
 
                 // Vertex 0 and vertex 2 are used as opposite corners to find the centre of the
                 // current, already-moved quad.
-                var topRightLocal = vertices[charInfo.vertexIndex];
-                var bottomLeftLocal = vertices[charInfo.vertexIndex + 2];
-                var offset = (topRightLocal + bottomLeftLocal) * 0.5f;
+                var bottomLeftLocal = vertices[charInfo.vertexIndex];
+                var topRightLocal = vertices[charInfo.vertexIndex + 2];
+                var offset = (bottomLeftLocal + topRightLocal) * 0.5f;
 
                 var animatedOffset = -time * m_Speed + i * m_Frequency;
                 // Scale factor around 1; with m_Difference 0.1 at 32 points it ranges from 0.9 to
