@@ -49,13 +49,13 @@ namespace Scaffold.UI
                 var animatedOffset = -time * m_Speed + i * m_Frequency;
                 // Scale factor around 1; with m_Difference 0.1 at 32 points it ranges from 0.9 to
                 // 1.1.
-                var difference     = 1 + Mathf.Sin(animatedOffset) * m_Difference * fontScale;
+                var scale          = 1 + Mathf.Sin(animatedOffset) * m_Difference * fontScale;
 
                 for (var j = 0; j < 4; j++) {
                     var srcV = vertices[charInfo.vertexIndex + j];
                     updatedMesh[charInfo.materialReferenceIndex].vertices[charInfo.vertexIndex + j] = 
-                        new Vector3((srcV.x - offset.x) * difference + offset.x,
-                                    (srcV.y - offset.y) * difference + offset.y,
+                        new Vector3((srcV.x - offset.x) * scale + offset.x,
+                                    (srcV.y - offset.y) * scale + offset.y,
                                      srcV.z);
                 }
             }
