@@ -50,12 +50,12 @@ namespace Scaffold.UI
                 // Phase runs from -m_characterSkip up to 1, and only positive values produce a
                 // hop; for example skip 0.5 gives a range of -0.5..1, so one third of the cycle is
                 // spent at rest.
-                var angle = Mathf.Repeat(animTime + i*-m_Frequency, 1 + m_characterSkip) - m_characterSkip;
+                var phase = Mathf.Repeat(animTime + i*-m_Frequency, 1 + m_characterSkip) - m_characterSkip;
                 var offset = 0f;
-                if(angle > 0) {
+                if(phase > 0) {
                     // Folds 0..1 into a rise then fall, so 0.25 and 0.75 both become 0.5.
-                    angle = angle > 0.5f ? (1 - angle) * 2 : angle * 2; //mirror after .5
-                    offset = m_Height * fontScale * (1 - (1 - angle) * (1 - angle) * (1 - angle)); // cubic out
+                    phase = phase > 0.5f ? (1 - phase) * 2 : phase * 2; //mirror after .5
+                    offset = m_Height * fontScale * (1 - (1 - phase) * (1 - phase) * (1 - phase)); // cubic out
                 }
 
                 for (var j = 0; j < 4; j++) {
