@@ -14,12 +14,12 @@ namespace Scaffold.UI
         protected override void OnActivated()
         {
             base.OnActivated();
-            StartCoroutine(SelectedChild_Coroutine());
+            StartCoroutine(SelectChild_Coroutine());
         }
 
         /************************************************************************************************************************/
 
-        private IEnumerator SelectedChild_Coroutine()
+        private IEnumerator SelectChild_Coroutine()
         {
             // Waits until the end of the frame so the children are active and laid out before one
             // is selected.
