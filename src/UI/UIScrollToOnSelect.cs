@@ -73,7 +73,7 @@ namespace Scaffold.UI
                 return;
             // Padding is the extra margin kept around the item and duration is the scroll time;
             // with 100 and 0.1 the item ends 100 units inside the view after 0.1 seconds.
-            Scaffold.UI.UIExtensions.EnsureVisibility(scrollRect, m_Selectable.GetRT(), m_Padding, m_Duration);
+            UIExtensions.EnsureVisibility(scrollRect, m_Selectable.GetRT(), m_Padding, m_Duration);
         }
 
 
