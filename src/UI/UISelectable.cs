@@ -91,8 +91,7 @@ namespace Scaffold.UI
             
             // Reads the selection again on activation, since select and deselect events are not
             // received while the widget is inactive.
-            var selected = SelectionHelper.GetSelected();
-            m_IsSelected = selected == gameObject;
+            m_IsSelected = SelectionHelper.GetSelected() == gameObject;
             
             SyncSelectedAnim(true);
         }
